@@ -511,6 +511,107 @@ public static class LicenseCore
         return JsonSerializer.Serialize(obj) + Environment.NewLine;
     }
 
+    // ---------------------------------------------------------------- online
+    public static string LicenseServerUrl() =>
+        (Environment.GetEnvironmentVariable(StringTable.GetText113())
+            ?? Environment.GetEnvironmentVariable(StringTable.GetText114())
+            ?? StringTable.GetText035()).TrimEnd('/');
+
+    public static ValidationResult CurrentStatus(string dataDir, string machine)
+    {
+        if (File.Exists(LicensePath(dataDir)))
+        {
+            var offline = ValidateLicenseText(File.ReadAllText(LicensePath(dataDir)), machine);
+            if (offline.Licensed) return offline;
+        }
+        try
+        {
+            if (OnlineStatus(dataDir) is { } online) return online;
+        }
+        catch { }
+        return TrialOrFreeStatus(dataDir);
+    }
+
+    /// <summary>Status from the sealed online state; null when there is none or it has expired.</summary>
+    public static ValidationResult? OnlineStatus(string dataDir)
+    {
+        if (!File.Exists(OnlineStatePath(dataDir))) return null;
+        var state = UnsealLocalState(File.ReadAllText(OnlineStatePath(dataDir)));
+        var expires = StateString(state, StringTable.GetText031());
+        var days = (int)Math.Ceiling((DateTimeOffset.Parse(expires, CultureInfo.InvariantCulture) - DateTimeOffset.UtcNow).TotalDays);
+        if (days <= 0) return null;
+        return new ValidationResult
+        {
+            Ok = true, Licensed = true, ServerConfirmed = true, Mode = StringTable.GetText078(),
+            Message = StringTable.GetText106(), Tier = StringTable.GetText078(), Edition = StringTable.GetText078(),
+            Features = FeaturesForTier(StringTable.GetText078()), Source = StringTable.GetText073(), Expires = expires,
+            LicenseType = StateString(state, StringTable.GetText032()), DaysRemaining = days,
+            LastValidatedAt = StateString(state, StringTable.GetText075()),
+            ActivationHistory = state.TryGetValue(StringTable.GetText066(), out var history) && history.ValueKind == JsonValueKind.Array
+                ? history.EnumerateArray().ToArray() : Array.Empty<JsonElement>(),
+        };
+    }
+
+    /// <summary>Sends the key to the licence server (activate or validate path); an accepted key is sealed into the online state.</summary>
+    public static ValidationResult OnlineLicense(string dataDir, string machine, string key, string endpoint)
+    {
+        var st = new ValidationResult { Mode = StringTable.GetText063(), Source = StringTable.GetText073() };
+        try
+        {
+            var request = new Dictionary<string, object>
+            {
+                [StringTable.GetText043()] = key,
+                [StringTable.GetText044()] = machine,
+                [StringTable.GetText045()] = machine,
+                [StringTable.GetText046()] = StringTable.GetText097(),
+                [StringTable.GetText047()] = ProductVersion,
+                [StringTable.GetText049()] = StringTable.GetText050(),
+            };
+            using var http = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+            using var response = http.PostAsync(LicenseServerUrl() + endpoint, new StringContent(
+                JsonSerializer.Serialize(request), Encoding.UTF8, StringTable.GetText052())).GetAwaiter().GetResult();
+            var text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+            Dictionary<string, JsonElement> answer;
+            try { answer = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(text) ?? new(); }
+            catch (JsonException) { answer = new(); }
+            if (!StateBool(answer, StringTable.GetText060()) || !StateBool(answer, StringTable.GetText061()))
+            {
+                st.Reason = StateString(answer, StringTable.GetText063());
+                st.Message = StateString(answer, StringTable.GetText064()) is { Length: > 0 } message ? message
+                    : response.IsSuccessStatusCode ? StringTable.GetText142()
+                    : StringTable.GetText057() + (int)response.StatusCode;
+                return st;
+            }
+            var expires = DateTimeOffset.Parse(StateString(answer, StringTable.GetText031()), CultureInfo.InvariantCulture);
+            Directory.CreateDirectory(dataDir);
+            File.WriteAllText(OnlineStatePath(dataDir), SealLocalState(new Dictionary<string, object?>
+            {
+                [StringTable.GetText071()] = StringTable.GetText072(),
+                [StringTable.GetText024()] = key,
+                [StringTable.GetText031()] = expires.ToString(StringTable.GetText070(), CultureInfo.InvariantCulture),
+                [StringTable.GetText032()] = StateString(answer, StringTable.GetText032()),
+                [StringTable.GetText066()] = answer.GetValueOrDefault(StringTable.GetText066()),
+                [StringTable.GetText075()] = DateTimeOffset.UtcNow.ToString(StringTable.GetText070(), CultureInfo.InvariantCulture),
+            }));
+            return OnlineStatus(dataDir) ?? TrialOrFreeStatus(dataDir);
+        }
+        catch (Exception e) { st.Message = StringTable.GetText033() + e.Message; }
+        return st;
+    }
+
+    /// <summary>Checks the saved key online again; a key the server refuses is removed.</summary>
+    public static ValidationResult RefreshOnline(string dataDir, string machine)
+    {
+        try
+        {
+            var state = UnsealLocalState(File.ReadAllText(OnlineStatePath(dataDir)));
+            var st = OnlineLicense(dataDir, machine, StateString(state, StringTable.GetText024()), StringTable.GetText036());
+            if (!st.Ok && st.Reason.Length > 0) File.Delete(OnlineStatePath(dataDir));
+        }
+        catch { }
+        return CurrentStatus(dataDir, machine);
+    }
+
     // ------------------------------------------------------------ canonical
     /// <summary>
     /// Canonical JSON with ordinally sorted keys and compact separators.
