@@ -53,6 +53,35 @@ internal static class NetShims
         public static string TrimEndingDirectorySeparator(string path) => path.Length > 1 && (path.EndsWith("\\", StringComparison.Ordinal) || path.EndsWith("/", StringComparison.Ordinal)) && path != Path.GetPathRoot(path) ? path.Substring(0, path.Length - 1) : path;
     }
 
+    extension(File)
+    {
+        public static void Move(string source, string destination, bool overwrite)
+        {
+            if (overwrite && File.Exists(destination)) File.Delete(destination);
+            File.Move(source, destination);
+        }
+    }
+
+    extension(string)
+    {
+        public static string Join(char separator, IEnumerable<string> values) => string.Join(separator.ToString(), values);
+    }
+
+    extension(nint value)
+    {
+        public long ToInt64() => (long)value;
+    }
+
+    extension(HttpClient client)
+    {
+        public async Task<string> GetStringAsync(string uri, CancellationToken token)
+        {
+            using HttpResponseMessage response = await client.GetAsync(uri, token).ConfigureAwait(false);
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+        }
+    }
+
     extension(Convert)
     {
         public static string ToHexString(byte[] data) => BitConverter.ToString(data).Replace("-", string.Empty);

@@ -192,25 +192,25 @@ namespace Subtitles
 
 		private static HttpResponse LoadGoogleDocument(string y)
 		{
-			try { return HttpResponse.FromText(ConvertTimeColumns(ReadGoogleDocument(y))); }
+			try { return HttpResponse.FromText(BuildSheetsJson(ReadGoogleDocument(y))); }
 			catch (Exception z) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(z.Message) + StringTable.GetString512()); }
 		}
 
 		private static HttpResponse LoadSheetDocument(string y)
 		{
-			try { return HttpResponse.FromText(ConvertTimeColumns(ReadSpreadsheetWithFallback(y))); }
+			try { return HttpResponse.FromText(BuildSheetsJson(ReadSpreadsheetWithFallback(y))); }
 			catch (Exception z) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(z.Message) + StringTable.GetString512()); }
 		}
 
 		private static HttpResponse LoadYandexDocument(string y)
 		{
-			try { return HttpResponse.FromText(ConvertTimeColumns(YandexPublicDocument.Read<List<NamedTable>>(y, ReadWithRetry, null))); }
+			try { return HttpResponse.FromText(BuildSheetsJson(YandexPublicDocument.Read<List<NamedTable>>(y, ReadWithRetry, null))); }
 			catch (Exception z) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(z.Message) + StringTable.GetString512()); }
 		}
 
 		private static HttpResponse LoadMailRuDocument(string y)
 		{
-			try { return HttpResponse.FromText(ConvertTimeColumns(MailRuPublicDocument.Read<List<NamedTable>>(y, ReadWithRetry, null))); }
+			try { return HttpResponse.FromText(BuildSheetsJson(MailRuPublicDocument.Read<List<NamedTable>>(y, ReadWithRetry, null))); }
 			catch (Exception z) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(z.Message) + StringTable.GetString512()); }
 		}
 

@@ -70,7 +70,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
     private bool HasActorAccess(HttpRequest request, string sessionId, string remote) => request.Headers.TryGetValue(StringTable.GetString288(), out string value) && actorAccess.a(sessionId, remote, value);
     private HttpResponse HandleAccessGrant(HttpRequest request, string sessionId, string remote)
     {
-        if (request.Method != StringTable.GetString155() || request.Headers.ContainsKey(StringTable.GetString281()) || !request.Headers.TryGetValue(StringTable.GetString289(), out string value) || value != StringTable.GetString290() || !H.B(remote)) return HttpResponse.Create(StringTable.GetString282(), StringTable.GetString283(), 403);
+        if (request.Method != StringTable.GetString155() || request.Headers.ContainsKey(StringTable.GetString281()) || !request.Headers.TryGetValue(StringTable.GetString289(), out string value) || value != StringTable.GetString290() || !Licensing.LocalAddressGuard.IsRemoteAddress(remote)) return HttpResponse.Create(StringTable.GetString282(), StringTable.GetString283(), 403);
         if ((request.Body?.Length ?? 0) > 2048) return HttpResponse.Create(StringTable.GetString291(), StringTable.GetString283(), 413);
         try { JsonNode o = JsonNode.Parse(request.Body); return HttpResponse.FromText(actorAccess.A(sessionId, remote, o?[StringTable.GetString170()]?.GetValue<string>(), o?[StringTable.GetString292()]?.GetValue<string>(), o?[StringTable.GetString293()]?.GetValue<string>()).ToJsonString()); }
         catch { return HttpResponse.FromText(StringTable.GetString174()); }
@@ -95,10 +95,10 @@ internal sealed partial class ActorHostContext : ApplicationContext
                     return HttpResponse.FromText(new JsonObject { [StringTable.GetString158()] = true, [StringTable.GetString298()] = ControlFileExists(sessionId) }.ToJsonString());
                 }
             }
-            string result = actorRelay.HandleRequest(sessionId, remote, host, request.Method, request.Body, GetQueryParameter(request.Query, StringTable.GetString156()));
+            string result = actorRelay.HandleRequest(sessionId, remote, host, request.Method == StringTable.GetString165() ? "launch" : request.Method, request.Body, GetQueryParameter(request.Query, StringTable.GetString156()));
             if (host)
             {
-                JsonNode state = JsonNode.Parse(result); state[StringTable.GetString300()] = actorKey; state[StringTable.GetString301()] = actorAccess.a(sessionId); state[StringTable.GetString302()] = actorVideo.HasViewerForSource(sessionId); state[StringTable.GetString298()] = ControlFileExists(sessionId); result = state.ToJsonString();
+                JsonNode state = JsonNode.Parse(result) ?? new JsonObject(); state[StringTable.GetString300()] = actorKey; state[StringTable.GetString301()] = actorAccess.a(sessionId); state[StringTable.GetString302()] = actorVideo.HasViewerForSource(sessionId); state[StringTable.GetString298()] = ControlFileExists(sessionId); result = state.ToJsonString();
             }
             else if (request.Method == StringTable.GetString165() && string.IsNullOrEmpty(GetQueryParameter(request.Query, StringTable.GetString156())))
             {
@@ -187,7 +187,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
                     if (!root.TryGetProperty(StringTable.GetString327(), out JsonElement approved) || approved.ValueKind != JsonValueKind.True) throw new UpdateException(StringTable.GetString328(), null);
                     string id = root.GetProperty(StringTable.GetString329()).GetString() ?? StringTable.GetString46();
                     if (!updateTickets.Remove(id, out var reviewed) || reviewed.Expires < DateTime.UtcNow) throw new UpdateException(StringTable.GetString330(), null);
-                    if (reviewed.Ticket.Source != GetSourceByPort(port)) throw new UpdateException(StringTable.GetString320(), null);
+                    if (reviewed.Update.Source != GetSourceByPort(port)) throw new UpdateException(StringTable.GetString320(), null);
                     if (updateJobId.Length > 0 && File.Exists(Path.Combine(GetUpdateJobDirectory(updateJobId), StringTable.GetString331())))
                     {
                         using JsonDocument current = JsonDocument.Parse(File.ReadAllText(Path.Combine(GetUpdateJobDirectory(updateJobId), StringTable.GetString331())));
@@ -196,13 +196,13 @@ internal sealed partial class ActorHostContext : ApplicationContext
                     }
                     UpdateHelpers.PurgeStaleDirectories(Path.Combine(PackageUpdater.ToolRoot, StringTable.GetString310()));
                     string approvedVersion = root.GetProperty(StringTable.GetString336()).GetString();
-                    if (UpdateHelpers.ParseVersion(approvedVersion) <= UpdateHelpers.ParseVersion(reviewed.Ticket.CurrentVersion)) throw new UpdateException(StringTable.GetString337(), null);
+                    if (UpdateHelpers.ParseVersion(approvedVersion) <= UpdateHelpers.ParseVersion(reviewed.Update.CurrentVersion)) throw new UpdateException(StringTable.GetString337(), null);
                     bool executeAfter = root.TryGetProperty(StringTable.GetString338(), out JsonElement deferredValue) && deferredValue.ValueKind == JsonValueKind.True;
-                    if (!executeAfter) PackageUpdater.EnsureNoOtherBridges(reviewed.Ticket.HostPid);
+                    if (!executeAfter) PackageUpdater.EnsureNoOtherBridges(reviewed.Update.HostPid);
                     string installer = TempFolders.A(Path.Combine(PackageUpdater.ToolRoot, StringTable.GetString310()));
                     if (installer.Length > 0) throw new UpdateException(StringTable.GetString335(), null);
                     var theme = root.TryGetProperty(StringTable.GetString339(), out JsonElement rawTheme) ? JsonSerializer.Deserialize<Dictionary<string, string>>(rawTheme.GetRawText()) : new Dictionary<string, string>();
-                    var interrupted = reviewed.Ticket.A(); interrupted.ExpectedVersion = approvedVersion; interrupted.Deferred = executeAfter; interrupted.Language = root.TryGetProperty(StringTable.GetString340(), out JsonElement language) && language.GetString() == StringTable.GetString341() ? StringTable.GetString341() : StringTable.GetString342(); interrupted.Theme = theme;
+                    var interrupted = reviewed.Update.A(); interrupted.ExpectedVersion = approvedVersion; interrupted.Deferred = executeAfter; interrupted.Language = root.TryGetProperty(StringTable.GetString340(), out JsonElement language) && language.GetString() == StringTable.GetString341() ? StringTable.GetString341() : StringTable.GetString342(); interrupted.Theme = theme;
                     if (root.TryGetProperty(StringTable.GetString343(), out JsonElement manual)) { interrupted = interrupted.A(); interrupted.ManualUrl = UpdateHelpers.ParseSecureUri(manual.GetString()).AbsoluteUri; }
                     UpdateJob job = interrupted;
                     string jobDirectory = GetUpdateJobDirectory(job.Id);
@@ -233,7 +233,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
                         using JsonDocument phase = JsonDocument.Parse(File.ReadAllText(Path.Combine(path, StringTable.GetString331()))); if (phase.RootElement.GetProperty(StringTable.GetString332()).GetString() != StringTable.GetString203()) throw new UpdateException(StringTable.GetString335(), null);
                         UpdateHelpers.WriteJsonAtomically(Path.Combine(path, StringTable.GetString331()), new { ok = true, phase = StringTable.GetString345(), execute = true, deferred = false });
                     }
-                    UpdateHelpers.WriteJsonAtomically(Path.Combine(path, StringTable.GetString350()), new { phase = action });
+                    UpdateHelpers.WriteJsonAtomically(Path.Combine(path, StringTable.GetString350()), new { action });
                     return HttpResponse.FromText(StringTable.GetString160());
                 }
                 if (action == StringTable.GetString351())

@@ -37,7 +37,7 @@ internal sealed class HotkeyWindow : Control
 
     public string SetBindings(string source, string json)
     {
-        if (InvokeRequired) return Invoke(() => SetBindings(source, json));
+        if (InvokeRequired) return (string)Invoke(() => SetBindings(source, json));
         var bindings = new List<Binding>();
         bool capture = false;
         try

@@ -7,6 +7,1171 @@ namespace App.Text {
     internal static byte[] encodedData;
     internal static string[] cache;
 
+    static StringTable()
+    {
+      cache = new string[1432];
+      encodedData = System.Text.Encoding.UTF8.GetBytes(string.Concat(new[] {
+        "unused0__________________________________________________________________________________________________________________________",
+        "unused1________________________________________",
+        "unused2____________________",
+        "unused3_______________________________________________________________",
+        "unused4__________________________________________________",
+        "unused5___________",
+        "unused6______________________________________________________",
+        "unused7________________________________",
+        "unused8______________",
+        "unused9_______________",
+        "unused10______",
+        "unused11___________",
+        "unused12______________________________________________________",
+        "unused13_______________________",
+        "unused14____________________",
+        "unused15________________________________________________________________________________________________",
+        "unused16_______________________",
+        "unused17______________________________________",
+        "unused18___________________________________________________________________________________________",
+        "unused19______________________________________________________________________________________",
+        "unused20_________________________________________________________",
+        "unused21______________________________________",
+        "unused22________________________________________",
+        "unused23________________________________________________________",
+        "unused24___________________________________________________________________________________________________________________________________________________________________________________",
+        "unused25_________________________________________________________",
+        "unused26__________________________________________________",
+        "unused27____________________________________________________________________________",
+        "unused28____________________________________________________________________________",
+        "unused29___________________",
+        "unused30____________________________________",
+        "unused31_____________________",
+        "unused32_____________________",
+        "unused33___________________",
+        "unused34________________________",
+        "unused35______",
+        "unused36______________________________________________________________",
+        "unused37__________________________________________________________________________________________________________________________________________________________________________________",
+        "unused38________________________________________",
+        "unused39___________________________________________________",
+        "unused40_______________________",
+        "unused41_______________________________________________",
+        "unused42_________________________________",
+        "unused43__________________________________________________________________________________________________________________________________________________________________________________________________________________________________________",
+        "unused44____________________",
+        "unused45_________________",
+        "",
+        "\\s+",
+        " ",
+        "^(персонаж|персонажи|роль|роли|герой|character|role|speaker)$",
+        "^(актер|актёр|актеры|актёры|исполнитель|actors?|dubber)$",
+        "The actor table was not found. Check the actor table name in settings. Missing table: ",
+        "The actor table has no header row. Add a row with a character column (Character or Role) and an actor column (Actor), then load the subtitle file again.",
+        "^[-—?]+$",
+        "The actor table lists two different actors for one character. Check the rows: ",
+        "^[\\d\\s.:,;+\\-]+$|^https?://",
+        "[,;/&+]",
+        "cep_cache",
+        "Unsafe cache directory.",
+        "Removed CEP browser cache: ",
+        "Cache path contains a junction: ",
+        "Junction found inside the cache: ",
+        "^AUDT_\\d+(?:\\.\\d+)*_com\\.fruitfake\\.subtitle[-_]?prompter(?:\\.[a-z0-9_-]+)*$",
+        "Cache",
+        "Code Cache",
+        "GPUCache",
+        "DawnCache",
+        "GrShaderCache",
+        "ShaderCache",
+        "blob_storage",
+        "https",
+        "--request-code",
+        "disk.yandex.com",
+        "storage.mail.ru",
+        "edition",
+        "/i/",
+        "/d/",
+        "--status",
+        ".",
+        "yandex-public-",
+        "unused80___________________________",
+        "unused81_____________________________________________________________",
+        "unused82___________________",
+        "--activate-stdin",
+        "--refresh",
+        "unused85_______________",
+        "^/(?:i/)?get(?:/|$)",
+        "download_url",
+        "https://cloud-api.yandex.net/v1/disk/public/resources",
+        "sign",
+        "href",
+        "folder?weblink=",
+        "name",
+        ".xlsx",
+        ".xlsm",
+        ".docx",
+        ".csv",
+        ".tsv",
+        ".txt",
+        "downloader.disk.yandex.ru",
+        "type",
+        "unused101_______",
+        "unused102_____________________________________________________",
+        "size",
+        "dispatcher?odnr=4",
+        "N",
+        "unused106_________",
+        "publicUrl",
+        "unused108_",
+        "unused109_",
+        "unused110______",
+        "?public_key=",
+        "^/public/[^/]+/[^/]+",
+        "unused113_______",
+        "cloud.mail.ru",
+        "{\"ok\":false,\"error\":\"no launch document\"}",
+        "[Content_Types].xml",
+        "unused117_________________________________",
+        "unused118______",
+        "unused119________________",
+        "unused120_______",
+        "unused121______________________________",
+        "/public/api",
+        "unused123______________",
+        "url",
+        "/",
+        "unused126_________",
+        "status",
+        "____",
+        "unused129_______",
+        "unused130_",
+        "unused131___________",
+        "unused132_______",
+        "docs.google.com",
+        "Invalid Google link",
+        "mailru-public-",
+        "document",
+        "yastatic.net",
+        "____",
+        "____",
+        "__",
+        "unused141_________________",
+        ".",
+        "https://docs.google.com/",
+        "unused144______",
+        "unused145____________",
+        "unused146_____________",
+        "unused147___________",
+        "unused148_________",
+        "Sheet is too big",
+        "unused150",
+        "word/document.xml",
+        "xl/workbook.xml",
+        "unused153______________",
+        "_____",
+        "POST",
+        "id",
+        "launch",
+        "ok",
+        "request",
+        "{\"ok\":true}",
+        "___",
+        "owner",
+        "operation",
+        "payload",
+        "GET",
+        "unused166____________________________________",
+        "|",
+        "unused168___________________________________",
+        "{\"ok\":true,\"pending\":true}",
+        "client",
+        "______",
+        "refresh",
+        "observe",
+        "{\"ok\":false,\"error\":\"request error\"}",
+        "unused175________________________",
+        "unused176________________________",
+        "unused177______",
+        "____",
+        "unused179______",
+        "unused180___________",
+        "unused181_________________________________",
+        "-",
+        "{\"ok\":false,\"error\":\"invalid json\"}",
+        "/presentation/",
+        "unused185________________________________",
+        "___",
+        "client",
+        "unused188____________",
+        "/d/e/([^/]+)/pub$",
+        "unused190________",
+        "unused191____________________________________",
+        "google-public-",
+        "unused193",
+        "_______",
+        "unused195",
+        "_______",
+        "unused197_______",
+        "unused198_________",
+        "______",
+        "free",
+        "_______",
+        "_______",
+        "error",
+        "_______",
+        "externalUrl",
+        "____",
+        "_______",
+        "_____",
+        "________",
+        "project",
+        "markers",
+        "sub",
+        ".srt",
+        "unused214_____",
+        "unused215________",
+        "_____",
+        "unused217____",
+        "unused218_",
+        "_",
+        "_____",
+        "/export/",
+        "_______",
+        "____",
+        "text",
+        "______",
+        "speaker",
+        "launchId",
+        "_____",
+        "________",
+        "unused230__________",
+        "unused231________",
+        "unused232_____________",
+        "reaper/UserPlugins/reaper_subtitle_prompter_win64.dll",
+        "bridge/bin/Release/net48/SubtitlePrompterBridge.exe",
+        "licensing/bin/Release/net10.0/SubtitlePrompterLicense.exe",
+        "audition/CEP/extensions/",
+        "reaper/Scripts/SubtitlePrompter/panel/",
+        "unused238__",
+        "package.ini",
+        "bridge-version=",
+        "unused241______________________",
+        "SHA256SUMS.txt",
+        "  ",
+        "unused244______________________",
+        "unused245__________________________",
+        "https://license.fruitfake.ru/api/update/latest",
+        "unused247_________________________",
+        "unused248____________",
+        "___",
+        "unused250_",
+        "unused251_",
+        "unused252_",
+        "_____",
+        "___",
+        "____",
+        "____",
+        ".xml",
+        ".json",
+        "____",
+        "____",
+        "_____",
+        "_____",
+        "____",
+        "_____",
+        "______",
+        "____",
+        "reaper",
+        "actor-control-off-audition.txt",
+        "actor-control-off-reaper.txt",
+        "FruitFake",
+        "SubtitlePrompter",
+        "remote-access.key",
+        "^[0-9a-f]+$",
+        "{\"ok\":true,\"service\":\"SubtitlePrompterBridge\",\"product\":\"Subtitle Prompter\",\"vendor\":\"FruitFake\",\"version\":\"1.7.9\",\"description\":\"Local helper that serves the Subtitle Prompter panel to Adobe Audition and REAPER over HTTP on loopback and on the local network too.\",\"homepage\":\"https://www.fruitfake.ru/subtitle-prompter/\",\"protocol\":1,\"sources\":{\"audition\":39761,\"reaper\":39762},\"endpoints\":{\"ping\":\"/api/ping\",\"state\":\"/api/state\",\"command\":\"/api/command\",\"relay\":\"/api/relay\",\"hostRelay\":\"/api/host/relay\",\"actorConnect\":\"/api/actor/connect\",\"actorVideo\":\"/api/actor/video\",\"localVideo\":\"/api/local-video\"},\"features\":[\"state\",\"commands\",\"hotkeys\",\"subtitles\",\"tables\",\"google\",\"yandex\",\"mailru\",\"cue-editing\",\"export\",\"license\",\"updates\",\"actor-access\",\"actor-video\",\"local-video\",\"fullscreen\"],\"formats\":{\"subtitles\":[\".srt\",\".vtt\",\".ass\",\".ssa\",\".ttml\",\".dfxp\",\".xml\",\".smi\",\".sami\",\".lrc\",\".sbv\",\".sub\",\".stl\"],\"tables\":[\".xlsx\",\".xlsm\",\".docx\",\".csv\",\".tsv\",\".txt\"]},\"dataFolder\":\"%LOCALAPPDATA%\\\\FruitFake\\\\SubtitlePrompter\",\"licenseHelper\":\"SubtitlePrompterLicense\"}",
+        "/api/",
+        "/api/actor/connect",
+        "/api/ping",
+        "/api/relay",
+        "/api/state",
+        "/api/command",
+        "Origin",
+        "Forbidden",
+        "text/plain",
+        "{\"ok\":false,\"error\":\"actor access is denied\"}",
+        "{\"ok\":false,\"error\":\"actor controls locked\"}",
+        "source",
+        "Invalid request",
+        "X-Actor-Key",
+        "X-Subtitle-Prompter-Actor",
+        "connect",
+        "Too large",
+        "device",
+        "passcode",
+        "/api/host/relay",
+        "Method not allowed",
+        "actorFollowRequest",
+        "allow",
+        "actorControlRestricted",
+        "1",
+        "actorToken",
+        "hasConnectedActor",
+        "hasVideoViewer",
+        "/api/actor/video",
+        "/api/actor/video/",
+        "Access is denied",
+        "Invalid video request",
+        "application/json",
+        "HEAD",
+        "Video unavailable",
+        "updates",
+        "job.json",
+        "SubtitlePrompterUpdater.exe",
+        "--updateworker",
+        "worker.json",
+        "pid",
+        "start",
+        "Host",
+        "127.0.0.1:",
+        "localhost:",
+        "invalid_request",
+        "reaperPid",
+        "reaperVersion",
+        "request",
+        "action",
+        "check-update",
+        "apply-update",
+        "confirmed",
+        "missing_user_approval",
+        "ticket",
+        "update_offer_expired",
+        "status.json",
+        "phase",
+        "done",
+        "cancelled",
+        "in_progress",
+        "targetVersion",
+        "downgrade",
+        "deferred",
+        "theme",
+        "language",
+        "ru",
+        "en",
+        "manualUrl",
+        "unsupported_install",
+        "checking",
+        "worker_failed",
+        "jobId",
+        "cancel",
+        "retry",
+        "command.json",
+        "relaunch",
+        "copying",
+        "unexpected_error",
+        "permission_denied",
+        "https://www.fruitfake.ru/subtitle-prompter/",
+        "copy-create",
+        "Too busy.",
+        "kind",
+        "http",
+        "current",
+        "token",
+        "Edit expired",
+        "Source has changed.",
+        "File has changed.",
+        "original",
+        "automaticPath",
+        "SubtitlePrompter.Export",
+        "requestId",
+        "copy-status",
+        "copy-save",
+        "Bad action.",
+        "path",
+        "table",
+        "startColumn",
+        "endColumn",
+        "textColumn",
+        "speakerColumn",
+        "|*",
+        "Wrong extension.",
+        "Choose a new file.",
+        "FruitFake — ",
+        "Save a copy of your subtitles",
+        "В файл",
+        "Subtitle Prompter",
+        "_edited",
+        "_исправлено",
+        ".",
+        ".tmp",
+        "The destination file was changed by another program. Save again.",
+        ".backup-",
+        "Start\tEnd\tText\tSpeaker\r\n",
+        "end",
+        "Invalid cue data.",
+        "\r\n",
+        "\\d+(?::\\d{1,2}){0,2}(?:[.,]\\d+)?",
+        "[.,](\\d+)$",
+        "D",
+        ":",
+        "00",
+        ",",
+        "The time is more precise than this file format can store.",
+        "\n",
+        ".ass",
+        ".ssa",
+        "^\\s*Format\\s*:\\s*(.+)$",
+        "^\\s*Dialogue\\s*:\\s*(.+)$",
+        "identifier",
+        ".vtt",
+        ".sbv",
+        ".sub",
+        "\\n\\s*\\n",
+        "^\\s*(\\d+(?::\\d+)*(?:[.,]\\d+)?)\\s*(?:-->|,)\\s*(\\d+(?::\\d+)*(?:[.,]\\d+)?)",
+        ".ttml",
+        ".dfxp",
+        "00:00:00.000",
+        "[\\r\\n]+",
+        "",
+        " ",
+        "This file format cannot be edited.",
+        "This file has no column for speaker or actor names.",
+        " --> ",
+        "w:tbl",
+        "Table ",
+        "//*[local-name()='sheetData']",
+        "row",
+        "r",
+        "c",
+        "t",
+        "inlineStr",
+        "is",
+        "xml",
+        "space",
+        "http://www.w3.org/XML/1998/namespace",
+        "preserve",
+        "//*[local-name()='dimension']",
+        "ref",
+        "A1:",
+        "SubtitlePrompter-verify-",
+        "The saved file could not be read back correctly.",
+        "added",
+        "^/spreadsheets/d/(e/)?([A-Za-z0-9_-]+)",
+        "[#&?]gid=(\\d+)",
+        "0",
+        "https://docs.google.com/spreadsheets/d/",
+        "/htmlview",
+        "/pubhtml",
+        "?gid=",
+        "&single=true",
+        "table.waffle",
+        "th[id]",
+        "^(\\d+)R\\d+$",
+        "tbody tr",
+        "rowspan",
+        "colspan",
+        "Google Sheets",
+        "[::1]:",
+        "text/plain; charset=utf-8",
+        "request-code",
+        "key",
+        "actor-access.json",
+        "audition",
+        "SubtitlePrompterBridge:",
+        "Could not open the Bridge ports 39761 and 39762.",
+        "/api/license",
+        "/api/update",
+        "OPTIONS",
+        "/api/edit",
+        "/api/edit-inline",
+        "/actor",
+        "SubtitlePrompterBridge.actor.html",
+        "text/html; charset=utf-8",
+        "/api",
+        "/index.html",
+        "/info",
+        "/api/info",
+        "/status",
+        "/health",
+        "/api/health",
+        "/label",
+        "/api/label",
+        "/labels",
+        "/label.txt",
+        "text/plain; charset=utf-8",
+        "/config",
+        "/api/config",
+        "Config file not found",
+        "application/octet-stream",
+        "pong",
+        "/api/news",
+        "https://fruitfake.ru/subtitle-prompter/news.json",
+        "{\"ok\":false,\"items\":[]}",
+        "wave",
+        "{}",
+        "/api/clients",
+        "{\"ok\":true,\"clients\":",
+        ",\"source\":",
+        ",\"port\":",
+        ",\"address\":",
+        ",\"key\":",
+        ",\"extra\":",
+        ",\"addresses\":[",
+        "],\"keys\":[",
+        "],\"extras\":[",
+        "]}",
+        "/api/license/status",
+        "/api/open",
+        "http://127.0.0.1:",
+        "/api/hotkeys",
+        "/api/poll",
+        "{\"ok\":true,\"license\":",
+        ",\"command\":{\"name\":",
+        "}",
+        "/api/load/file",
+        "/api/load/google",
+        "/api/load/sheet",
+        "/api/load/yandex",
+        "/api/load/mailru",
+        "/api/source",
+        "Not found",
+        "wasm:",
+        "SubtitlePrompterBridge:watch",
+        "SubtitlePrompterBridge:heartbeat",
+        "wave",
+        "waveData",
+        "{\"source\":",
+        ",\"ok\":true,\"empty\":true}",
+        "\"",
+        "\"\\s*:\\s*(?:\"(?:[^\"\\\\]|\\\\.)*\"|\\{[^{}]*\\}|\\[[^\\[\\]]*\\]|[^,{}\\[\\]]+)",
+        "\"wave\"",
+        "virtual",
+        "vmware",
+        "virtualbox",
+        "hyper-v",
+        "vethernet",
+        "vpn",
+        "tap",
+        "bluetooth",
+        "wsl",
+        "169.254.",
+        "logs",
+        "requests",
+        "yyyyMMdd-HHmmssfff",
+        ",\"command\":",
+        "SubtitlePrompter.zxp",
+        "SubtitlePrompter.ccx",
+        "SubtitlePrompter.zip",
+        "SubtitlePrompter-Audition.zxp",
+        "SubtitlePrompter-REAPER.zip",
+        "SubtitlePrompter.lua",
+        "Subtitle Prompter.lua",
+        "\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"",
+        "\\\\(?:u([0-9A-Fa-f]{4})|([\"\\\\/bfnrt]))",
+        "\\\\",
+        "\\\"",
+        "\\n",
+        "\\r",
+        "\\t",
+        "\\u",
+        "x4",
+        "{\"ok\":false,\"error\":\"File not found.\"}",
+        "{\"ok\":false,\"error\":",
+        "{\"ok\":true,\"count\":",
+        ",\"settings\":",
+        "SubtitlePrompterLicense",
+        "SubtitlePrompterLicense.exe",
+        "{\"ok\":false,\"license\":\"free\",\"error\":\"This feature needs an active Pro license or trial.\"}",
+        "kind",
+        "Adobe",
+        "30",
+        "[]",
+        "{\"ok\":true,\"cleared\":true}",
+        "actorColumn",
+        "colorColumn",
+        "actorTable",
+        "timeFormat",
+        "frameRate",
+        "frames",
+        "Unsupported frame rate. Use 23.976, 24, 25, 29.97 or 30.",
+        "{\"ok\":false,\"error\":\"No file or link was given.\"}",
+        "mailru",
+        "Mail.ru Cloud",
+        "yandex",
+        "Yandex.Disk",
+        "sheet",
+        "docs.google.com/spreadsheets",
+        "google",
+        "docs.google.com/document",
+        "Google Docs",
+        " — ",
+        "{\"ok\":false,\"error\":\"No subtitles were found.\"}",
+        "{\"ok\":true,\"type\":",
+        ",\"name\":",
+        ",\"items\":",
+        ",\"count\":",
+        "The Google Sheets link is not valid.",
+        "<html",
+        "The spreadsheet is not public. Allow access by link and try again.",
+        "docs\\.google\\.com/spreadsheets/d/",
+        "Could not download the spreadsheet.",
+        "Mozilla/5.0 (Windows NT 10.0; Win64; x64) SubtitlePrompterBridge/1.7.9",
+        "text/csv,text/plain;q=0.9,*/*;q=0.8",
+        "Unsupported file format.",
+        "The file contains no tables.",
+        ".smi",
+        ".sami",
+        ".lrc",
+        ".mpl",
+        "open",
+        "\\[(\\d+):(\\d{1,2}(?:[.:]\\d{1,3})?)\\]",
+        "start time",
+        "begin",
+        "in",
+        "time",
+        "timecode",
+        "tc",
+        "time in",
+        "начало",
+        "время",
+        "таймкод",
+        "тайм-код",
+        "старт",
+        "вход",
+        "out",
+        "конец",
+        "0.###",
+        "{\"type\":",
+        ",\"source\":",
+        ",\"table\":",
+        ",\"startColumn\":",
+        ",\"endColumn\":",
+        ",\"textColumn\":",
+        ",\"speakerColumn\":",
+        ",\"actorColumn\":",
+        ",\"colorColumn\":",
+        ",\"actorTable\":",
+        ",\"timeFormat\":",
+        ",\"frameRate\":",
+        ",\"updated\":",
+        "yyyy-MM-ddTHH:mm:ssZ",
+        "cues.tsv",
+        "last-source.json",
+        "#E57373",
+        "#64B5F6",
+        "#81C784",
+        "#FFB74D",
+        "#BA68C8",
+        "#4DB6AC",
+        "#F06292",
+        "#A1887F",
+        "{\"name\":",
+        ",\"rows\":[",
+        "],\"colors\":[",
+        "{\"ok\":true,\"sheets\":[",
+        "The file is larger than 128 MB.",
+        "word/theme/theme1.xml",
+        "w:p",
+        "Text",
+        "//*[local-name()='sheetData']/*[local-name()='row']",
+        "s",
+        "n",
+        "h:mm AM/PM",
+        "h:mm:ss AM/PM",
+        "h:mm",
+        "h:mm:ss",
+        "mm:ss",
+        "[h]:mm:ss",
+        "mmss.0",
+        "xl/styles.xml",
+        "//*[local-name()='numFmt']",
+        "numFmtId",
+        "formatCode",
+        "//*[local-name()='cellXfs']/*[local-name()='xf']",
+        "\"[^\"]*\"|\\\\.",
+        "\\[(?:\\$|color|red|black|blue|green|white|yellow|cyan|magenta)[^\\]]*\\]",
+        "[dy]|mmm",
+        "[hs]|\\[m+\\]",
+        "s+\\.(0+)",
+        "000",
+        "end time",
+        "окончание",
+        "^\\d+(?:\\.\\d+)?$",
+        "xl/sharedStrings.xml",
+        "//*[local-name()='si']",
+        "xl/_rels/workbook.xml.rels",
+        "//*[local-name()='Relationship']",
+        "TargetMode",
+        "External",
+        "http://package/xl/",
+        "Target",
+        "\\",
+        "Id",
+        "//*[local-name()='sheet']",
+        "http://schemas.openxmlformats.org/officeDocument/2006/relationships",
+        ".//text()",
+        "^[A-Z]+",
+        "{\"label\":\"Subtitle Prompter\"}",
+        "{\"label\":\"Subtitle Prompter Bridge\"}",
+        "Subtitle Prompter",
+        "ping",
+        "settings",
+        "table",
+        "export",
+        "^\\\\\\\\|^[a-z][a-z0-9+.-]*://",
+        "This source cannot be edited.",
+        "close",
+        "save",
+        "This file cannot store changed end times.",
+        "SubtitlePrompter-open-",
+        "No cues were found in the file.",
+        "yyyyMMdd-HHmmss",
+        "SubtitlePrompter-check-",
+        "The file encoding cannot be saved without losing characters.",
+        "The table was not found in the file.",
+        "*[local-name()='f']",
+        "Cells with formulas cannot be edited.",
+        "*[local-name()='v']",
+        "v",
+        "R",
+        "\"\"",
+        "#",
+        "#000000",
+        "#FFFFFF",
+        "capture",
+        "bindings",
+        "Invalid hotkey.",
+        "{\"Ok\":false,\"Error\":\"Invalid hotkey settings.\"}",
+        "The hotkey is not available.",
+        "The hotkey is used by another program. Windows error ",
+        "CEPHtmlEngine",
+        "Adobe Audition",
+        "SPACE",
+        "ESC",
+        "ENTER",
+        "RETURN",
+        "TAB",
+        "LEFT",
+        "UP",
+        "RIGHT",
+        "DOWN",
+        "HOME",
+        "END",
+        "PAGEUP",
+        "PAGEDOWN",
+        "INSERT",
+        "DELETE",
+        "BACKSPACE",
+        "PAUSE",
+        "CAPSLOCK",
+        "SCROLLLOCK",
+        "PRINTSCREEN",
+        "COMMA",
+        "PERIOD",
+        ";",
+        "=",
+        "`",
+        "[",
+        "]",
+        "'",
+        "NUMADD",
+        "NUMSUBTRACT",
+        "NUMMULTIPLY",
+        "NUMDIVIDE",
+        "NUMDECIMAL",
+        "VOLUMEUP",
+        "VOLUMEDOWN",
+        "VOLUMEMUTE",
+        "MEDIAPLAYPAUSE",
+        "MEDIANEXT",
+        "MEDIAPREV",
+        "CTRL",
+        "CONTROL",
+        "ALT",
+        "SHIFT",
+        "WIN",
+        "META",
+        "F",
+        "NUM",
+        "window-trace.log",
+        ".old",
+        "yyyy-MM-dd HH:mm:ss.fff",
+        "CEPHtmlEngine.exe",
+        "Adobe Audition.exe",
+        "Adobe Audition CC.exe",
+        "Undock Panel",
+        "Открепить панель",
+        "Отстыковать панель",
+        "helper process timed out",
+        "--activate-tab",
+        "activate tab: start",
+        "DroverLord - Window Class",
+        "Adobe Audition",
+        "Subtitle Prompter Bridge",
+        "activate tab: panel tab found",
+        "Panel Menu",
+        "activate tab: panel menu button found",
+        "&",
+        "activate tab: clicking undock item",
+        "activate tab failed: ",
+        "fullscreen: fitted",
+        "fullscreen: moving",
+        "fullscreen: gave up",
+        "browser not found",
+        "busy",
+        "fullscreen: pid ",
+        "window not found",
+        "fullscreen failed",
+        "fullscreen: start",
+        "/api/window/fullscreen",
+        "enabled",
+        "HTTP/1.1 ",
+        " \r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: ",
+        "\r\nCache-Control: no-store\r\nConnection: close\r\n\r\n",
+        "--open-file-dialog",
+        "Content-Length:",
+        "text/plain; charset=utf-8",
+        "application/json; charset=utf-8",
+        "Subtitles.Resources.SubtitlePrompter.zip",
+        "Subtitles.Resources.Download.",
+        "SubtitlePrompter.zip",
+        "Content-Disposition: attachment; filename=\"",
+        "\"\r\n",
+        " \r\nContent-Type: ",
+        "\r\nContent-Length: ",
+        "Connection: close\r\n\r\n",
+        "CEPHtmlEngine",
+        "Subtitles and tables|*.srt;*.vtt;*.ass;*.ssa;*.sbv;*.sub;*.ttml;*.dfxp;*.xml;*.smi;*.sami;*.lrc;*.mpl;*.xlsx;*.xlsm;*.ods;*.csv;*.tsv;*.txt|All files|*.*",
+        "5d3f2a8e-7c41-4b9a-9e2d-3f6b1c8a0e47",
+        "/api/local-video",
+        "/api/local-video/",
+        "invalid path",
+        "unsupported format",
+        ".webm",
+        ".mp4",
+        ".m4v",
+        ".mov",
+        ".mkv",
+        ".avi",
+        "isom",
+        "mp42",
+        "mp41",
+        "M4V ",
+        "video/mp4",
+        "video/x-matroska",
+        "video/webm",
+        "RIFF",
+        "AVI ",
+        "video/x-msvideo",
+        "Range",
+        "Content-Range: bytes */",
+        "Accept-Ranges: bytes\r\n",
+        "Content-Range: bytes ",
+        "bytes=",
+        "\r\nX-Content-Type-Options: nosniff\r\n",
+        "Cache-Control: no-store\r\nConnection: close\r\n\r\n",
+        "^[A-Za-z0-9_-]{8,64}$",
+        "too many viewers",
+        "video",
+        "unsupported video",
+        "viewer expired",
+        "signature_invalid",
+        "hash_mismatch",
+        "version",
+        "manifest_changed",
+        "background",
+        "package_invalid",
+        "manifest_invalid",
+        "file_corrupted",
+        "permission_denied",
+        "finished",
+        "manual_required",
+        "installer_incomplete",
+        "installer_failed",
+        "unsupported_system",
+        "release.json",
+        "Local\\SubtitlePrompter.UpdateWorker.",
+        "finished.json",
+        "^#[0-9A-Fa-f]{6}$",
+        "Segoe UI",
+        "#1E1E1E",
+        "#E6E6E6",
+        "accent",
+        "#2F80ED",
+        "muted",
+        "#9A9A9A",
+        "Updating Subtitle Prompter",
+        "Обновление Subtitle Prompter",
+        " → ",
+        "Preparing",
+        "Подготовка",
+        "Downloading",
+        "Загрузка",
+        "Verifying",
+        "Проверка",
+        "Installing",
+        "Установка",
+        "Restarting",
+        "Перезапуск",
+        "Installing after closing",
+        "Установка после закрытия",
+        "border",
+        "#3A3A3A",
+        "button",
+        "#2D2D2D",
+        "buttonText",
+        "Retry",
+        "Повторить",
+        "Download manually",
+        "Скачать вручную",
+        "I closed the panels",
+        "Я закрыл панели",
+        "downloading",
+        "verifying",
+        "restarting",
+        "waiting_for_panels",
+        "waiting_for_host",
+        "scheduled",
+        "Close the Subtitle Prompter panels in REAPER and Audition, then press “I closed the panels”.",
+        "Закройте панели Subtitle Prompter в REAPER и Audition, затем нажмите «Я закрыл панели».",
+        "Close REAPER and Audition to finish the update. It will continue automatically.",
+        "Закройте REAPER и Audition, чтобы завершить обновление. Оно продолжится автоматически.",
+        "Close REAPER and Audition. The installer will start automatically.",
+        "Закройте REAPER и Audition. Установщик запустится автоматически.",
+        "The update is scheduled and will be installed after you close the application.",
+        "Обновление запланировано и будет установлено после закрытия приложения.",
+        "Installing the update…",
+        "Установка обновления…",
+        "The update was cancelled.",
+        "Обновление отменено.",
+        "The update has been installed.",
+        "Обновление установлено.",
+        "%",
+        "Cancel",
+        "Отмена",
+        "Close",
+        "Закрыть",
+        "relaunch_failed",
+        "host_busy",
+        "host_running",
+        "download_failed",
+        "timeout",
+        "host_not_closed",
+        "elevation_cancelled",
+        "restart_failed",
+        "host_start_failed",
+        "cache_locked",
+        "extract_failed",
+        "network_error",
+        "disk_full",
+        "host_changed",
+        "Эта версия уже установлена.",
+        "This version is already installed.",
+        "Сведения об обновлении изменились во время загрузки. Попробуйте ещё раз.",
+        "The update information changed during the download. Please try again.",
+        "Файлы обновления повреждены. Попробуйте ещё раз.",
+        "The update files are corrupted. Please try again.",
+        "Пакет обновления повреждён. Попробуйте позже или скачайте его вручную.",
+        "The update package is damaged. Try again later or download it manually.",
+        "Не удалось закрыть приложение. Сохраните работу, закройте его и попробуйте снова.",
+        "Could not close the application. Save your work, close it and try again.",
+        "Закройте REAPER и Audition, чтобы продолжить.",
+        "Close REAPER and Audition to continue.",
+        "REAPER или Audition сейчас заняты (запись или воспроизведение). Остановите их и попробуйте снова.",
+        "REAPER or Audition is busy (recording or playing). Stop it and try again.",
+        "Разрешение администратора не получено.",
+        "Administrator permission was not granted.",
+        "Не удалось записать обновление в папку установки. Запустите установщик вручную.",
+        "The update cannot be written to the installation folder. Run the installer manually.",
+        "Это обновление нельзя установить автоматически. Скачайте его вручную.",
+        "This update cannot be installed automatically. Please download it manually.",
+        "Обновление установлено, но приложение не удалось запустить. Запустите его вручную.",
+        "The update was installed, but the application could not be started. Please start it manually.",
+        "Установщик завершился с ошибкой.",
+        "The installer did not finish successfully.",
+        "Обновление уже выполняется.",
+        "An update is already in progress.",
+        "Не удалось скачать обновление. Проверьте подключение к интернету.",
+        "Could not download the update. Check your internet connection.",
+        "Недостаточно места на диске.",
+        "There is not enough free disk space.",
+        "Не удалось очистить кэш панелей Audition. Закройте Audition и попробуйте снова.",
+        "Could not clear the Audition panel cache. Close Audition and try again.",
+        "Не удалось распаковать обновление.",
+        "Could not unpack the update.",
+        "Приложение не ответило вовремя. Попробуйте ещё раз.",
+        "The application did not respond in time. Please try again.",
+        "Приложение было перезапущено во время обновления. Попробуйте ещё раз.",
+        "The application was restarted during the update. Please try again.",
+        "Не удалось определить приложение, из которого запущено обновление.",
+        "Could not identify the application that started the update.",
+        "Не удалось обновить. Попробуйте ещё раз или скачайте обновление вручную.",
+        "The update failed. Try again or download it manually.",
+        "^(?:[✓✔☑✗✘×•*+]|\\[[ xX]\\])$",
+        "{",
+        "^(\\s*)\\{\\d+\\}\\{\\d*\\}",
+        "^(\\s*)\\[\\d+\\]\\[\\d*\\]",
+        "<SYNC Start=",
+        "><P Class=ENCC>",
+        "<br>",
+        "X2",
+        "background-color",
+        "*",
+        "color",
+        "/spreadsheets/d/e/([a-zA-Z0-9_-]+)",
+        "/spreadsheets/d/(?!e/)([a-zA-Z0-9_-]+)",
+        "https://docs.google.com/spreadsheets/d/e/",
+        "/pub?gid=",
+        "&single=true&output=csv&_=",
+        "/pub?output=csv&gid=",
+        "&_=",
+        "/export?format=csv&gid=",
+        "http://",
+        "#32768",
+        "min_bridge",
+        "min_native",
+        "1.7.9",
+        "superseded",
+        "v",
+        "_panel",
+        "SOFTWARE\\FruitFake\\SubtitlePrompter",
+        ".write-test-",
+        "Adobe Audition CC",
+        "InstallDir",
+        "reaper_subtitleprompter.dll",
+        "UserPlugins",
+        "ReaperPlugin",
+        "CSXS",
+        "manifest.xml",
+        "ExtensionBundleVersion",
+        "identity.json",
+        "SubtitlePrompterBridge.identity.json",
+        "projectPath",
+        "package=subtitle-prompter",
+        "kind=panel",
+        "base=",
+        "CSXS/manifest.xml",
+        "index.html",
+        "SubtitlePrompterBridge.exe",
+        "Adobe",
+        "CEP",
+        "extensions",
+        "com.fruitfake.subtitleprompter",
+        "Local\\SubtitlePrompter.UpdateInstall",
+        "fetch-",
+        "39762",
+        "39761",
+        "/api/state?wave=0",
+        "busy",
+        "runas",
+        "SubtitlePrompterBridge",
+        "package-",
+        "--extract \"",
+        ".rpp",
+        ".sesx",
+        "r",
+        "t",
+        "",
+        "http://schemas.openxmlformats.org/spreadsheetml/2006/main",
+        "0",
+        "audition",
+        "exchange",
+        "\"",
+        "\\n",
+        "30",
+        "\\n\\s*\\n",
+        "The table is empty.",
+        "time",
+        "start time",
+        "tc in",
+        "время",
+        "тайм-код",
+        "вход",
+        "out",
+        "dialogue",
+        "subtitle",
+        "реплика",
+        "персонаж",
+        "роль",
+        "спикер",
+        "Could not find a time column in the table.",
+        "^[A-Za-z]{1,3}$",
+        "^(\\d+):([0-5]?\\d)(?:\\.(\\d{1,3}))?(?=$|[A-Za-z])",
+        "#pro\t",
+        "\t",
+        "-->",
+        "in",
+        "timecode",
+        "time in",
+        "начало",
+        "таймкод",
+        "старт",
+        "тк",
+        "конец",
+        "line",
+        "текст",
+        "фраза",
+        "role",
+        "имя",
+        "герой",
+        "^[-–—.\\s]*$",
+        "^(\\d+):([0-5]?\\d):([0-5]?\\d)(?:[.:](\\d{1,3}))?(?=$|[A-Za-z])",
+        "#source\t",
+        "#color\t",
+        "0.###",
+        ".//*[local-name()='t'][not(ancestor::*[local-name()='rPh'])]",
+        "http://www.w3.org/2000/xmlns/",
+        ".//*[local-name()='rPr']",
+        "w",
+        "*[local-name()='pPr']",
+        "<\\?[\\s\\S]*?\\?>|<!--[\\s\\S]*?-->|<![^>]*>|[\\s\\S]",
+        "<SYNC\\b[^>]*>[\\s\\S]*?(?=<SYNC\\b|</BODY>|$)",
+        "none",
+        "*_state.json",
+        "*_hotkeys.json",
+        "^(\\d+):(\\d{2})[:;](\\d{2})$",
+        "The edited spreadsheet uses an unsupported XML namespace prefix.",
+        "xmlns",
+        "*[local-name()='p']",
+        "p",
+        "br",
+        "[^\\r\\n]+",
+        "(?:[^\\r\\n]*\\S[^\\r\\n]*(?:\\r\\n|\\n|\\r|$))+",
+        "\"\"",
+        "_state",
+        " | ",
+        "end",
+        "\r\n",
+        "\n",
+        ".ssa",
+        "^\\s*Dialogue\\s*:\\s*(.*)$",
+        ".sub",
+        ".dfxp",
+        ".ass",
+        "^\\s*Format\\s*:\\s*(.*)$",
+        "actor",
+        ".ttml",
+        "00:00:00.000",
+        ".smi",
+        ".lrc",
+        "File not found.",
+        "\\{[^}]*\\}",
+        "begin",
+        "duration",
+        "character",
+        "<[^>]*>",
+        "^\\[(\\d+)\\]\\[(\\d+)\\]([^\\n]*)$",
+        "^\\{(\\d+)\\}\\{(\\d+)\\}([^\\n]*)$",
+        "frames",
+        ".sami",
+        ".mpl",
+        "\\N",
+        "//*[local-name()='p' or local-name()='text']",
+        "dur",
+        "ttm:agent",
+        "<SYNC[^>]*?\\bStart\\s*=\\s*[\"']?(\\d+)[^>]*>",
+        "\\[(\\d+):(\\d{1,2}(?:[.:]\\d{1,3})?)\\]",
+        "^\\{\\d+\\}\\{\\d*\\}",
+        "\\{[a-z]:[^}]*\\}",
+      }));
+    }
+
     private static string Decode(int index, int offset, int length)
     {
       string text = System.Text.Encoding.UTF8.GetString(encodedData, offset, length);
@@ -399,6 +1564,779 @@ namespace App.Text {
     public static string GetString382() => cache[382] ?? Decode(382, 8770, 29);
     public static string GetString383() => cache[383] ?? Decode(383, 8799, 11);
     public static string GetString384() => cache[384] ?? Decode(384, 8810, 17);
+    public static string GetString385() => cache[385] ?? Decode(385, 8827, 7);
+    public static string GetString386() => cache[386] ?? Decode(386, 8834, 21);
+    public static string GetString387() => cache[387] ?? Decode(387, 8855, 1);
+    public static string GetString388() => cache[388] ?? Decode(388, 8856, 4);
+    public static string GetString389() => cache[389] ?? Decode(389, 8860, 64);
+    public static string GetString390() => cache[390] ?? Decode(390, 8924, 8);
+    public static string GetString391() => cache[391] ?? Decode(391, 8932, 24);
+    public static string GetString392() => cache[392] ?? Decode(392, 8956, 3);
+    public static string GetString393() => cache[393] ?? Decode(393, 8959, 17);
+    public static string GetString394() => cache[394] ?? Decode(394, 8976, 2);
+    public static string GetString395() => cache[395] ?? Decode(395, 8978, 32);
+    public static string GetString396() => cache[396] ?? Decode(396, 9010, 10);
+    public static string GetString397() => cache[397] ?? Decode(397, 9020, 1);
+    public static string GetString398() => cache[398] ?? Decode(398, 9021, 1);
+    public static string GetString399() => cache[399] ?? Decode(399, 9022, 2);
+    public static string GetString400() => cache[400] ?? Decode(400, 9024, 1);
+    public static string GetString401() => cache[401] ?? Decode(401, 9025, 57);
+    public static string GetString402() => cache[402] ?? Decode(402, 9082, 1);
+    public static string GetString403() => cache[403] ?? Decode(403, 9083, 4);
+    public static string GetString404() => cache[404] ?? Decode(404, 9087, 4);
+    public static string GetString405() => cache[405] ?? Decode(405, 9091, 22);
+    public static string GetString406() => cache[406] ?? Decode(406, 9113, 24);
+    public static string GetString407() => cache[407] ?? Decode(407, 9137, 10);
+    public static string GetString408() => cache[408] ?? Decode(408, 9147, 4);
+    public static string GetString409() => cache[409] ?? Decode(409, 9151, 4);
+    public static string GetString410() => cache[410] ?? Decode(410, 9155, 4);
+    public static string GetString411() => cache[411] ?? Decode(411, 9159, 7);
+    public static string GetString412() => cache[412] ?? Decode(412, 9166, 71);
+    public static string GetString413() => cache[413] ?? Decode(413, 9237, 5);
+    public static string GetString414() => cache[414] ?? Decode(414, 9242, 5);
+    public static string GetString415() => cache[415] ?? Decode(415, 9247, 12);
+    public static string GetString416() => cache[416] ?? Decode(416, 9259, 7);
+    public static string GetString417() => cache[417] ?? Decode(417, 9266, 0);
+    public static string GetString418() => cache[418] ?? Decode(418, 9266, 1);
+    public static string GetString419() => cache[419] ?? Decode(419, 9267, 34);
+    public static string GetString420() => cache[420] ?? Decode(420, 9301, 51);
+    public static string GetString421() => cache[421] ?? Decode(421, 9352, 5);
+    public static string GetString422() => cache[422] ?? Decode(422, 9357, 5);
+    public static string GetString423() => cache[423] ?? Decode(423, 9362, 6);
+    public static string GetString424() => cache[424] ?? Decode(424, 9368, 29);
+    public static string GetString425() => cache[425] ?? Decode(425, 9397, 3);
+    public static string GetString426() => cache[426] ?? Decode(426, 9400, 1);
+    public static string GetString427() => cache[427] ?? Decode(427, 9401, 1);
+    public static string GetString428() => cache[428] ?? Decode(428, 9402, 1);
+    public static string GetString429() => cache[429] ?? Decode(429, 9403, 9);
+    public static string GetString430() => cache[430] ?? Decode(430, 9412, 2);
+    public static string GetString431() => cache[431] ?? Decode(431, 9414, 3);
+    public static string GetString432() => cache[432] ?? Decode(432, 9417, 5);
+    public static string GetString433() => cache[433] ?? Decode(433, 9422, 36);
+    public static string GetString434() => cache[434] ?? Decode(434, 9458, 8);
+    public static string GetString435() => cache[435] ?? Decode(435, 9466, 29);
+    public static string GetString436() => cache[436] ?? Decode(436, 9495, 3);
+    public static string GetString437() => cache[437] ?? Decode(437, 9498, 3);
+    public static string GetString438() => cache[438] ?? Decode(438, 9501, 24);
+    public static string GetString439() => cache[439] ?? Decode(439, 9525, 48);
+    public static string GetString440() => cache[440] ?? Decode(440, 9573, 5);
+    public static string GetString441() => cache[441] ?? Decode(441, 9578, 38);
+    public static string GetString442() => cache[442] ?? Decode(442, 9616, 14);
+    public static string GetString443() => cache[443] ?? Decode(443, 9630, 1);
+    public static string GetString444() => cache[444] ?? Decode(444, 9631, 39);
+    public static string GetString445() => cache[445] ?? Decode(445, 9670, 9);
+    public static string GetString446() => cache[446] ?? Decode(446, 9679, 8);
+    public static string GetString447() => cache[447] ?? Decode(447, 9687, 5);
+    public static string GetString448() => cache[448] ?? Decode(448, 9692, 12);
+    public static string GetString449() => cache[449] ?? Decode(449, 9704, 12);
+    public static string GetString450() => cache[450] ?? Decode(450, 9716, 6);
+    public static string GetString451() => cache[451] ?? Decode(451, 9722, 11);
+    public static string GetString452() => cache[452] ?? Decode(452, 9733, 8);
+    public static string GetString453() => cache[453] ?? Decode(453, 9741, 7);
+    public static string GetString454() => cache[454] ?? Decode(454, 9748, 7);
+    public static string GetString455() => cache[455] ?? Decode(455, 9755, 13);
+    public static string GetString456() => cache[456] ?? Decode(456, 9768, 6);
+    public static string GetString457() => cache[457] ?? Decode(457, 9774, 25);
+    public static string GetString458() => cache[458] ?? Decode(458, 9799, 12);
+    public static string GetString459() => cache[459] ?? Decode(459, 9811, 3);
+    public static string GetString460() => cache[460] ?? Decode(460, 9814, 17);
+    public static string GetString461() => cache[461] ?? Decode(461, 9831, 8);
+    public static string GetString462() => cache[462] ?? Decode(462, 9839, 23);
+    public static string GetString463() => cache[463] ?? Decode(463, 9862, 48);
+    public static string GetString464() => cache[464] ?? Decode(464, 9910, 12);
+    public static string GetString465() => cache[465] ?? Decode(465, 9922, 11);
+    public static string GetString466() => cache[466] ?? Decode(466, 9933, 7);
+    public static string GetString467() => cache[467] ?? Decode(467, 9940, 9);
+    public static string GetString468() => cache[468] ?? Decode(468, 9949, 16);
+    public static string GetString469() => cache[469] ?? Decode(469, 9965, 6);
+    public static string GetString470() => cache[470] ?? Decode(470, 9971, 33);
+    public static string GetString471() => cache[471] ?? Decode(471, 10004, 24);
+    public static string GetString472() => cache[472] ?? Decode(472, 10028, 4);
+    public static string GetString473() => cache[473] ?? Decode(473, 10032, 11);
+    public static string GetString474() => cache[474] ?? Decode(474, 10043, 5);
+    public static string GetString475() => cache[475] ?? Decode(475, 10048, 9);
+    public static string GetString476() => cache[476] ?? Decode(476, 10057, 7);
+    public static string GetString477() => cache[477] ?? Decode(477, 10064, 7);
+    public static string GetString478() => cache[478] ?? Decode(478, 10071, 11);
+    public static string GetString479() => cache[479] ?? Decode(479, 10082, 6);
+    public static string GetString480() => cache[480] ?? Decode(480, 10088, 10);
+    public static string GetString481() => cache[481] ?? Decode(481, 10098, 7);
+    public static string GetString482() => cache[482] ?? Decode(482, 10105, 10);
+    public static string GetString483() => cache[483] ?? Decode(483, 10115, 25);
+    public static string GetString484() => cache[484] ?? Decode(484, 10140, 7);
+    public static string GetString485() => cache[485] ?? Decode(485, 10147, 11);
+    public static string GetString486() => cache[486] ?? Decode(486, 10158, 21);
+    public static string GetString487() => cache[487] ?? Decode(487, 10179, 24);
+    public static string GetString488() => cache[488] ?? Decode(488, 10203, 4);
+    public static string GetString489() => cache[489] ?? Decode(489, 10207, 9);
+    public static string GetString490() => cache[490] ?? Decode(490, 10216, 48);
+    public static string GetString491() => cache[491] ?? Decode(491, 10264, 23);
+    public static string GetString492() => cache[492] ?? Decode(492, 10287, 4);
+    public static string GetString493() => cache[493] ?? Decode(493, 10291, 2);
+    public static string GetString494() => cache[494] ?? Decode(494, 10293, 12);
+    public static string GetString495() => cache[495] ?? Decode(495, 10305, 21);
+    public static string GetString496() => cache[496] ?? Decode(496, 10326, 10);
+    public static string GetString497() => cache[497] ?? Decode(497, 10336, 8);
+    public static string GetString498() => cache[498] ?? Decode(498, 10344, 11);
+    public static string GetString499() => cache[499] ?? Decode(499, 10355, 7);
+    public static string GetString500() => cache[500] ?? Decode(500, 10362, 9);
+    public static string GetString501() => cache[501] ?? Decode(501, 10371, 14);
+    public static string GetString502() => cache[502] ?? Decode(502, 10385, 10);
+    public static string GetString503() => cache[503] ?? Decode(503, 10395, 12);
+    public static string GetString504() => cache[504] ?? Decode(504, 10407, 2);
+    public static string GetString505() => cache[505] ?? Decode(505, 10409, 19);
+    public static string GetString506() => cache[506] ?? Decode(506, 10428, 9);
+    public static string GetString507() => cache[507] ?? Decode(507, 10437, 17);
+    public static string GetString508() => cache[508] ?? Decode(508, 10454, 12);
+    public static string GetString509() => cache[509] ?? Decode(509, 10466, 9);
+    public static string GetString510() => cache[510] ?? Decode(510, 10475, 21);
+    public static string GetString511() => cache[511] ?? Decode(511, 10496, 19);
+    public static string GetString512() => cache[512] ?? Decode(512, 10515, 1);
+    public static string GetString513() => cache[513] ?? Decode(513, 10516, 14);
+    public static string GetString514() => cache[514] ?? Decode(514, 10530, 16);
+    public static string GetString515() => cache[515] ?? Decode(515, 10546, 15);
+    public static string GetString516() => cache[516] ?? Decode(516, 10561, 16);
+    public static string GetString517() => cache[517] ?? Decode(517, 10577, 16);
+    public static string GetString518() => cache[518] ?? Decode(518, 10593, 11);
+    public static string GetString519() => cache[519] ?? Decode(519, 10604, 9);
+    public static string GetString520() => cache[520] ?? Decode(520, 10613, 5);
+    public static string GetString521() => cache[521] ?? Decode(521, 10618, 28);
+    public static string GetString522() => cache[522] ?? Decode(522, 10646, 32);
+    public static string GetString523() => cache[523] ?? Decode(523, 10678, 4);
+    public static string GetString524() => cache[524] ?? Decode(524, 10682, 8);
+    public static string GetString525() => cache[525] ?? Decode(525, 10690, 10);
+    public static string GetString526() => cache[526] ?? Decode(526, 10700, 24);
+    public static string GetString527() => cache[527] ?? Decode(527, 10724, 1);
+    public static string GetString528() => cache[528] ?? Decode(528, 10725, 65);
+    public static string GetString529() => cache[529] ?? Decode(529, 10790, 6);
+    public static string GetString530() => cache[530] ?? Decode(530, 10796, 7);
+    public static string GetString531() => cache[531] ?? Decode(531, 10803, 6);
+    public static string GetString532() => cache[532] ?? Decode(532, 10809, 10);
+    public static string GetString533() => cache[533] ?? Decode(533, 10819, 7);
+    public static string GetString534() => cache[534] ?? Decode(534, 10826, 9);
+    public static string GetString535() => cache[535] ?? Decode(535, 10835, 3);
+    public static string GetString536() => cache[536] ?? Decode(536, 10838, 3);
+    public static string GetString537() => cache[537] ?? Decode(537, 10841, 9);
+    public static string GetString538() => cache[538] ?? Decode(538, 10850, 3);
+    public static string GetString539() => cache[539] ?? Decode(539, 10853, 8);
+    public static string GetString540() => cache[540] ?? Decode(540, 10861, 4);
+    public static string GetString541() => cache[541] ?? Decode(541, 10865, 8);
+    public static string GetString542() => cache[542] ?? Decode(542, 10873, 18);
+    public static string GetString543() => cache[543] ?? Decode(543, 10891, 11);
+    public static string GetString544() => cache[544] ?? Decode(544, 10902, 20);
+    public static string GetString545() => cache[545] ?? Decode(545, 10922, 20);
+    public static string GetString546() => cache[546] ?? Decode(546, 10942, 20);
+    public static string GetString547() => cache[547] ?? Decode(547, 10962, 29);
+    public static string GetString548() => cache[548] ?? Decode(548, 10991, 27);
+    public static string GetString549() => cache[549] ?? Decode(549, 11018, 20);
+    public static string GetString550() => cache[550] ?? Decode(550, 11038, 21);
+    public static string GetString551() => cache[551] ?? Decode(551, 11059, 27);
+    public static string GetString552() => cache[552] ?? Decode(552, 11086, 37);
+    public static string GetString553() => cache[553] ?? Decode(553, 11123, 2);
+    public static string GetString554() => cache[554] ?? Decode(554, 11125, 2);
+    public static string GetString555() => cache[555] ?? Decode(555, 11127, 2);
+    public static string GetString556() => cache[556] ?? Decode(556, 11129, 2);
+    public static string GetString557() => cache[557] ?? Decode(557, 11131, 2);
+    public static string GetString558() => cache[558] ?? Decode(558, 11133, 2);
+    public static string GetString559() => cache[559] ?? Decode(559, 11135, 2);
+    public static string GetString560() => cache[560] ?? Decode(560, 11137, 38);
+    public static string GetString561() => cache[561] ?? Decode(561, 11175, 20);
+    public static string GetString562() => cache[562] ?? Decode(562, 11195, 19);
+    public static string GetString563() => cache[563] ?? Decode(563, 11214, 12);
+    public static string GetString564() => cache[564] ?? Decode(564, 11226, 23);
+    public static string GetString565() => cache[565] ?? Decode(565, 11249, 27);
+    public static string GetString566() => cache[566] ?? Decode(566, 11276, 90);
+    public static string GetString567() => cache[567] ?? Decode(567, 11366, 4);
+    public static string GetString568() => cache[568] ?? Decode(568, 11370, 5);
+    public static string GetString569() => cache[569] ?? Decode(569, 11375, 2);
+    public static string GetString570() => cache[570] ?? Decode(570, 11377, 2);
+    public static string GetString571() => cache[571] ?? Decode(571, 11379, 26);
+    public static string GetString572() => cache[572] ?? Decode(572, 11405, 11);
+    public static string GetString573() => cache[573] ?? Decode(573, 11416, 11);
+    public static string GetString574() => cache[574] ?? Decode(574, 11427, 10);
+    public static string GetString575() => cache[575] ?? Decode(575, 11437, 10);
+    public static string GetString576() => cache[576] ?? Decode(576, 11447, 9);
+    public static string GetString577() => cache[577] ?? Decode(577, 11456, 6);
+    public static string GetString578() => cache[578] ?? Decode(578, 11462, 56);
+    public static string GetString579() => cache[579] ?? Decode(579, 11518, 49);
+    public static string GetString580() => cache[580] ?? Decode(580, 11567, 6);
+    public static string GetString581() => cache[581] ?? Decode(581, 11573, 13);
+    public static string GetString582() => cache[582] ?? Decode(582, 11586, 6);
+    public static string GetString583() => cache[583] ?? Decode(583, 11592, 11);
+    public static string GetString584() => cache[584] ?? Decode(584, 11603, 5);
+    public static string GetString585() => cache[585] ?? Decode(585, 11608, 28);
+    public static string GetString586() => cache[586] ?? Decode(586, 11636, 6);
+    public static string GetString587() => cache[587] ?? Decode(587, 11642, 24);
+    public static string GetString588() => cache[588] ?? Decode(588, 11666, 11);
+    public static string GetString589() => cache[589] ?? Decode(589, 11677, 5);
+    public static string GetString590() => cache[590] ?? Decode(590, 11682, 47);
+    public static string GetString591() => cache[591] ?? Decode(591, 11729, 18);
+    public static string GetString592() => cache[592] ?? Decode(592, 11747, 8);
+    public static string GetString593() => cache[593] ?? Decode(593, 11755, 9);
+    public static string GetString594() => cache[594] ?? Decode(594, 11764, 9);
+    public static string GetString595() => cache[595] ?? Decode(595, 11773, 36);
+    public static string GetString596() => cache[596] ?? Decode(596, 11809, 5);
+    public static string GetString597() => cache[597] ?? Decode(597, 11814, 66);
+    public static string GetString598() => cache[598] ?? Decode(598, 11880, 33);
+    public static string GetString599() => cache[599] ?? Decode(599, 11913, 35);
+    public static string GetString600() => cache[600] ?? Decode(600, 11948, 70);
+    public static string GetString601() => cache[601] ?? Decode(601, 12018, 35);
+    public static string GetString602() => cache[602] ?? Decode(602, 12053, 24);
+    public static string GetString603() => cache[603] ?? Decode(603, 12077, 28);
+    public static string GetString604() => cache[604] ?? Decode(604, 12105, 4);
+    public static string GetString605() => cache[605] ?? Decode(605, 12109, 5);
+    public static string GetString606() => cache[606] ?? Decode(606, 12114, 4);
+    public static string GetString607() => cache[607] ?? Decode(607, 12118, 4);
+    public static string GetString612() => cache[612] ?? Decode(612, 12122, 4);
+    public static string GetString619() => cache[619] ?? Decode(619, 12126, 35);
+    public static string GetString627() => cache[627] ?? Decode(627, 12161, 10);
+    public static string GetString628() => cache[628] ?? Decode(628, 12171, 5);
+    public static string GetString629() => cache[629] ?? Decode(629, 12176, 2);
+    public static string GetString630() => cache[630] ?? Decode(630, 12178, 4);
+    public static string GetString631() => cache[631] ?? Decode(631, 12182, 8);
+    public static string GetString632() => cache[632] ?? Decode(632, 12190, 2);
+    public static string GetString633() => cache[633] ?? Decode(633, 12192, 7);
+    public static string GetString634() => cache[634] ?? Decode(634, 12199, 12);
+    public static string GetString635() => cache[635] ?? Decode(635, 12211, 10);
+    public static string GetString636() => cache[636] ?? Decode(636, 12221, 14);
+    public static string GetString637() => cache[637] ?? Decode(637, 12235, 15);
+    public static string GetString638() => cache[638] ?? Decode(638, 12250, 10);
+    public static string GetString639() => cache[639] ?? Decode(639, 12260, 8);
+    public static string GetString640() => cache[640] ?? Decode(640, 12268, 3);
+    public static string GetString641() => cache[641] ?? Decode(641, 12271, 10);
+    public static string GetString663() => cache[663] ?? Decode(663, 12281, 5);
+    public static string GetString664() => cache[664] ?? Decode(664, 12286, 8);
+    public static string GetString665() => cache[665] ?? Decode(665, 12294, 10);
+    public static string GetString666() => cache[666] ?? Decode(666, 12304, 9);
+    public static string GetString667() => cache[667] ?? Decode(667, 12313, 15);
+    public static string GetString668() => cache[668] ?? Decode(668, 12328, 13);
+    public static string GetString669() => cache[669] ?? Decode(669, 12341, 14);
+    public static string GetString670() => cache[670] ?? Decode(670, 12355, 17);
+    public static string GetString671() => cache[671] ?? Decode(671, 12372, 15);
+    public static string GetString672() => cache[672] ?? Decode(672, 12387, 15);
+    public static string GetString673() => cache[673] ?? Decode(673, 12402, 14);
+    public static string GetString674() => cache[674] ?? Decode(674, 12416, 14);
+    public static string GetString675() => cache[675] ?? Decode(675, 12430, 13);
+    public static string GetString676() => cache[676] ?? Decode(676, 12443, 11);
+    public static string GetString677() => cache[677] ?? Decode(677, 12454, 20);
+    public static string GetString678() => cache[678] ?? Decode(678, 12474, 8);
+    public static string GetString679() => cache[679] ?? Decode(679, 12482, 16);
+    public static string GetString680() => cache[680] ?? Decode(680, 12498, 7);
+    public static string GetString681() => cache[681] ?? Decode(681, 12505, 7);
+    public static string GetString682() => cache[682] ?? Decode(682, 12512, 7);
+    public static string GetString683() => cache[683] ?? Decode(683, 12519, 7);
+    public static string GetString684() => cache[684] ?? Decode(684, 12526, 7);
+    public static string GetString685() => cache[685] ?? Decode(685, 12533, 7);
+    public static string GetString686() => cache[686] ?? Decode(686, 12540, 7);
+    public static string GetString687() => cache[687] ?? Decode(687, 12547, 7);
+    public static string GetString688() => cache[688] ?? Decode(688, 12554, 8);
+    public static string GetString689() => cache[689] ?? Decode(689, 12562, 9);
+    public static string GetString690() => cache[690] ?? Decode(690, 12571, 12);
+    public static string GetString691() => cache[691] ?? Decode(691, 12583, 21);
+    public static string GetString692() => cache[692] ?? Decode(692, 12604, 31);
+    public static string GetString693() => cache[693] ?? Decode(693, 12635, 21);
+    public static string GetString694() => cache[694] ?? Decode(694, 12656, 3);
+    public static string GetString695() => cache[695] ?? Decode(695, 12659, 4);
+    public static string GetString696() => cache[696] ?? Decode(696, 12663, 51);
+    public static string GetString697() => cache[697] ?? Decode(697, 12714, 1);
+    public static string GetString698() => cache[698] ?? Decode(698, 12715, 1);
+    public static string GetString699() => cache[699] ?? Decode(699, 12716, 10);
+    public static string GetString700() => cache[700] ?? Decode(700, 12726, 13);
+    public static string GetString701() => cache[701] ?? Decode(701, 12739, 4);
+    public static string GetString702() => cache[702] ?? Decode(702, 12743, 7);
+    public static string GetString703() => cache[703] ?? Decode(703, 12750, 5);
+    public static string GetString704() => cache[704] ?? Decode(704, 12755, 9);
+    public static string GetString705() => cache[705] ?? Decode(705, 12764, 6);
+    public static string GetString706() => cache[706] ?? Decode(706, 12770, 13);
+    public static string GetString707() => cache[707] ?? Decode(707, 12783, 26);
+    public static string GetString708() => cache[708] ?? Decode(708, 12809, 8);
+    public static string GetString709() => cache[709] ?? Decode(709, 12817, 10);
+    public static string GetString710() => cache[710] ?? Decode(710, 12827, 48);
+    public static string GetString711() => cache[711] ?? Decode(711, 12875, 11);
+    public static string GetString712() => cache[712] ?? Decode(712, 12886, 69);
+    public static string GetString713() => cache[713] ?? Decode(713, 12955, 8);
+    public static string GetString714() => cache[714] ?? Decode(714, 12963, 11);
+    public static string GetString715() => cache[715] ?? Decode(715, 12974, 8);
+    public static string GetString716() => cache[716] ?? Decode(716, 12982, 3);
+    public static string GetString717() => cache[717] ?? Decode(717, 12985, 8);
+    public static string GetString718() => cache[718] ?? Decode(718, 12993, 18);
+    public static string GetString719() => cache[719] ?? Decode(719, 13011, 15);
+    public static string GetString720() => cache[720] ?? Decode(720, 13026, 20);
+    public static string GetString721() => cache[721] ?? Decode(721, 13046, 22);
+    public static string GetString722() => cache[722] ?? Decode(722, 13068, 26);
+    public static string GetString723() => cache[723] ?? Decode(723, 13094, 32);
+    public static string GetString724() => cache[724] ?? Decode(724, 13126, 10);
+    public static string GetString725() => cache[725] ?? Decode(725, 13136, 8);
+    public static string GetString726() => cache[726] ?? Decode(726, 13144, 18);
+    public static string GetString727() => cache[727] ?? Decode(727, 13162, 6);
+    public static string GetString728() => cache[728] ?? Decode(728, 13168, 1);
+    public static string GetString729() => cache[729] ?? Decode(729, 13169, 2);
+    public static string GetString730() => cache[730] ?? Decode(730, 13171, 25);
+    public static string GetString731() => cache[731] ?? Decode(731, 13196, 67);
+    public static string GetString732() => cache[732] ?? Decode(732, 13263, 9);
+    public static string GetString733() => cache[733] ?? Decode(733, 13272, 7);
+    public static string GetString734() => cache[734] ?? Decode(734, 13279, 29);
+    public static string GetString735() => cache[735] ?? Decode(735, 13308, 36);
+    public static string GetString736() => cache[736] ?? Decode(736, 13344, 17);
+    public static string GetString737() => cache[737] ?? Decode(737, 13361, 4);
+    public static string GetString738() => cache[738] ?? Decode(738, 13365, 8);
+    public static string GetString739() => cache[739] ?? Decode(739, 13373, 5);
+    public static string GetString740() => cache[740] ?? Decode(740, 13378, 6);
+    public static string GetString741() => cache[741] ?? Decode(741, 13384, 27);
+    public static string GetString742() => cache[742] ?? Decode(742, 13411, 29);
+    public static string GetString743() => cache[743] ?? Decode(743, 13440, 5);
+    public static string GetString744() => cache[744] ?? Decode(744, 13445, 4);
+    public static string GetString745() => cache[745] ?? Decode(745, 13449, 41);
+    public static string GetString746() => cache[746] ?? Decode(746, 13490, 22);
+    public static string GetString747() => cache[747] ?? Decode(747, 13512, 31);
+    public static string GetString748() => cache[748] ?? Decode(748, 13543, 15);
+    public static string GetString749() => cache[749] ?? Decode(749, 13558, 23);
+    public static string GetString750() => cache[750] ?? Decode(750, 13581, 60);
+    public static string GetString751() => cache[751] ?? Decode(751, 13641, 36);
+    public static string GetString752() => cache[752] ?? Decode(752, 13677, 19);
+    public static string GetString753() => cache[753] ?? Decode(753, 13696, 37);
+    public static string GetString754() => cache[754] ?? Decode(754, 13733, 19);
+    public static string GetString755() => cache[755] ?? Decode(755, 13752, 1);
+    public static string GetString756() => cache[756] ?? Decode(756, 13753, 1);
+    public static string GetString771() => cache[771] ?? Decode(771, 13754, 2);
+    public static string GetString778() => cache[778] ?? Decode(778, 13756, 1);
+    public static string GetString832() => cache[832] ?? Decode(832, 13757, 7);
+    public static string GetString846() => cache[846] ?? Decode(846, 13764, 7);
+    public static string GetString863() => cache[863] ?? Decode(863, 13771, 7);
+    public static string GetString864() => cache[864] ?? Decode(864, 13778, 8);
+    public static string GetString865() => cache[865] ?? Decode(865, 13786, 15);
+    public static string GetString866() => cache[866] ?? Decode(866, 13801, 47);
+    public static string GetString867() => cache[867] ?? Decode(867, 13848, 28);
+    public static string GetString868() => cache[868] ?? Decode(868, 13876, 53);
+    public static string GetString869() => cache[869] ?? Decode(869, 13929, 13);
+    public static string GetString870() => cache[870] ?? Decode(870, 13942, 14);
+    public static string GetString871() => cache[871] ?? Decode(871, 13956, 5);
+    public static string GetString872() => cache[872] ?? Decode(872, 13961, 3);
+    public static string GetString873() => cache[873] ?? Decode(873, 13964, 5);
+    public static string GetString874() => cache[874] ?? Decode(874, 13969, 6);
+    public static string GetString875() => cache[875] ?? Decode(875, 13975, 3);
+    public static string GetString876() => cache[876] ?? Decode(876, 13978, 4);
+    public static string GetString877() => cache[877] ?? Decode(877, 13982, 2);
+    public static string GetString878() => cache[878] ?? Decode(878, 13984, 5);
+    public static string GetString879() => cache[879] ?? Decode(879, 13989, 4);
+    public static string GetString880() => cache[880] ?? Decode(880, 13993, 4);
+    public static string GetString881() => cache[881] ?? Decode(881, 13997, 3);
+    public static string GetString882() => cache[882] ?? Decode(882, 14000, 6);
+    public static string GetString883() => cache[883] ?? Decode(883, 14006, 8);
+    public static string GetString884() => cache[884] ?? Decode(884, 14014, 6);
+    public static string GetString885() => cache[885] ?? Decode(885, 14020, 6);
+    public static string GetString886() => cache[886] ?? Decode(886, 14026, 9);
+    public static string GetString887() => cache[887] ?? Decode(887, 14035, 5);
+    public static string GetString888() => cache[888] ?? Decode(888, 14040, 8);
+    public static string GetString889() => cache[889] ?? Decode(889, 14048, 10);
+    public static string GetString890() => cache[890] ?? Decode(890, 14058, 11);
+    public static string GetString891() => cache[891] ?? Decode(891, 14069, 5);
+    public static string GetString892() => cache[892] ?? Decode(892, 14074, 6);
+    public static string GetString893() => cache[893] ?? Decode(893, 14080, 1);
+    public static string GetString894() => cache[894] ?? Decode(894, 14081, 1);
+    public static string GetString895() => cache[895] ?? Decode(895, 14082, 1);
+    public static string GetString896() => cache[896] ?? Decode(896, 14083, 1);
+    public static string GetString897() => cache[897] ?? Decode(897, 14084, 1);
+    public static string GetString898() => cache[898] ?? Decode(898, 14085, 1);
+    public static string GetString899() => cache[899] ?? Decode(899, 14086, 6);
+    public static string GetString900() => cache[900] ?? Decode(900, 14092, 11);
+    public static string GetString901() => cache[901] ?? Decode(901, 14103, 11);
+    public static string GetString902() => cache[902] ?? Decode(902, 14114, 9);
+    public static string GetString903() => cache[903] ?? Decode(903, 14123, 10);
+    public static string GetString904() => cache[904] ?? Decode(904, 14133, 8);
+    public static string GetString905() => cache[905] ?? Decode(905, 14141, 10);
+    public static string GetString906() => cache[906] ?? Decode(906, 14151, 10);
+    public static string GetString907() => cache[907] ?? Decode(907, 14161, 14);
+    public static string GetString908() => cache[908] ?? Decode(908, 14175, 9);
+    public static string GetString909() => cache[909] ?? Decode(909, 14184, 9);
+    public static string GetString910() => cache[910] ?? Decode(910, 14193, 4);
+    public static string GetString911() => cache[911] ?? Decode(911, 14197, 7);
+    public static string GetString912() => cache[912] ?? Decode(912, 14204, 3);
+    public static string GetString913() => cache[913] ?? Decode(913, 14207, 5);
+    public static string GetString914() => cache[914] ?? Decode(914, 14212, 3);
+    public static string GetString915() => cache[915] ?? Decode(915, 14215, 4);
+    public static string GetString916() => cache[916] ?? Decode(916, 14219, 1);
+    public static string GetString917() => cache[917] ?? Decode(917, 14220, 3);
+    public static string GetString918() => cache[918] ?? Decode(918, 14223, 16);
+    public static string GetString919() => cache[919] ?? Decode(919, 14239, 4);
+    public static string GetString920() => cache[920] ?? Decode(920, 14243, 23);
+    public static string GetString921() => cache[921] ?? Decode(921, 14266, 17);
+    public static string GetString922() => cache[922] ?? Decode(922, 14283, 18);
+    public static string GetString923() => cache[923] ?? Decode(923, 14301, 21);
+    public static string GetString924() => cache[924] ?? Decode(924, 14322, 12);
+    public static string GetString925() => cache[925] ?? Decode(925, 14334, 31);
+    public static string GetString926() => cache[926] ?? Decode(926, 14365, 35);
+    public static string GetString927() => cache[927] ?? Decode(927, 14400, 24);
+    public static string GetString928() => cache[928] ?? Decode(928, 14424, 14);
+    public static string GetString929() => cache[929] ?? Decode(929, 14438, 19);
+    public static string GetString930() => cache[930] ?? Decode(930, 14457, 25);
+    public static string GetString931() => cache[931] ?? Decode(931, 14482, 14);
+    public static string GetString932() => cache[932] ?? Decode(932, 14496, 24);
+    public static string GetString933() => cache[933] ?? Decode(933, 14520, 29);
+    public static string GetString934() => cache[934] ?? Decode(934, 14549, 10);
+    public static string GetString935() => cache[935] ?? Decode(935, 14559, 37);
+    public static string GetString936() => cache[936] ?? Decode(936, 14596, 1);
+    public static string GetString937() => cache[937] ?? Decode(937, 14597, 34);
+    public static string GetString938() => cache[938] ?? Decode(938, 14631, 21);
+    public static string GetString939() => cache[939] ?? Decode(939, 14652, 18);
+    public static string GetString940() => cache[940] ?? Decode(940, 14670, 18);
+    public static string GetString941() => cache[941] ?? Decode(941, 14688, 19);
+    public static string GetString942() => cache[942] ?? Decode(942, 14707, 17);
+    public static string GetString943() => cache[943] ?? Decode(943, 14724, 4);
+    public static string GetString944() => cache[944] ?? Decode(944, 14728, 16);
+    public static string GetString945() => cache[945] ?? Decode(945, 14744, 16);
+    public static string GetString946() => cache[946] ?? Decode(946, 14760, 17);
+    public static string GetString947() => cache[947] ?? Decode(947, 14777, 17);
+    public static string GetString948() => cache[948] ?? Decode(948, 14794, 22);
+    public static string GetString949() => cache[949] ?? Decode(949, 14816, 7);
+    public static string GetString950() => cache[950] ?? Decode(950, 14823, 9);
+    public static string GetString951() => cache[951] ?? Decode(951, 14832, 66);
+    public static string GetString952() => cache[952] ?? Decode(952, 14898, 48);
+    public static string GetString953() => cache[953] ?? Decode(953, 14946, 18);
+    public static string GetString954() => cache[954] ?? Decode(954, 14964, 15);
+    public static string GetString955() => cache[955] ?? Decode(955, 14979, 25);
+    public static string GetString956() => cache[956] ?? Decode(956, 15004, 31);
+    public static string GetString957() => cache[957] ?? Decode(957, 15035, 40);
+    public static string GetString958() => cache[958] ?? Decode(958, 15075, 29);
+    public static string GetString959() => cache[959] ?? Decode(959, 15104, 20);
+    public static string GetString960() => cache[960] ?? Decode(960, 15124, 43);
+    public static string GetString961() => cache[961] ?? Decode(961, 15167, 3);
+    public static string GetString962() => cache[962] ?? Decode(962, 15170, 17);
+    public static string GetString963() => cache[963] ?? Decode(963, 15187, 18);
+    public static string GetString964() => cache[964] ?? Decode(964, 15205, 21);
+    public static string GetString965() => cache[965] ?? Decode(965, 15226, 13);
+    public static string GetString966() => cache[966] ?? Decode(966, 15239, 153);
+    public static string GetString967() => cache[967] ?? Decode(967, 15392, 36);
+    public static string GetString968() => cache[968] ?? Decode(968, 15428, 16);
+    public static string GetString969() => cache[969] ?? Decode(969, 15444, 17);
+    public static string GetString970() => cache[970] ?? Decode(970, 15461, 12);
+    public static string GetString971() => cache[971] ?? Decode(971, 15473, 18);
+    public static string GetString972() => cache[972] ?? Decode(972, 15491, 5);
+    public static string GetString973() => cache[973] ?? Decode(973, 15496, 4);
+    public static string GetString974() => cache[974] ?? Decode(974, 15500, 4);
+    public static string GetString975() => cache[975] ?? Decode(975, 15504, 4);
+    public static string GetString976() => cache[976] ?? Decode(976, 15508, 4);
+    public static string GetString977() => cache[977] ?? Decode(977, 15512, 4);
+    public static string GetString978() => cache[978] ?? Decode(978, 15516, 4);
+    public static string GetString979() => cache[979] ?? Decode(979, 15520, 4);
+    public static string GetString980() => cache[980] ?? Decode(980, 15524, 4);
+    public static string GetString981() => cache[981] ?? Decode(981, 15528, 4);
+    public static string GetString982() => cache[982] ?? Decode(982, 15532, 9);
+    public static string GetString983() => cache[983] ?? Decode(983, 15541, 16);
+    public static string GetString984() => cache[984] ?? Decode(984, 15557, 10);
+    public static string GetString985() => cache[985] ?? Decode(985, 15567, 4);
+    public static string GetString986() => cache[986] ?? Decode(986, 15571, 4);
+    public static string GetString987() => cache[987] ?? Decode(987, 15575, 15);
+    public static string GetString988() => cache[988] ?? Decode(988, 15590, 5);
+    public static string GetString989() => cache[989] ?? Decode(989, 15595, 23);
+    public static string GetString990() => cache[990] ?? Decode(990, 15618, 22);
+    public static string GetString991() => cache[991] ?? Decode(991, 15640, 21);
+    public static string GetString992() => cache[992] ?? Decode(992, 15661, 6);
+    public static string GetString993() => cache[993] ?? Decode(993, 15667, 35);
+    public static string GetString994() => cache[994] ?? Decode(994, 15702, 46);
+    public static string GetString995() => cache[995] ?? Decode(995, 15748, 21);
+    public static string GetString996() => cache[996] ?? Decode(996, 15769, 16);
+    public static string GetString997() => cache[997] ?? Decode(997, 15785, 5);
+    public static string GetString998() => cache[998] ?? Decode(998, 15790, 17);
+    public static string GetString999() => cache[999] ?? Decode(999, 15807, 14);
+    public static string GetString1019() => cache[1019] ?? Decode(1019, 15821, 17);
+    public static string GetString1021() => cache[1021] ?? Decode(1021, 15838, 13);
+    public static string GetString1023() => cache[1023] ?? Decode(1023, 15851, 7);
+    public static string GetString1024() => cache[1024] ?? Decode(1024, 15858, 16);
+    public static string GetString1025() => cache[1025] ?? Decode(1025, 15874, 10);
+    public static string GetString1032() => cache[1032] ?? Decode(1032, 15884, 15);
+    public static string GetString1033() => cache[1033] ?? Decode(1033, 15899, 16);
+    public static string GetString1035() => cache[1035] ?? Decode(1035, 15915, 14);
+    public static string GetString1036() => cache[1036] ?? Decode(1036, 15929, 17);
+    public static string GetString1040() => cache[1040] ?? Decode(1040, 15946, 8);
+    public static string GetString1042() => cache[1042] ?? Decode(1042, 15954, 15);
+    public static string GetString1047() => cache[1047] ?? Decode(1047, 15969, 20);
+    public static string GetString1049() => cache[1049] ?? Decode(1049, 15989, 16);
+    public static string GetString1050() => cache[1050] ?? Decode(1050, 16005, 18);
+    public static string GetString1069() => cache[1069] ?? Decode(1069, 16023, 12);
+    public static string GetString1103() => cache[1103] ?? Decode(1103, 16035, 36);
+    public static string GetString1104() => cache[1104] ?? Decode(1104, 16071, 13);
+    public static string GetString1105() => cache[1105] ?? Decode(1105, 16084, 17);
+    public static string GetString1106() => cache[1106] ?? Decode(1106, 16101, 8);
+    public static string GetString1107() => cache[1107] ?? Decode(1107, 16109, 7);
+    public static string GetString1108() => cache[1108] ?? Decode(1108, 16116, 7);
+    public static string GetString1109() => cache[1109] ?? Decode(1109, 16123, 6);
+    public static string GetString1110() => cache[1110] ?? Decode(1110, 16129, 7);
+    public static string GetString1111() => cache[1111] ?? Decode(1111, 16136, 5);
+    public static string GetString1112() => cache[1112] ?? Decode(1112, 16141, 7);
+    public static string GetString1113() => cache[1113] ?? Decode(1113, 16148, 26);
+    public static string GetString1114() => cache[1114] ?? Decode(1114, 16174, 38);
+    public static string GetString1115() => cache[1115] ?? Decode(1115, 16212, 5);
+    public static string GetString1116() => cache[1116] ?? Decode(1116, 16217, 9);
+    public static string GetString1117() => cache[1117] ?? Decode(1117, 16226, 20);
+    public static string GetString1118() => cache[1118] ?? Decode(1118, 16246, 11);
+    public static string GetString1119() => cache[1119] ?? Decode(1119, 16257, 16);
+    public static string GetString1120() => cache[1120] ?? Decode(1120, 16273, 9);
+    public static string GetString1121() => cache[1121] ?? Decode(1121, 16282, 16);
+    public static string GetString1122() => cache[1122] ?? Decode(1122, 16298, 10);
+    public static string GetString1123() => cache[1123] ?? Decode(1123, 16308, 18);
+    public static string GetString1124() => cache[1124] ?? Decode(1124, 16326, 10);
+    public static string GetString1125() => cache[1125] ?? Decode(1125, 16336, 20);
+    public static string GetString1126() => cache[1126] ?? Decode(1126, 16356, 24);
+    public static string GetString1127() => cache[1127] ?? Decode(1127, 16380, 46);
+    public static string GetString1128() => cache[1128] ?? Decode(1128, 16426, 6);
+    public static string GetString1129() => cache[1129] ?? Decode(1129, 16432, 7);
+    public static string GetString1130() => cache[1130] ?? Decode(1130, 16439, 6);
+    public static string GetString1131() => cache[1131] ?? Decode(1131, 16445, 7);
+    public static string GetString1132() => cache[1132] ?? Decode(1132, 16452, 10);
+    public static string GetString1133() => cache[1133] ?? Decode(1133, 16462, 5);
+    public static string GetString1134() => cache[1134] ?? Decode(1134, 16467, 18);
+    public static string GetString1135() => cache[1135] ?? Decode(1135, 16485, 17);
+    public static string GetString1136() => cache[1136] ?? Decode(1136, 16502, 29);
+    public static string GetString1137() => cache[1137] ?? Decode(1137, 16531, 19);
+    public static string GetString1138() => cache[1138] ?? Decode(1138, 16550, 28);
+    public static string GetString1139() => cache[1139] ?? Decode(1139, 16578, 11);
+    public static string GetString1140() => cache[1140] ?? Decode(1140, 16589, 9);
+    public static string GetString1141() => cache[1141] ?? Decode(1141, 16598, 10);
+    public static string GetString1142() => cache[1142] ?? Decode(1142, 16608, 18);
+    public static string GetString1143() => cache[1143] ?? Decode(1143, 16626, 16);
+    public static string GetString1144() => cache[1144] ?? Decode(1144, 16642, 9);
+    public static string GetString1145() => cache[1145] ?? Decode(1145, 16651, 96);
+    public static string GetString1146() => cache[1146] ?? Decode(1146, 16747, 130);
+    public static string GetString1147() => cache[1147] ?? Decode(1147, 16877, 79);
+    public static string GetString1148() => cache[1148] ?? Decode(1148, 16956, 146);
+    public static string GetString1149() => cache[1149] ?? Decode(1149, 17102, 66);
+    public static string GetString1150() => cache[1150] ?? Decode(1150, 17168, 106);
+    public static string GetString1151() => cache[1151] ?? Decode(1151, 17274, 78);
+    public static string GetString1152() => cache[1152] ?? Decode(1152, 17352, 134);
+    public static string GetString1153() => cache[1153] ?? Decode(1153, 17486, 24);
+    public static string GetString1154() => cache[1154] ?? Decode(1154, 17510, 42);
+    public static string GetString1155() => cache[1155] ?? Decode(1155, 17552, 25);
+    public static string GetString1156() => cache[1156] ?? Decode(1156, 17577, 38);
+    public static string GetString1157() => cache[1157] ?? Decode(1157, 17615, 30);
+    public static string GetString1158() => cache[1158] ?? Decode(1158, 17645, 44);
+    public static string GetString1159() => cache[1159] ?? Decode(1159, 17689, 1);
+    public static string GetString1160() => cache[1160] ?? Decode(1160, 17690, 6);
+    public static string GetString1161() => cache[1161] ?? Decode(1161, 17696, 12);
+    public static string GetString1162() => cache[1162] ?? Decode(1162, 17708, 5);
+    public static string GetString1163() => cache[1163] ?? Decode(1163, 17713, 14);
+    public static string GetString1164() => cache[1164] ?? Decode(1164, 17727, 15);
+    public static string GetString1165() => cache[1165] ?? Decode(1165, 17742, 9);
+    public static string GetString1166() => cache[1166] ?? Decode(1166, 17751, 12);
+    public static string GetString1167() => cache[1167] ?? Decode(1167, 17763, 15);
+    public static string GetString1168() => cache[1168] ?? Decode(1168, 17778, 7);
+    public static string GetString1169() => cache[1169] ?? Decode(1169, 17785, 15);
+    public static string GetString1170() => cache[1170] ?? Decode(1170, 17800, 19);
+    public static string GetString1171() => cache[1171] ?? Decode(1171, 17819, 14);
+    public static string GetString1172() => cache[1172] ?? Decode(1172, 17833, 17);
+    public static string GetString1173() => cache[1173] ?? Decode(1173, 17850, 12);
+    public static string GetString1174() => cache[1174] ?? Decode(1174, 17862, 14);
+    public static string GetString1175() => cache[1175] ?? Decode(1175, 17876, 13);
+    public static string GetString1176() => cache[1176] ?? Decode(1176, 17889, 9);
+    public static string GetString1177() => cache[1177] ?? Decode(1177, 17898, 12);
+    public static string GetString1178() => cache[1178] ?? Decode(1178, 17910, 50);
+    public static string GetString1179() => cache[1179] ?? Decode(1179, 17960, 34);
+    public static string GetString1180() => cache[1180] ?? Decode(1180, 17994, 133);
+    public static string GetString1181() => cache[1181] ?? Decode(1181, 18127, 69);
+    public static string GetString1182() => cache[1182] ?? Decode(1182, 18196, 89);
+    public static string GetString1183() => cache[1183] ?? Decode(1183, 18285, 49);
+    public static string GetString1184() => cache[1184] ?? Decode(1184, 18334, 130);
+    public static string GetString1185() => cache[1185] ?? Decode(1185, 18464, 71);
+    public static string GetString1186() => cache[1186] ?? Decode(1186, 18535, 149);
+    public static string GetString1187() => cache[1187] ?? Decode(1187, 18684, 72);
+    public static string GetString1188() => cache[1188] ?? Decode(1188, 18756, 69);
+    public static string GetString1189() => cache[1189] ?? Decode(1189, 18825, 38);
+    public static string GetString1190() => cache[1190] ?? Decode(1190, 18863, 164);
+    public static string GetString1191() => cache[1191] ?? Decode(1191, 19027, 73);
+    public static string GetString1192() => cache[1192] ?? Decode(1192, 19100, 72);
+    public static string GetString1193() => cache[1193] ?? Decode(1193, 19172, 41);
+    public static string GetString1194() => cache[1194] ?? Decode(1194, 19213, 147);
+    public static string GetString1195() => cache[1195] ?? Decode(1195, 19360, 84);
+    public static string GetString1196() => cache[1196] ?? Decode(1196, 19444, 129);
+    public static string GetString1197() => cache[1197] ?? Decode(1197, 19573, 75);
+    public static string GetString1198() => cache[1198] ?? Decode(1198, 19648, 152);
+    public static string GetString1199() => cache[1199] ?? Decode(1199, 19800, 93);
+    public static string GetString1200() => cache[1200] ?? Decode(1200, 19893, 60);
+    public static string GetString1201() => cache[1201] ?? Decode(1201, 19953, 42);
+    public static string GetString1202() => cache[1202] ?? Decode(1202, 19995, 51);
+    public static string GetString1203() => cache[1203] ?? Decode(1203, 20046, 33);
+    public static string GetString1204() => cache[1204] ?? Decode(1204, 20079, 121);
+    public static string GetString1205() => cache[1205] ?? Decode(1205, 20200, 62);
+    public static string GetString1206() => cache[1206] ?? Decode(1206, 20262, 52);
+    public static string GetString1207() => cache[1207] ?? Decode(1207, 20314, 36);
+    public static string GetString1208() => cache[1208] ?? Decode(1208, 20350, 130);
+    public static string GetString1209() => cache[1209] ?? Decode(1209, 20480, 71);
+    public static string GetString1210() => cache[1210] ?? Decode(1210, 20551, 64);
+    public static string GetString1211() => cache[1211] ?? Decode(1211, 20615, 28);
+    public static string GetString1212() => cache[1212] ?? Decode(1212, 20643, 94);
+    public static string GetString1213() => cache[1213] ?? Decode(1213, 20737, 58);
+    public static string GetString1214() => cache[1214] ?? Decode(1214, 20795, 128);
+    public static string GetString1215() => cache[1215] ?? Decode(1215, 20923, 66);
+    public static string GetString1216() => cache[1216] ?? Decode(1216, 20989, 123);
+    public static string GetString1217() => cache[1217] ?? Decode(1217, 21112, 59);
+    public static string GetString1218() => cache[1218] ?? Decode(1218, 21171, 133);
+    public static string GetString1219() => cache[1219] ?? Decode(1219, 21304, 53);
+    public static string GetString1220() => cache[1220] ?? Decode(1220, 21357, 40);
+    public static string GetString1244() => cache[1244] ?? Decode(1244, 21397, 1);
+    public static string GetString1248() => cache[1248] ?? Decode(1248, 21398, 20);
+    public static string GetString1249() => cache[1249] ?? Decode(1249, 21418, 20);
+    public static string GetString1250() => cache[1250] ?? Decode(1250, 21438, 12);
+    public static string GetString1251() => cache[1251] ?? Decode(1251, 21450, 15);
+    public static string GetString1252() => cache[1252] ?? Decode(1252, 21465, 4);
+    public static string GetString1253() => cache[1253] ?? Decode(1253, 21469, 2);
+    public static string GetString1254() => cache[1254] ?? Decode(1254, 21471, 16);
+    public static string GetString1255() => cache[1255] ?? Decode(1255, 21487, 1);
+    public static string GetString1256() => cache[1256] ?? Decode(1256, 21488, 5);
+    public static string GetString1257() => cache[1257] ?? Decode(1257, 21493, 34);
+    public static string GetString1258() => cache[1258] ?? Decode(1258, 21527, 38);
+    public static string GetString1259() => cache[1259] ?? Decode(1259, 21565, 41);
+    public static string GetString1260() => cache[1260] ?? Decode(1260, 21606, 9);
+    public static string GetString1261() => cache[1261] ?? Decode(1261, 21615, 26);
+    public static string GetString1262() => cache[1262] ?? Decode(1262, 21641, 20);
+    public static string GetString1263() => cache[1263] ?? Decode(1263, 21661, 3);
+    public static string GetString1264() => cache[1264] ?? Decode(1264, 21664, 23);
+    public static string GetString1265() => cache[1265] ?? Decode(1265, 21687, 7);
+    public static string GetString1275() => cache[1275] ?? Decode(1275, 21694, 6);
+    public static string GetString1286() => cache[1286] ?? Decode(1286, 21700, 10);
+    public static string GetString1287() => cache[1287] ?? Decode(1287, 21710, 10);
+    public static string GetString1288() => cache[1288] ?? Decode(1288, 21720, 5);
+    public static string GetString1289() => cache[1289] ?? Decode(1289, 21725, 10);
+    public static string GetString1290() => cache[1290] ?? Decode(1290, 21735, 1);
+    public static string GetString1291() => cache[1291] ?? Decode(1291, 21736, 6);
+    public static string GetString1292() => cache[1292] ?? Decode(1292, 21742, 35);
+    public static string GetString1293() => cache[1293] ?? Decode(1293, 21777, 12);
+    public static string GetString1294() => cache[1294] ?? Decode(1294, 21789, 17);
+    public static string GetString1295() => cache[1295] ?? Decode(1295, 21806, 10);
+    public static string GetString1296() => cache[1296] ?? Decode(1296, 21816, 27);
+    public static string GetString1297() => cache[1297] ?? Decode(1297, 21843, 11);
+    public static string GetString1298() => cache[1298] ?? Decode(1298, 21854, 12);
+    public static string GetString1299() => cache[1299] ?? Decode(1299, 21866, 4);
+    public static string GetString1300() => cache[1300] ?? Decode(1300, 21870, 12);
+    public static string GetString1301() => cache[1301] ?? Decode(1301, 21882, 22);
+    public static string GetString1302() => cache[1302] ?? Decode(1302, 21904, 13);
+    public static string GetString1303() => cache[1303] ?? Decode(1303, 21917, 36);
+    public static string GetString1304() => cache[1304] ?? Decode(1304, 21953, 11);
+    public static string GetString1305() => cache[1305] ?? Decode(1305, 21964, 25);
+    public static string GetString1306() => cache[1306] ?? Decode(1306, 21989, 10);
+    public static string GetString1307() => cache[1307] ?? Decode(1307, 21999, 5);
+    public static string GetString1308() => cache[1308] ?? Decode(1308, 22004, 17);
+    public static string GetString1309() => cache[1309] ?? Decode(1309, 22021, 10);
+    public static string GetString1310() => cache[1310] ?? Decode(1310, 22031, 26);
+    public static string GetString1311() => cache[1311] ?? Decode(1311, 22057, 5);
+    public static string GetString1312() => cache[1312] ?? Decode(1312, 22062, 3);
+    public static string GetString1313() => cache[1313] ?? Decode(1313, 22065, 10);
+    public static string GetString1314() => cache[1314] ?? Decode(1314, 22075, 30);
+    public static string GetString1316() => cache[1316] ?? Decode(1316, 22105, 36);
+    public static string GetString1317() => cache[1317] ?? Decode(1317, 22141, 6);
+    public static string GetString1318() => cache[1318] ?? Decode(1318, 22147, 5);
+    public static string GetString1319() => cache[1319] ?? Decode(1319, 22152, 5);
+    public static string GetString1320() => cache[1320] ?? Decode(1320, 22157, 17);
+    public static string GetString1321() => cache[1321] ?? Decode(1321, 22174, 4);
+    public static string GetString1322() => cache[1322] ?? Decode(1322, 22178, 5);
+    public static string GetString1323() => cache[1323] ?? Decode(1323, 22183, 22);
+    public static string GetString1324() => cache[1324] ?? Decode(1324, 22205, 8);
+    public static string GetString1325() => cache[1325] ?? Decode(1325, 22213, 11);
+    public static string GetString1326() => cache[1326] ?? Decode(1326, 22224, 4);
+    public static string GetString1327() => cache[1327] ?? Decode(1327, 22228, 5);
+    public static string EF() => cache[1328] ?? Decode(1328, 22233, 1);
+    public static string EG() => cache[1329] ?? Decode(1329, 22234, 1);
+    public static string Eh() => cache[1330] ?? Decode(1330, 22235, 0);
+    public static string Ei() => cache[1331] ?? Decode(1331, 22235, 57);
+    public static string En() => cache[1332] ?? Decode(1332, 22292, 1);
+    public static string Ew() => cache[1333] ?? Decode(1333, 22293, 8);
+    public static string FK() => cache[1334] ?? Decode(1334, 22301, 8);
+    public static string Fd() => cache[1335] ?? Decode(1335, 22309, 1);
+    public static string Fr() => cache[1336] ?? Decode(1336, 22310, 2);
+    public static string Fy() => cache[1337] ?? Decode(1337, 22312, 2);
+    public static string GA() => cache[1338] ?? Decode(1338, 22314, 7);
+    public static string GB() => cache[1339] ?? Decode(1339, 22321, 19);
+    public static string GC() => cache[1340] ?? Decode(1340, 22340, 4);
+    public static string GD() => cache[1341] ?? Decode(1341, 22344, 10);
+    public static string GE() => cache[1342] ?? Decode(1342, 22354, 5);
+    public static string GF() => cache[1343] ?? Decode(1343, 22359, 10);
+    public static string GG() => cache[1344] ?? Decode(1344, 22369, 15);
+    public static string GH() => cache[1345] ?? Decode(1345, 22384, 8);
+    public static string GI() => cache[1346] ?? Decode(1346, 22392, 3);
+    public static string GJ() => cache[1347] ?? Decode(1347, 22395, 8);
+    public static string GK() => cache[1348] ?? Decode(1348, 22403, 8);
+    public static string GL() => cache[1349] ?? Decode(1349, 22411, 14);
+    public static string GM() => cache[1350] ?? Decode(1350, 22425, 16);
+    public static string GN() => cache[1351] ?? Decode(1351, 22441, 8);
+    public static string GO() => cache[1352] ?? Decode(1352, 22449, 12);
+    public static string GP() => cache[1353] ?? Decode(1353, 22461, 42);
+    public static string GQ() => cache[1354] ?? Decode(1354, 22503, 15);
+    public static string GR() => cache[1355] ?? Decode(1355, 22518, 47);
+    public static string GS() => cache[1356] ?? Decode(1356, 22565, 5);
+    public static string GT() => cache[1357] ?? Decode(1357, 22570, 1);
+    public static string Ga() => cache[1358] ?? Decode(1358, 22571, 3);
+    public static string Gb() => cache[1359] ?? Decode(1359, 22574, 2);
+    public static string Gc() => cache[1360] ?? Decode(1360, 22576, 8);
+    public static string Gd() => cache[1361] ?? Decode(1361, 22584, 7);
+    public static string Ge() => cache[1362] ?? Decode(1362, 22591, 12);
+    public static string Gf() => cache[1363] ?? Decode(1363, 22603, 14);
+    public static string Gg() => cache[1364] ?? Decode(1364, 22617, 10);
+    public static string Gh() => cache[1365] ?? Decode(1365, 22627, 4);
+    public static string Gi() => cache[1366] ?? Decode(1366, 22631, 10);
+    public static string Gj() => cache[1367] ?? Decode(1367, 22641, 4);
+    public static string Gk() => cache[1368] ?? Decode(1368, 22645, 10);
+    public static string Gl() => cache[1369] ?? Decode(1369, 22655, 10);
+    public static string Gm() => cache[1370] ?? Decode(1370, 22665, 4);
+    public static string Gn() => cache[1371] ?? Decode(1371, 22669, 6);
+    public static string Go() => cache[1372] ?? Decode(1372, 22675, 10);
+    public static string Gp() => cache[1373] ?? Decode(1373, 22685, 15);
+    public static string Gq() => cache[1374] ?? Decode(1374, 22700, 60);
+    public static string Gr() => cache[1375] ?? Decode(1375, 22760, 8);
+    public static string Gs() => cache[1376] ?? Decode(1376, 22768, 7);
+    public static string Gt() => cache[1377] ?? Decode(1377, 22775, 5);
+    public static string HC() => cache[1378] ?? Decode(1378, 22780, 60);
+    public static string HP() => cache[1379] ?? Decode(1379, 22840, 29);
+    public static string HQ() => cache[1380] ?? Decode(1380, 22869, 24);
+    public static string HR() => cache[1381] ?? Decode(1381, 22893, 1);
+    public static string HS() => cache[1382] ?? Decode(1382, 22894, 21);
+    public static string HT() => cache[1383] ?? Decode(1383, 22915, 46);
+    public static string HU() => cache[1384] ?? Decode(1384, 22961, 42);
+    public static string HV() => cache[1385] ?? Decode(1385, 23003, 4);
+    public static string HW() => cache[1386] ?? Decode(1386, 23007, 12);
+    public static string HX() => cache[1387] ?? Decode(1387, 23019, 14);
+    public static string HY() => cache[1388] ?? Decode(1388, 23033, 26);
+    public static string Ho() => cache[1389] ?? Decode(1389, 23059, 64);
+    public static string Hp() => cache[1390] ?? Decode(1390, 23123, 5);
+    public static string Hq() => cache[1391] ?? Decode(1391, 23128, 19);
+    public static string Hr() => cache[1392] ?? Decode(1392, 23147, 1);
+    public static string Hs() => cache[1393] ?? Decode(1393, 23148, 2);
+    public static string Ht() => cache[1394] ?? Decode(1394, 23150, 8);
+    public static string Hu() => cache[1395] ?? Decode(1395, 23158, 39);
+    public static string Hv() => cache[1396] ?? Decode(1396, 23197, 2);
+    public static string Hw() => cache[1397] ?? Decode(1397, 23199, 6);
+    public static string Hx() => cache[1398] ?? Decode(1398, 23205, 3);
+    public static string dO() => cache[1399] ?? Decode(1399, 23208, 3);
+    public static string dP() => cache[1400] ?? Decode(1400, 23211, 2);
+    public static string dT() => cache[1401] ?? Decode(1401, 23213, 1);
+    public static string dU() => cache[1402] ?? Decode(1402, 23214, 4);
+    public static string dV() => cache[1403] ?? Decode(1403, 23218, 24);
+    public static string dX() => cache[1404] ?? Decode(1404, 23242, 4);
+    public static string dZ() => cache[1405] ?? Decode(1405, 23246, 5);
+    public static string dt() => cache[1406] ?? Decode(1406, 23251, 4);
+    public static string du() => cache[1407] ?? Decode(1407, 23255, 22);
+    public static string dv() => cache[1408] ?? Decode(1408, 23277, 5);
+    public static string dy() => cache[1409] ?? Decode(1409, 23282, 5);
+    public static string dz() => cache[1410] ?? Decode(1410, 23287, 12);
+    public static string fQ() => cache[1411] ?? Decode(1411, 23299, 4);
+    public static string fR() => cache[1412] ?? Decode(1412, 23303, 4);
+    public static string fS() => cache[1413] ?? Decode(1413, 23307, 15);
+    public static string fT() => cache[1414] ?? Decode(1414, 23322, 9);
+    public static string fU() => cache[1415] ?? Decode(1415, 23331, 5);
+    public static string fV() => cache[1416] ?? Decode(1416, 23336, 8);
+    public static string fW() => cache[1417] ?? Decode(1417, 23344, 9);
+    public static string fX() => cache[1418] ?? Decode(1418, 23353, 7);
+    public static string fY() => cache[1419] ?? Decode(1419, 23360, 28);
+    public static string fZ() => cache[1420] ?? Decode(1420, 23388, 28);
+    public static string fc() => cache[1421] ?? Decode(1421, 23416, 6);
+    public static string fq() => cache[1422] ?? Decode(1422, 23422, 5);
+    public static string fr() => cache[1423] ?? Decode(1423, 23427, 4);
+    public static string fs() => cache[1424] ?? Decode(1424, 23431, 2);
+    public static string ft() => cache[1425] ?? Decode(1425, 23433, 44);
+    public static string fu() => cache[1426] ?? Decode(1426, 23477, 3);
+    public static string fv() => cache[1427] ?? Decode(1427, 23480, 9);
+    public static string fw() => cache[1428] ?? Decode(1428, 23489, 41);
+    public static string fx() => cache[1429] ?? Decode(1429, 23530, 35);
+    public static string fy() => cache[1430] ?? Decode(1430, 23565, 15);
+    public static string fz() => cache[1431] ?? Decode(1431, 23580, 15);
   }
 
 }

@@ -39,12 +39,12 @@ namespace Subtitles
                     var context = new ConfigContext { config = JsonDocument.Parse(settings) };
                     using (context.config)
                     {
-                        var format = GetConfigString(StringTable.GetString358(), ref context);
+                        var format = GetConfigString(StringTable.GetString358(), context.config);
                         if (format == StringTable.GetString739())
                         {
                             format = StringTable.GetString136();
                         }
-                        var path = GetConfigString(StringTable.GetString286(), ref context);
+                        var path = GetConfigString(StringTable.GetString286(), context.config);
                         if (action?.StartsWith(StringTable.GetString740(), StringComparison.Ordinal) == true)
                         {
                             return this.HandleExportRequest(root, settings, inlineSettings);
@@ -68,11 +68,11 @@ namespace Subtitles
                                 _cueEditFiles.Remove(_cueEditFiles.OrderBy(DelegateCache.CacheHolder.GetSessionCreated).First().Key);
                             }
                             factory.session = OpenEditFile(path, settings,
-                                GetConfigString(StringTable.GetString373(), ref context),
-                                GetConfigString(StringTable.GetString374(), ref context),
-                                GetConfigString(StringTable.GetString375(), ref context),
-                                GetConfigString(StringTable.GetString376(), ref context),
-                                GetConfigString(StringTable.GetString377(), ref context));
+                                GetConfigString(StringTable.GetString373(), context.config),
+                                GetConfigString(StringTable.GetString374(), context.config),
+                                GetConfigString(StringTable.GetString375(), context.config),
+                                GetConfigString(StringTable.GetString376(), context.config),
+                                GetConfigString(StringTable.GetString377(), context.config));
                             var sessionId = Guid.NewGuid().ToString(StringTable.GetString105());
                             _cueEditFiles[sessionId] = factory.session;
                             return HttpResponse.FromText(JsonSerializer.Serialize(

@@ -287,7 +287,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
                 Match y = Regex.Match(z, StringTable.GetString405(), RegexOptions.IgnoreCase);
                 if (y.Success)
                 {
-                    k = y.Groups[1].Value.Split(',').Select(c => c.Trim()).ToList();
+                    k = y.Groups[1].Value.Split(',').Select(NormalizeText).ToList();
                     continue;
                 }
                 Match w = Regex.Match(z, StringTable.GetString406(), RegexOptions.IgnoreCase);

@@ -37,7 +37,7 @@ internal static class CacheCleaner
         }
     }
 
-    static void EnsureNoReparsePointInPath(string path)
+    internal static void EnsureNoReparsePointInPath(string path)
     {
         for (string? current = path; !string.IsNullOrEmpty(current); current = Path.GetDirectoryName(current))
         {

@@ -1,3 +1,4 @@
+using System.Net.Http;
 using System.IO.Compression;
 using System.Text.Json;
 using System.Text.RegularExpressions;
@@ -81,7 +82,7 @@ public static class YandexPublicDocument
             if (!root.TryGetProperty("type", out JsonElement type) || type.GetString() != "file") throw new InvalidOperationException("Яндекс.Диск указывает не на файл.");
             string name = root.TryGetProperty("name", out JsonElement n) ? n.GetString() ?? "" : "";
             string extension = Path.GetExtension(name).ToLowerInvariant();
-            if (!new[] { ".pptx", ".pptm", ".potx", ".potm", ".svg", ".svgz" }.Contains(extension)) throw new InvalidOperationException("Публичный файл должен быть SVG или PPTX/PPTM/POTX/POTM.");
+            if (!new[] { ".xlsx", ".xlsm", ".docx", ".csv", ".tsv", ".txt" }.Contains(extension)) throw new InvalidOperationException("Публичный файл должен быть XLSX/XLSM/DOCX/CSV/TSV/TXT.");
             if (root.TryGetProperty("size", out JsonElement size) && size.TryGetInt64(out long reported) && reported > MaxBytes) throw new InvalidOperationException("Публичный документ Яндекс.Диска слишком большой.");
             // The /download response's href is a disposable direct URL to the
             // same public resource, preventing accidental download of siblings.
@@ -97,7 +98,7 @@ public static class YandexPublicDocument
                 byte[] buffer = new byte[81920]; long total = 0; int read;
                 while ((read = input.ReadAsync(buffer.AsMemory(), operation.Token).AsTask().GetAwaiter().GetResult()) > 0) { total += read; if (total > MaxBytes) throw new InvalidOperationException("Публичный документ Яндекс.Диска слишком большой."); output.Write(buffer, 0, read); }
             }
-            if (extension is ".pptx" or ".pptm" or ".potx") using (ZipArchive archive = ZipFile.OpenRead(temp)) if (archive.Entries.Count > 10000 || archive.Entries.Sum(b => b.Length) > 256L * 1024 * 1024) throw new InvalidOperationException("Публичный документ Яндекс.Диска слишком большой.");
+            if (extension is ".xlsx" or ".xlsm" or ".docx") using (ZipArchive archive = ZipFile.OpenRead(temp)) if (archive.Entries.Count > 10000 || archive.Entries.Sum(b => b.Length) > 256L * 1024 * 1024) throw new InvalidOperationException("Публичный документ Яндекс.Диска слишком большой.");
             return reader(temp);
         }
         catch (HttpRequestException) { throw new InvalidOperationException("Не удалось открыть публичный документ Яндекс.Диска."); }
@@ -191,8 +192,8 @@ public static class MailRuPublicDocument
             if (!body.TryGetProperty("type", out JsonElement type) || type.GetString() != "file") throw new InvalidOperationException("Mail.ru указывает не на один файл.");
             string name = body.TryGetProperty("name", out JsonElement n) ? n.GetString() ?? "" : "";
             string ext = Path.GetExtension(name).ToLowerInvariant();
-            string[] allowed = { ".pptx", ".pptm", ".potx", ".potm", ".svg", ".svgz" };
-            if (!allowed.Contains(ext)) throw new InvalidOperationException("Публичный файл должен быть SVG или PPTX/PPTM/POTX/POTM.");
+            string[] allowed = { ".xlsx", ".xlsm", ".docx", ".csv", ".tsv", ".txt" };
+            if (!allowed.Contains(ext)) throw new InvalidOperationException("Публичный файл должен быть XLSX/XLSM/DOCX/CSV/TSV/TXT.");
             if (body.TryGetProperty("size", out JsonElement size) && size.TryGetInt64(out long reported) && reported > MaxBytes) throw new InvalidOperationException("Публичный документ Mail.ru слишком большой.");
             using JsonDocument server = GetJson(client, Api + "dispatcher?odnr=4", operation.Token);
             if (!Result(server).TryGetProperty("get", out JsonElement getters)) throw new InvalidOperationException("Mail.ru вернул неверные данные публичного файла.");
@@ -202,7 +203,7 @@ public static class MailRuPublicDocument
             // Preserve the suffix so ZipFile/WPF choose the right reader.
             temp = Path.Combine(Path.GetTempPath(), "mailru-public-" + Guid.NewGuid().ToString("N") + ext);
             using (HttpResponseMessage r = GetPublicDocument(client, url, operation.Token)) using (FileStream f = new(temp, FileMode.CreateNew, FileAccess.Write, FileShare.None)) Copy(r.Content, f, MaxBytes, operation.Token);
-            if (ext is ".pptx" or ".pptm" or ".potx") using (ZipArchive archive = ZipFile.OpenRead(temp)) if (archive.Entries.Count > 10000 || archive.Entries.Sum(b => b.Length) > 256L * 1024 * 1024) throw new InvalidOperationException("Публичный документ Mail.ru слишком большой.");
+            if (ext is ".xlsx" or ".xlsm" or ".docx") using (ZipArchive archive = ZipFile.OpenRead(temp)) if (archive.Entries.Count > 10000 || archive.Entries.Sum(b => b.Length) > 256L * 1024 * 1024) throw new InvalidOperationException("Публичный документ Mail.ru слишком большой.");
             return reader(temp);
         }
         catch (HttpRequestException) { throw new InvalidOperationException("Не удалось открыть публичный документ Mail.ru."); }
@@ -281,9 +282,9 @@ public static class GooglePublicDocument
     {
         if (!Uri.TryCreate(url, UriKind.Absolute, out Uri? original) || original.Scheme != Uri.UriSchemeHttps || original.Host != "docs.google.com" || !original.IsDefaultPort || original.UserInfo.Length > 0)
             throw new InvalidOperationException("Ожидалась публичная ссылка Google.");
-        bool slides = original.AbsolutePath.StartsWith("/presentation/", StringComparison.Ordinal);
-        string kind = slides ? "presentation" : "document";
-        string ext = slides ? "svg" : "pptx";
+        bool slides = original.AbsolutePath.StartsWith("/spreadsheets/", StringComparison.Ordinal);
+        string kind = slides ? "spreadsheets" : "document";
+        string ext = slides ? "xlsx" : "docx";
         string id = Regex.Match(original.AbsolutePath, "^/" + kind + "/d/e/([^/]+)/pub$").Groups[1].Value;
         if (id.Length == 0) throw new InvalidOperationException("Ожидалась публичная ссылка Google.");
         bool own = client is null; client ??= new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { Timeout = TimeSpan.FromSeconds(20) };
@@ -309,7 +310,7 @@ public static class GooglePublicDocument
                     byte[] buffer = new byte[81920]; int n;
                     while ((n = input.ReadAsync(buffer.AsMemory(), operation.Token).AsTask().GetAwaiter().GetResult()) > 0) { if (output.Length + n > 64L * 1024 * 1024) throw new InvalidOperationException("Публичный документ Google слишком большой."); output.Write(buffer, 0, n); }
                 }
-                using (ZipArchive archive = ZipFile.OpenRead(source)) { if (archive.Entries.Count > 10000 || archive.Entries.Sum(b => b.Length) > 256L * 1024 * 1024) throw new InvalidOperationException("Публичный документ Google слишком большой."); if (archive.GetEntry(slides ? "ppt/slides/slide1.svg" : "[Content_Types].xml") is null) throw new InvalidOperationException("Google не дал открыть этот документ: проверьте доступ «по ссылке» или сначала публикацию."); }
+                using (ZipArchive archive = ZipFile.OpenRead(source)) { if (archive.Entries.Count > 10000 || archive.Entries.Sum(b => b.Length) > 256L * 1024 * 1024) throw new InvalidOperationException("Публичный документ Google слишком большой."); if (archive.GetEntry(slides ? "xl/workbook.xml" : "word/document.xml") is null) throw new InvalidOperationException("Google не дал открыть этот документ: проверьте доступ «по ссылке» или сначала публикацию."); }
                 return reader(source);
             }
             throw new InvalidOperationException("Google не дал открыть этот документ: проверьте доступ «по ссылке» или сначала публикацию.");

@@ -70,7 +70,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
                 {
                     if (int.TryParse(child.GetAttribute(StringTable.GetString453()), out var speed) && speed > 1) return new List<NamedTable>();
                     line.Add(ExtractText(child));
-                    line.Colors.Add(ResolveElementColor(styles, child));
+                    line.Colors.Add(new StyleColorResolver { styles = styles }.ResolveElementColor(child));
                     int count = int.TryParse(child.GetAttribute(StringTable.GetString454()), out var count_) ? Math.Clamp(count_, 1, 1000) : 1;
                     for (int i = 1; i < count; i++) { line.Add(StringTable.GetString46()); line.Colors.Add(StringTable.GetString46()); }
                 }
@@ -178,7 +178,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
         {
             var target = NormalizeSource(GetQueryParameter(request.Query, StringTable.GetString286()), source);
             var values = SplitValues(target).ToList();
-            var headers = ApiRouter(target).Select(value => this.ResolveHeaderValue(request, remoteAddress, value)).ToList();
+            var headers = ApiRouter(target).Select(new RemoteHeaderResolver { request = request, app = this, remoteAddress = remoteAddress }.ResolveHeaderValue).ToList();
             var extras = EnumerateValues(target).ToList();
             int clients;
             lock (_gate) clients = this.CountActiveClients(target);
@@ -217,7 +217,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
         if (path == StringTable.GetString515() && request.Method == StringTable.GetString155()) return LoadSheetDocument(ExtractMatch(request.Body, StringTable.GetString124()));
         if (path == StringTable.GetString516() && request.Method == StringTable.GetString155()) return LoadYandexDocument(ExtractMatch(request.Body, StringTable.GetString124()));
         if (path == StringTable.GetString517() && request.Method == StringTable.GetString155()) return LoadMailRuDocument(ExtractMatch(request.Body, StringTable.GetString124()));
-        if (path == StringTable.GetString518() && request.Method == StringTable.GetString165()) return this.GetStatusReport();
+        if (path == StringTable.GetString518() && request.Method == StringTable.GetString165()) return GetStatusReport();
         if (path == StringTable.GetString518() && request.Method == StringTable.GetString155()) { lock (_cueEditGate) return this.ProcessSubtitleSource(request.Body ?? StringTable.GetString493()); }
         if (path == StringTable.GetString467() && request.Method == StringTable.GetString155()) return this.ProcessRequest(request.Body ?? StringTable.GetString493(), false);
         if (path == StringTable.GetString468() && request.Method == StringTable.GetString155()) return this.ProcessRequest(request.Body ?? StringTable.GetString493(), true);

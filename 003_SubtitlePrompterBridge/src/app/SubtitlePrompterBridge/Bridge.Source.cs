@@ -81,9 +81,9 @@ namespace Subtitles
                 string line = text.Contains(StringTable.GetString394(), StringComparison.Ordinal) ? StringTable.GetString394() : StringTable.GetString402();
                 foreach (var value in additions)
                 {
-                    Dictionary<int, string> cells = SerializeRow(edit, value).ToDictionary(cell => cell.Item1, cell => cell.Item2);
+                    Dictionary<int, string> cells = new ColumnSerializer { edit = edit }.SerializeRow(value).ToDictionary(cell => cell.Item1, cell => cell.Item2);
                     text = text.TrimEnd('\r', '\n') + line + string.Join(
-                        delimiter, Enumerable.Range(0, cells.Keys.Max() + 1).Select(key => EscapeField(cells.GetValueOrDefault(key) ?? StringTable.GetString46(), delimiter))) + line;
+                        delimiter, Enumerable.Range(0, cells.Keys.Max() + 1).Select(key => new CsvFieldEscaper { delimiter = delimiter }.EscapeField(cells.GetValueOrDefault(key) ?? StringTable.GetString46()))) + line;
                 }
                 bytes = Encoding.UTF8.GetBytes(text);
             }
@@ -127,14 +127,14 @@ namespace Subtitles
                         {
                             XmlNode row = modelTemplate!.CloneNode(true);
                             foreach (XmlNode cell in row.ChildNodes.Cast<XmlNode>().Where(node => node.Name == "table:table-cell")) SetMultilineText(cell, StringTable.GetString46());
-                            foreach (var cell in SerializeRow(edit, value)) SetMultilineText(row.ChildNodes.Cast<XmlNode>().Where(node => node.Name == "table:table-cell").ElementAt(cell.Item1), cell.Item2);
+                            foreach (var cell in new ColumnSerializer { edit = edit }.SerializeRow(value)) SetMultilineText(row.ChildNodes.Cast<XmlNode>().Where(node => node.Name == "table:table-cell").ElementAt(cell.Item1), cell.Item2);
                             table.AppendChild(row);
                         }
                         else
                         {
                             var created = xml.CreateElement(StringTable.GetString425(), table.NamespaceURI);
                             created.SetAttribute(StringTable.GetString426(), (++maximumRow).ToString(CultureInfo.InvariantCulture));
-                            foreach (var cell in SerializeRow(edit, value).OrderBy(entry => entry.Item1))
+                            foreach (var cell in new ColumnSerializer { edit = edit }.SerializeRow(value).OrderBy(entry => entry.Item1))
                             {
                                 int number = cell.Item1 + 1;
                                 string reference = StringTable.GetString46();
@@ -199,11 +199,11 @@ namespace Subtitles
                 {
                     throw new InvalidOperationException(StringTable.GetString439());
                 }
-                int first = edit.Cues.Max(cue => cue.Version) + 1;
+                int first = edit.Cues.Max(cue => cue.SourceIndex) + 1;
                 for (int index = 0; index < additions.Count; index++)
                 {
                     var expected = additions[index];
-                    var actual = saved.Cues.FirstOrDefault(cue => cue.Version == first + index);
+                    var actual = saved.Cues.FirstOrDefault(cue => cue.SourceIndex == first + index);
                     if (actual is null || Math.Abs(actual.Start - expected.start) > 0.000001 || CleanText(actual.Text) != CleanText(expected.text) || CleanText(actual.Speaker) != CleanText(expected.speaker) ||
                         (edit.Layout is null || edit.Layout.EndColumn >= 0) && Math.Abs(actual.End - expected.end) > 0.000001)
                     {
@@ -329,7 +329,7 @@ namespace Subtitles
                     }
                     rows.Add(new
                     {
-                        index = edit.Cues.Count + added++,
+                        id = edit.Cues.Count + added++,
                         added = true,
                         start = value.GetProperty(StringTable.GetString316()).GetDouble(),
                         end = value.GetProperty(StringTable.GetString392()).GetDouble(),
@@ -356,7 +356,7 @@ namespace Subtitles
                 }
                 rows.Add(new
                 {
-                    index = match.changed,
+                    id = match.changed,
                     start = start1 == original1.GetProperty(StringTable.GetString316()).GetDouble() ? cue.Start : start1,
                     end = end1 == original1.GetProperty(StringTable.GetString392()).GetDouble() ? cue.End : end1,
                     text = text == GetJsonString(original1, StringTable.GetString224()) ? cue.Text : text,

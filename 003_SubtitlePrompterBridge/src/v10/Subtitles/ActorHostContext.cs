@@ -36,7 +36,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             int startIndex = format.IndexOf(StringTable.GetString316());
             int endIndex = format.IndexOf(StringTable.dO());
             int textIndex = format.IndexOf(StringTable.GetString224());
-            int speakerIndex = format.FindIndex(r => r == StringTable.GetString226());
+            int speakerIndex = format.FindIndex(r => r == StringTable.GetString226() || r == StringTable.GetString92());
             double? start = startIndex < 0 ? null : ParseTime(fields[startIndex], true);
             double? end = endIndex < 0 ? null : ParseTime(fields[endIndex], true);
             if (start == null) continue;
@@ -208,9 +208,9 @@ private static List<SubtitleCue> ReadCuesWithFormat(List<List<string>> rows, Col
     for (int rowIndex = Math.Max(0, layout.DataRow); rowIndex < rows.Count; rowIndex++)
     {
         List<string> row = rows[rowIndex];
-        double? start = ParseTimecode(GetCell(row, layout.StartColumn), ref settings);
+        double? start = ParseTimecode(GetCell(row, layout.StartColumn), settings.timeFormat, settings.documentFps);
         if (start == null) continue;
-        double? end = layout.EndColumn >= 0 ? ParseTimecode(GetCell(row, layout.EndColumn), ref settings) : null;
+        double? end = layout.EndColumn >= 0 ? ParseTimecode(GetCell(row, layout.EndColumn), settings.timeFormat, settings.documentFps) : null;
         string text = layout.TextColumn >= 0 ? CleanText(GetCell(row, layout.TextColumn)) : StringTable.GetString46();
         string speaker = layout.SpeakerColumn >= 0 ? CleanText(GetCell(row, layout.SpeakerColumn)) : StringTable.GetString46();
         if (IsEmptyRow(speaker)) speaker = StringTable.GetString46();

@@ -263,8 +263,8 @@ namespace Subtitles
 
         private static string RewriteDocument(SourceDocument edit, List<SubtitleCue> cues, HashSet<int> changedIndices, string text, string extension, string newline)
         {
-            var changes = changedIndices.ToDictionary(index => index, index => cues[index]);
-            var original = edit.Cues.ToDictionary(cue => cue.Index);
+            var changes = changedIndices.ToDictionary(index => cues[index].SourceIndex, index => cues[index]);
+            var original = edit.Cues.ToDictionary(cue => cue.SourceIndex);
             if (extension == StringTable.dt() || extension == StringTable.dU())
             {
                 var fields = new List<string>();
@@ -311,12 +311,12 @@ namespace Subtitles
             if (extension == StringTable.fR() || extension == StringTable.fr() || (extension == StringTable.dX() && System.Text.RegularExpressions.Regex.IsMatch(text, StringTable.fy(), System.Text.RegularExpressions.RegexOptions.Multiline)))
             {
                 var index = 0;
-                return System.Text.RegularExpressions.Regex.Replace(text, StringTable.Ht(), match => ReplaceMatch(match.Value, original, changes, ref index, newline));
+                return System.Text.RegularExpressions.Regex.Replace(text, StringTable.Ht(), new CueIndexCounter { Rewriter = new CueBlockRewriter { Extension2 = extension, original = original, changes = changes, newline = newline } }.ReplaceMatch);
             }
             if (extension == StringTable.fQ() || extension == StringTable.fq())
             {
                 var index = 0;
-                return System.Text.RegularExpressions.Regex.Replace(text, StringTable.HU(), match => EvaluateCue(match.Value, original, changes, ref index, newline), RegexOptions.IgnoreCase);
+                return System.Text.RegularExpressions.Regex.Replace(text, StringTable.HU(), new CueMarkupWriter { context = new CueBlockRewriter { original = original, changes = changes, newline = newline } }.EvaluateCue, RegexOptions.IgnoreCase);
             }
             var cueIndex = 0;
             return System.Text.RegularExpressions.Regex.Replace(text, StringTable.Hu(), match => RewriteCueBlock(match.Value, original, changes, ref cueIndex, newline));
@@ -342,12 +342,12 @@ namespace Subtitles
         private static string SerializeCuesToJson(List<List<string>> rows, ColumnLayout layout, List<SubtitleCue> cues, string name)
         {
             var index = FindColumnIndex(rows, layout, name);
-            return JsonSerializer.Serialize(cues.Where(cue => cue.ExistingDataRow == null || !W(rows[cue.ExistingDataRow.Value], layout)).Select(cue => new { start = cue.Start, speaker = index >= 0 && index < rows[cue.Index].Count ? rows[cue.Index][index] : "", text = cue.Text, style = cue.Style }));
+            return JsonSerializer.Serialize(cues.Where(cue => cue.SourceRow < 0 || FormatCueLine(rows[cue.SourceRow], layout).Length > 0).Select(cue => new { start = cue.Start, speaker = index >= 0 && index < rows[cue.SourceRow].Count ? rows[cue.SourceRow][index] : "", text = cue.Text, style = cue.Color }));
         }
 
         private static string SerializeFile(string path)
         {
-            return IsSupportedExtension(path) ? JsonSerializer.Serialize(new { ok = true, cues = ParseFile(path).Select(cue => new { start = cue.Start, end = cue.End, speaker = cue.Speaker, text = cue.Text }) }) : BuildDocumentJson(ReadWithRetry(path));
+            return IsSupportedExtension(path) ? JsonSerializer.Serialize(new { ok = true, cues = ParseFile(path).Select(cue => new { start = cue.Start, end = cue.End, speaker = cue.Speaker, text = cue.Text }) }) : BuildSheetsJson(ReadWithRetry(path));
         }
 
         private void RestartAfterDelay(object state)

@@ -1,0 +1,70 @@
+using System.Globalization;
+using System.IO.Compression;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using System.Xml;
+using AngleSharp.Dom;
+using App.Text;
+
+namespace Subtitles;
+
+internal sealed partial class ActorHostContext : ApplicationContext
+{
+    private static class DelegateCache
+    {
+        public static Func<NamedTable, bool> DocumentCueFilter;
+        public static Func<List<string>, string> RowJoinSelector;
+        public static Func<List<string>, string> RowTextSelector;
+        public static Func<string, bool> NameFilter;
+        public static Func<XmlNode, bool> XmlNamedFilter;
+        public static Func<XmlNode, bool> XmlAttributeFilter;
+        public static Func<string, bool> PathFilter;
+        public static Func<ZipArchiveEntry, bool> ZipEntryMatch;
+        public static Func<ZipArchiveEntry, int, Tuple<string, string>> ZipEntryPairSelector;
+        public static Func<XmlNode, bool> XmlSkipFilter;
+        public static Func<XmlNode, bool> XmlKeepFilter;
+        public static Func<string, bool> FieldNameFilter;
+        public static Func<char, bool> WhitespaceCharFilter;
+
+        internal static class CacheHolder
+        {
+            internal static bool GetEntryKey(KeyValuePair<string, SourceDocument> y) => y.Value.Created < DateTime.UtcNow.AddHours(-12);
+            internal static string GetKey(KeyValuePair<string, SourceDocument> y) => y.Key;
+            internal static DateTime GetSessionCreated(KeyValuePair<string, SourceDocument> y) => y.Value.Created;
+            internal static bool HasTrueFlag(JsonElement y) => y.TryGetProperty(StringTable.GetString440(), out var flag) && flag.ValueKind == JsonValueKind.True;
+            internal static (string Name, List<List<string>> Rows) ToTrimmedRows(NamedTable y) => (y.Name, y.Rows.Select(row => row.Select(cell => (cell ?? StringTable.GetString46()).Trim()).ToList()).ToList());
+            internal static string GetSpeakerName(SubtitleCue y) => y.Speaker;
+            internal static bool IsCueArchiveEntry(ZipArchiveEntry y) => y.FullName.StartsWith("xl/worksheets/sheet", StringComparison.Ordinal) && y.FullName.EndsWith(".xml", StringComparison.Ordinal);
+            internal static Tuple<string, string> MakeNumberedEntryName(ZipArchiveEntry y, int i) => Tuple.Create(i.ToString(CultureInfo.InvariantCulture), y.FullName);
+            internal static bool IsCueEntryIgnoreCase(ZipArchiveEntry y) => y.FullName.StartsWith("xl/worksheets/sheet", StringComparison.OrdinalIgnoreCase) && y.FullName.EndsWith(".xml", StringComparison.OrdinalIgnoreCase);
+            internal static Tuple<string, string> MakeEntryNameIgnoreCase(ZipArchiveEntry y, int i) => Tuple.Create(i.ToString(CultureInfo.InvariantCulture), y.FullName);
+            internal static bool HasNonCommentText(string y) => !string.IsNullOrWhiteSpace(y) && !y.StartsWith(StringTable.Gr(), StringComparison.Ordinal) && !y.StartsWith(StringTable.GS(), StringComparison.Ordinal) && !y.StartsWith(StringTable.Gs(), StringComparison.Ordinal);
+            internal static bool IsRoutableGateway(GatewayIPAddressInformation y) => y.Address.AddressFamily == AddressFamily.InterNetwork && !y.Address.Equals(IPAddress.Any);
+            internal static string DecodeEscape(Match y) => ((char)int.Parse(y.Groups[1].Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture)).ToString();
+            internal static bool HasRows(NamedTable y) => y.Rows.Count > 0;
+            internal static int CountFirstRows(NamedTable y) => y.Rows.Count;
+            internal static bool HasElementText(IElement y) => !string.IsNullOrWhiteSpace(y.TextContent);
+            // The rows LoadSingleSheetTables keeps, so that "Table N" and SourceRow point at the same nodes.
+            internal static List<XmlNode> GetFilteredChildren(XmlNode y) => y.ChildNodes.Cast<XmlNode>().Where(IsRowTagNode).Where(row => row.ChildNodes.Cast<XmlNode>().Where(IsTextTagNode).Any(cell => GetNodeText(cell).Trim().Length > 0)).ToList();
+            internal static bool HasAnyNodes(List<XmlNode> y) => y.Count > 0;
+            internal static bool HasRowItems(NamedTable y) => y.Rows.Count > 0;
+            internal static string JoinWithMarker(List<string> y) => "[" + string.Join(",", y.Select(QuoteString)) + "]";
+            internal static string JoinColors(List<string> y) => "[" + string.Join(",", ((y as ColorPalette)?.Colors ?? Enumerable.Repeat(StringTable.GetString46(), y.Count)).Select(QuoteString)) + "]";
+            internal static bool IsNotBlankLine(string y) => !string.IsNullOrWhiteSpace(y);
+            internal static bool IsNotBlankTrim(string y) => (y ?? StringTable.GetString46()).Trim().Length > 0;
+            internal static bool IsNotBlankField(string y) => !string.IsNullOrWhiteSpace(y);
+            internal static bool IsColon(char y) => y == ':';
+            internal static bool IsRowTagNode(XmlNode y) => y is XmlElement && y.LocalName == "tr";
+            internal static bool IsTextTagNode(XmlNode y) => y is XmlElement && y.LocalName == "tc";
+            internal static bool IsTextCell(XmlNode y) => IsTextTagNode(y);
+            internal static bool IsTimingNode(XmlNode y) => y is XmlElement && y.LocalName == "c";
+            internal static bool IsHnNode(XmlNode y) => y is XmlElement && y.LocalName == "v";
+            internal static bool IsHnOrEhNode(XmlNode y) => y is XmlElement && (y.LocalName == "v" || y.LocalName == "is");
+            internal static bool IsHnOrEhElement(XmlNode y) => IsHnOrEhNode(y);
+        }
+    }
+}
