@@ -38,7 +38,7 @@ public sealed class UpdateTests : IDisposable
         Write(Path.Combine(root, "panel", "index.html"), "old");
         Write(Path.Combine(panels, S(1308)), "<ExtensionManifest " + S(1301) + "=\"1.8.0\"/>");
         Write(Path.Combine(panels, "index.html"), "new");
-        Write(Path.Combine(panels, "js", "main.js"), Convert.ToBase64String(Enumerable.Range(0, 150000).Select(i => (byte)new Random(i).Next()).ToArray()));
+        Write(Path.Combine(panels, "js", "main.js"), string.Concat(Enumerable.Range(0, 6000).Select(_ => Guid.NewGuid().ToString("N"))));
         Write(Path.Combine(package, S(239)), string.Join("\n", S(240) + "1.8.0", S(1305), S(1306), S(1307) + bridgeVersion));
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -118,20 +118,20 @@ public sealed class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void Route_RefusesOtherOriginsAndAnUntrustedInstallFolder()
+    public void Route_RefusesOtherHostsAndAnUntrustedInstallFolder()
     {
         var host = (ActorHostContext)FormatterServices.GetUninitializedObject(typeof(ActorHostContext));
         GC.SuppressFinalize(host);
         foreach (var (field, value) in new (string, object)[] { ("updateGate", new object()), ("updateTickets", new Dictionary<string, (UpdateJob, DateTime)>()), ("updateJobId", "") })
             typeof(ActorHostContext).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(host, value);
-        string Send(string origin)
+        string Send(string hostHeader)
         {
             var request = new HttpRequest { Method = S(155), Path = S(465), Body = "{\"" + S(324) + "\":\"" + S(325) + "\"}" };
-            request.Headers[S(317)] = origin;
+            request.Headers[S(317)] = hostHeader;
             var response = (HttpResponse)typeof(ActorHostContext).GetMethod("HandleUpdateRequest", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(host, [request, 39761, "127.0.0.1"]);
             return response.BodyText;
         }
-        Assert.Equal(S(282), Send("http://example.com"));
+        Assert.Equal(S(282), Send("example.com:39761"));
         // This test runs outside the trusted tool folder (and not as a single-file bundle), so CreateJob refuses it.
         var refused = JsonDocument.Parse(Send(S(318) + "39761")).RootElement;
         Assert.False(refused.GetProperty("ok").GetBoolean());
