@@ -3,6 +3,9 @@ using System.Text.RegularExpressions;
 using App.Text;
 using Subtitles;
 
+// Mono's Windows Forms runs one UI thread: the host's hotkey window and the update window must not be made at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Bridge.Tests;
 
 // The Bridge as Launcher.Main creates it: ActorHostContext listening on its ports, with its folder-watch thread, called over HTTP.
