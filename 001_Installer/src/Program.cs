@@ -13,8 +13,15 @@ internal static class Program
         string executable;
         string resourcePath;
         try {
+            string selected = args.FirstOrDefault(arg => !File.Exists(arg));
             executable = args.FirstOrDefault(File.Exists) ?? ReaperInstallPaths.FindExecutable();
-            resourcePath = ReaperInstallPaths.ResourcePath(executable, Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), args.FirstOrDefault(arg => !File.Exists(arg)));
+            resourcePath = ReaperInstallPaths.ResourcePath(executable, Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), selected);
+            if (selected != null && File.Exists(Path.Combine(resourcePath, StringTables.StringTable.TextResource27()))) {
+                executable = Path.Combine(resourcePath, StringTables.StringTable.TextResource27());
+            }
+            if (selected != null && !File.Exists(executable)) {
+                throw new FileNotFoundException(StringTables.StringTable.TextResource18(), executable);
+            }
         } catch (Exception e) {
             Console.Error.WriteLine(e.Message);
             return 1;

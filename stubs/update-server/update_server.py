@@ -3,7 +3,7 @@
 # Serves, on 127.0.0.1, a manifest and a package that it builds on each manifest request from a local folder:
 # the folder's files plus their SHA-256 list, zipped; the manifest names the zip, its SHA-256 and the versions.
 # The worker reaches it through SUBTITLE_PROMPTER_UPDATE_SERVER=http://127.0.0.1:PORT/api/update/latest
-# Usage: update_server.py FOLDER --version V [--base BRIDGE_VERSION] [--native-sha256 H] [--port 39792]
+# Usage: update_server.py FOLDER --version V [--base BRIDGE_VERSION] [--port 39792]
 #        [--sums SHA256SUMS.txt] [--bad-hash-once] [--slow SECONDS]
 import argparse, hashlib, http.server, io, json, os, time, zipfile
 
@@ -11,7 +11,6 @@ p = argparse.ArgumentParser()
 p.add_argument('folder')
 p.add_argument('--version', required=True)
 p.add_argument('--base', default=None, help='BaseVersion of a panel-only package')
-p.add_argument('--native-sha256', default='')
 p.add_argument('--port', type=int, default=39792)
 p.add_argument('--sums', default='SHA256SUMS.txt')
 p.add_argument('--bad-hash-once', action='store_true', help='the first package served differs from the manifest hash')
@@ -36,7 +35,7 @@ def build():
         z.writestr(a.sums, '\n'.join(sums) + '\n')
     state['package'] = out.getvalue()
     return {'Version': a.version, 'BaseVersion': a.base, 'PanelOnly': a.base is not None, 'Url': 'package.zip',
-            'Sha256': hashlib.sha256(state['package']).hexdigest(), 'NativeSha256': a.native_sha256}
+            'Sha256': hashlib.sha256(state['package']).hexdigest()}
 
 
 class Handler(http.server.BaseHTTPRequestHandler):

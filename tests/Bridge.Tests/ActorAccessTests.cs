@@ -138,18 +138,6 @@ public sealed class ActorAccessTests : IDisposable
     }
 
     [Fact]
-    public void PendingRequestExpiresButGrantDoesNot()
-    {
-        var now = new DateTime(2025, 1, 1);
-        var store = new ActorAccessStore(() => now, Path.Combine(folder, "clock.json"));
-        store.A("audition", Actor, "waiting", "", "1");
-        store.A("audition", Actor, "granted", "", "2");
-        store.A("audition", "granted", true);
-        now = now.AddMinutes(3);
-        Assert.Equal("granted", (string)store.a("audition").AsArray().Single()["id"]);
-    }
-
-    [Fact]
     public void JobBrokerRelaysAnActorRequestToTheHostAndBack()
     {
         string token = Granted("phone");

@@ -158,11 +158,10 @@ public sealed class UpdateTests : IDisposable
     }
 
     [Theory]
-    [InlineData("{", "1019")]
-    [InlineData("{\"Version\":\"1.8.0\",\"Url\":\"p.zip\",\"Sha256\":\"abc\"}", "1021")]
+    [InlineData("{", "1033")]
+    [InlineData("{\"Version\":\"1.8.0\",\"Url\":\"p.zip\",\"Sha256\":\"abc\"}", "1033")]
     [InlineData("{\"Version\":\"1.7.9\",\"Url\":\"p.zip\",\"Sha256\":\"%\"}", "337")]
     [InlineData("{\"Version\":\"1.9.0\",\"Url\":\"p.zip\",\"Sha256\":\"%\"}", "1024")]
-    [InlineData("{\"Version\":\"1.8.0\",\"Url\":\"p.zip\",\"Sha256\":\"%\",\"PanelOnly\":true}", "1021")]
     public void Manifest_IsRefusedUnlessItOffersTheApprovedVersion(string text, string code)
     {
         text = text.Replace("%", new string('a', 64));

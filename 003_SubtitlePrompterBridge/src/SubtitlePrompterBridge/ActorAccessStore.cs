@@ -7,17 +7,15 @@ internal sealed class ActorAccessStore
 {
     private readonly object gate = new();
     private readonly List<Device> devices = [];
-    private readonly Func<DateTime> clock;
     private readonly string path;
 
     internal ActorAccessStore(Func<DateTime>? clock, string path)
     {
-        this.clock = clock ?? (() => DateTime.UtcNow);
         this.path = path;
         try
         {
             foreach (JsonNode? item in JsonNode.Parse(File.ReadAllText(path)) as JsonArray ?? [])
-                devices.Add(new Device { Source = (string)item!["source"]!, Id = (string)item["id"]!, Name = (string?)item["name"] ?? "", Code = (string)item["code"]!, Address = (string)item["address"]!, Token = (string)item["token"]!, Seen = this.clock() });
+                devices.Add(new Device { Source = (string)item!["source"]!, Id = (string)item["id"]!, Name = (string?)item["name"] ?? "", Code = (string)item["code"]!, Address = (string)item["address"]!, Token = (string)item["token"]! });
         }
         catch { }
     }
@@ -33,15 +31,9 @@ internal sealed class ActorAccessStore
         if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(code)) return new JsonObject { ["ok"] = false, ["error"] = "invalid request" };
         lock (gate)
         {
-            Prune();
             var device = devices.FirstOrDefault(d => d.Source == source && d.Id == id);
             if (device != null && device.Code != code) return new JsonObject { ["ok"] = false, ["error"] = "rejected" };
-            if (device == null)
-            {
-                if (devices.Count(d => d.Source == source && d.Token == null) >= 16) return new JsonObject { ["ok"] = false, ["error"] = "busy" };
-                devices.Add(device = new Device { Source = source, Id = id, Code = code });
-            }
-            device.Seen = clock();
+            if (device == null) devices.Add(device = new Device { Source = source, Id = id, Code = code });
             if (device.Name != (name ?? "") || device.Address != remote) { device.Name = name ?? ""; device.Address = remote; if (device.Token != null) Save(); }
             return device.Token == null ? new JsonObject { ["ok"] = true, ["granted"] = false } : new JsonObject { ["ok"] = true, ["granted"] = true, ["token"] = device.Token };
         }
@@ -63,14 +55,8 @@ internal sealed class ActorAccessStore
 
     internal JsonNode a(string source)
     {
-        lock (gate)
-        {
-            Prune();
-            return new JsonArray(devices.Where(d => d.Source == source).Select(d => (JsonNode)new JsonObject { ["id"] = d.Id, ["name"] = d.Name, ["code"] = d.Code, ["address"] = d.Address, ["granted"] = d.Token != null }).ToArray());
-        }
+        lock (gate) return new JsonArray(devices.Where(d => d.Source == source).Select(d => (JsonNode)new JsonObject { ["id"] = d.Id, ["name"] = d.Name, ["code"] = d.Code, ["address"] = d.Address, ["granted"] = d.Token != null }).ToArray());
     }
-
-    private void Prune() => devices.RemoveAll(d => d.Token == null && clock() - d.Seen > TimeSpan.FromMinutes(2));
 
     private void Save()
     {
@@ -79,5 +65,5 @@ internal sealed class ActorAccessStore
         catch { }
     }
 
-    private sealed class Device { internal string Source = "", Id = "", Name = "", Code = "", Address = ""; internal string? Token; internal DateTime Seen; }
+    private sealed class Device { internal string Source = "", Id = "", Name = "", Code = "", Address = ""; internal string? Token; }
 }

@@ -40,7 +40,7 @@ internal static class UpdateHelpers
         if (!Directory.Exists(root)) return;
         foreach (var folder in Directory.GetDirectories(root))
         {
-            if (!TempFolders.IsMarkedForRemoval(folder) && (File.Exists(Path.Combine(folder, StringTable.GetString311())) || TempFolders.IsPending(folder))) continue;
+            if (TempFolders.IsWorkerRunning(folder) || !TempFolders.IsMarkedForRemoval(folder) && (File.Exists(Path.Combine(folder, StringTable.GetString311())) || TempFolders.IsPending(folder))) continue;
             try { Directory.Delete(folder, true); }
             catch (IOException) { }
             catch (UnauthorizedAccessException) { }
@@ -59,9 +59,7 @@ internal static class UpdateHelpers
 
     internal static string ComputeFileSha256(string path)
     {
-        using var stream = File.OpenRead(path);
-        using var sha = SHA256.Create();
-        return BitConverter.ToString(sha.ComputeHash(stream)).Replace("-", "").ToLowerInvariant();
+        return Convert.ToHexString(SHA256.HashData(File.ReadAllBytes(path))).ToLowerInvariant();
     }
 
     internal static void EnsureNoReparsePoints(string path) => CacheCleaner.EnsureNoReparsePointInPath(path);
@@ -75,10 +73,10 @@ internal static class UpdateHelpers
     {
         PackageManifest? manifest;
         try { manifest = JsonSerializer.Deserialize<PackageManifest>(text, options); }
-        catch (JsonException e) { throw new UpdateException(StringTable.GetString1019(), e); }
+        catch (JsonException e) { throw new UpdateException(StringTable.GetString1033(), e); }
         var version = ParseVersion(manifest?.Version);
         if (version == null || manifest!.Url == null || !Regex.IsMatch(manifest.Sha256 ?? "", "^[0-9a-fA-F]{64}$") || (manifest.PanelOnly && ParseVersion(manifest.BaseVersion) == null))
-            throw new UpdateException(StringTable.GetString1021(), null);
+            throw new UpdateException(StringTable.GetString1033(), null);
         if (version <= ParseVersion(currentVersion)) throw new UpdateException(StringTable.GetString337(), null);
         if (version != ParseVersion(expectedVersion)) throw new UpdateException(StringTable.GetString1024(), null);
         return manifest;
@@ -101,14 +99,18 @@ internal static class TempFolders
         return "";
     }
 
+    // Whether the job still has its worker, or needs none since it finished as scheduled (finished.json, which Launch reads).
+    internal static bool b(string folder) => IsWorkerRunning(folder) || File.Exists(Path.Combine(folder, StringTable.GetString1104()));
+
     // Whether the worker that wrote its pid and start time into the job folder is still running.
-    internal static bool b(string folder)
+    internal static bool IsWorkerRunning(string folder)
     {
         try
         {
             using var status = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, StringTable.GetString314())));
             using var process = Process.GetProcessById(status.RootElement.GetProperty(StringTable.GetString315()).GetInt32());
-            return process.StartTime.ToUniversalTime().Ticks == status.RootElement.GetProperty(StringTable.GetString316()).GetInt64() && !process.HasExited;
+            // Mono works out another process's start time afresh each time, a fraction of a millisecond apart.
+            return Math.Abs(process.StartTime.ToUniversalTime().Ticks - status.RootElement.GetProperty(StringTable.GetString316()).GetInt64()) < TimeSpan.TicksPerSecond && !process.HasExited;
         }
         catch (Exception e) when (e is IOException or JsonException or ArgumentException or InvalidOperationException or KeyNotFoundException or UnauthorizedAccessException) { return false; }
     }

@@ -43,6 +43,7 @@ internal sealed class UpdateWorkflow(PackageUpdater platform, UpdateDownloader d
                     await platform.RefreshAsync();
                 }
             }
+            if (platform.Deferred) UpdateHelpers.WriteJsonAtomically(Path.Combine(directory, StringTable.GetString1104()), new { finished = true });
             report(new ProgressReport(platform.Deferred ? StringTable.GetString1144() : StringTable.GetString333(), 100, "", "", false));
         }
         catch (OperationCanceledException) when (token.IsCancellationRequested)
@@ -113,7 +114,7 @@ internal sealed class PanelInstaller(string folder)
                     if (file.Backup != null) File.Copy(file.Backup, file.Target, true);
                     else File.Delete(file.Target);
             }
-            catch (Exception r) when (r is IOException or UnauthorizedAccessException) { throw new UpdateException(StringTable.GetString1050(), r); }
+            catch (Exception r) when (r is IOException or UnauthorizedAccessException) { throw new UpdateException(StringTable.GetString1049(), r); }
             throw new UpdateException(StringTable.GetString1047(), e);
         }
     }

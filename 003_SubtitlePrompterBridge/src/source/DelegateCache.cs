@@ -44,7 +44,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             internal static Tuple<string, string> MakeEntryNameIgnoreCase(ZipArchiveEntry y, int i) => Tuple.Create(i.ToString(CultureInfo.InvariantCulture), y.FullName);
             internal static bool HasNonCommentText(string y) => !string.IsNullOrWhiteSpace(y) && !y.StartsWith(StringTable.Gr(), StringComparison.Ordinal) && !y.StartsWith(StringTable.GS(), StringComparison.Ordinal) && !y.StartsWith(StringTable.Gs(), StringComparison.Ordinal);
             internal static bool IsRoutableGateway(GatewayIPAddressInformation y) => y.Address.AddressFamily == AddressFamily.InterNetwork && !y.Address.Equals(IPAddress.Any);
-            internal static string DecodeEscape(Match y) => ((char)int.Parse(y.Groups[1].Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture)).ToString();
+            internal static string DecodeEscape(Match y) => y.Groups[1].Success ? ((char)int.Parse(y.Groups[1].Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture)).ToString() : y.Groups[2].Value switch { "b" => "\b", "f" => "\f", "n" => "\n", "r" => "\r", "t" => "\t", var c => c };
             internal static bool HasRows(NamedTable y) => y.Rows.Count > 0;
             internal static int CountFirstRows(NamedTable y) => y.Rows.Count;
             internal static bool HasElementText(IElement y) => !string.IsNullOrWhiteSpace(y.TextContent);

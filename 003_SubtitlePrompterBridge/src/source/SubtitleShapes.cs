@@ -1,4 +1,5 @@
 using System.Collections;
+using System.IO.Compression;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -63,13 +64,36 @@ internal sealed partial class ActorHostContext : ApplicationContext
     {
         public SourceDocument edit;
         public NamedTable chosen;
+        private List<XmlNode> sheetRows;
+        private List<int> timeFlags;
         internal ColumnFormat ToCueFields(SubtitleCue y) => new()
         {
             End = edit.Layout.EndColumn >= 0,
             Speaker = edit.Layout.SpeakerColumn >= 0,
-            StartFormat = NormalizeTimestamp(GetCell(chosen.Rows[y.SourceRow], edit.Layout.StartColumn)),
-            EndFormat = NormalizeTimestamp(GetCell(chosen.Rows[y.SourceRow], edit.Layout.EndColumn))
+            StartFormat = CellFormat(y.SourceRow, edit.Layout.StartColumn),
+            EndFormat = CellFormat(y.SourceRow, edit.Layout.EndColumn)
         };
+
+        // An XLSX time cell allows the digits of its number format (as BuildFileBytes finds the cell), not of its displayed text.
+        private string CellFormat(int row, int column)
+        {
+            string text = NormalizeTimestamp(GetCell(chosen.Rows[row], column));
+            string extension = Path.GetExtension(edit.Path).ToLowerInvariant();
+            if (column < 0 || extension != StringTable.GetString93() && extension != StringTable.GetString94()) return text;
+            if (sheetRows == null)
+            {
+                using var archive = new ZipArchive(new MemoryStream(edit.Bytes), ZipArchiveMode.Read);
+                var sheets = ReadSheetRelations(archive);
+                if (sheets.Count == 0) sheets = archive.Entries.Where(DelegateCache.CacheHolder.IsCueArchiveEntry).Select(DelegateCache.CacheHolder.MakeNumberedEntryName).ToList();
+                var checker = new SharedTextChecker { shared = ReadSharedStrings(archive) };
+                sheetRows = LoadXmlEntry(archive.GetEntry(sheets.First(new TableEditMatcher { edit = edit }.MatchesTable).Item2)).SelectNodes(StringTable.GetString696()).Cast<XmlNode>().Where(checker.HasSharedText).ToList();
+                timeFlags = ReadTimeFormatFlags(archive);
+            }
+            var cell = sheetRows[row].ChildNodes.Cast<XmlNode>().FirstOrDefault(new ChangeRowMatcher { change = (column, null, null) }.IsChangedRow) as XmlElement;
+            string type = cell?.GetAttribute(StringTable.GetString428());
+            if (type != StringTable.GetString46() && type != StringTable.GetString698() || !int.TryParse(cell.GetAttribute(StringTable.GetString697()), out int style) || style >= timeFlags.Count || timeFlags[style] < 0) return text;
+            return text.Split('.')[0] + (timeFlags[style] > 0 ? StringTable.GetString142() + new string('0', timeFlags[style]) : StringTable.GetString46());
+        }
     }
 
     private sealed class CsvEscaper

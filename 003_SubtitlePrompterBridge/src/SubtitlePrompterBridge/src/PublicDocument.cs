@@ -1,4 +1,3 @@
-using System.Net.Http;
 using System.IO.Compression;
 using System.Text.Json;
 using System.Text.RegularExpressions;

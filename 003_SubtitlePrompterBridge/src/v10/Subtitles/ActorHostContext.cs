@@ -129,7 +129,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
     foreach (string block in Regex.Split(content, StringTable.GA()))
     {
         List<string> lines = block.Split('\n').Select(r => r.Trim()).Where(r => r.Length > 0).ToList();
-        int timingLine = lines.FindIndex(r => r.Contains(StringTable.Ga()));
+        int timingLine = lines.FindIndex(r => r.Contains(StringTable.Ga()) || r.Contains(',') && ParseTime(r.Split(',')[0], false) != null);
         if (timingLine < 0) continue;
         string[] times = lines[timingLine].Contains(StringTable.Ga()) ? lines[timingLine].Split(new string[] { StringTable.Ga() }, StringSplitOptions.None) : lines[timingLine].Split(',');
         double? start = ParseTime(times[0], true);
