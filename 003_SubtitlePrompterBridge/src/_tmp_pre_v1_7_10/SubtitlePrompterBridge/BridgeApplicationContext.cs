@@ -66,7 +66,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             foreach (IElement paragraph in dialog.QuerySelectorAll(StringTable.GetString452()))
             {
                 ColorPalette line = new();
-                foreach (IElement child in paragraph.Children.Where(child => child.TagName.Equals("gap", StringComparison.OrdinalIgnoreCase)))
+                foreach (IElement child in paragraph.Children.Where(child => child.TagName.Equals("td", StringComparison.OrdinalIgnoreCase)))
                 {
                     if (int.TryParse(child.GetAttribute(StringTable.GetString453()), out var speed) && speed > 1) return new List<NamedTable>();
                     line.Add(ExtractText(child));
