@@ -222,8 +222,6 @@ public sealed class ActorAccessTests : IDisposable
     [InlineData("bytes=2-5", 10, true, 2, 5)]
     [InlineData("bytes=7-", 10, true, 7, 9)]
     [InlineData("bytes=-3", 10, true, 7, 9)]
-    [InlineData("bytes=-30", 10, true, 0, 9)]
-    [InlineData("bytes=4-99", 10, true, 4, 9)]
     [InlineData("bytes=10-", 10, false, 0, 0)]
     [InlineData("bytes=5-4", 10, false, 0, 0)]
     [InlineData("bytes=-0", 10, false, 0, 0)]

@@ -1,42 +1,39 @@
 using System.IO.Compression;
 using System.Reflection;
-using System.Runtime.Serialization;
-using System.Text;
 using System.Text.Json;
 using App.Text;
 using Subtitles;
 
 namespace Bridge.Tests;
 
-// The subtitle jobs (load a file or a table, process a source, edit a cue file, export a copy) through ActorHostContext's
-// own handlers, on small files made here. The licence gate in front of them (RouteRequest, ProcessRequest) is not passed.
-public sealed class SubtitleTests : IDisposable
+// The subtitle jobs (load a file or a table, process a source, edit a cue file, export a copy) through the Bridge's routes,
+// behind its licence gate, on small files made here; paths go JSON-escaped, as the panel sends them.
+public sealed class SubtitleTests(BridgeHost bridge) : IClassFixture<BridgeHost>, IDisposable
 {
-    readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "subtitle-tests-" + Guid.NewGuid().ToString("N"))).FullName;
+    readonly string folder = BridgeHost.NewFolder("subtitle-tests");
     public void Dispose() => Directory.Delete(folder, true);
 
-    static object Run(string method, params object[] args) => Call(null, method, args);
-    static object Call(object target, string method, params object[] args)
-    {
-        var found = typeof(ActorHostContext).GetMethods(BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic)
-            .Single(m => m.Name == method && m.GetParameters().Length == args.Length && m.GetParameters().Zip(args, (p, a) => a == null || p.ParameterType.IsInstanceOfType(a)).All(ok => ok));
-        try { return found.Invoke(target, args); }
-        catch (TargetInvocationException error) { throw error.InnerException; }
-    }
-    static JsonElement Json(string text) => JsonDocument.Parse(text).RootElement;
-    static JsonElement Body(object response) => Json(((HttpResponse)response).BodyText);
-    static List<SubtitleCue> Parse(string path) => (List<SubtitleCue>)Run("ParseFile", path);
-    static List<NamedTable> Tables(string path) => (List<NamedTable>)Run("ReadWithRetry", path);
-    static byte[] Edit(object session, string edits) => (byte[])Run("ApplyCueEdits", session, Json(edits));
+    static string Escaped(string path) => JsonSerializer.Serialize(path).Replace("/", "\\/");
+    JsonElement Post(string route, string body) => bridge.PostJson(BridgeHost.Audition + route, body);
+    JsonElement Load(string path) => Post("/api/load/file", "{\"path\":" + Escaped(path) + "}");
+    JsonElement Source(string kind, string path, string extra = "") => Post("/api/source", "{\"kind\":\"" + kind + "\",\"path\":" + Escaped(path) + extra + "}");
+    static string Settings(string kind, string path) => "{\"kind\":\"" + kind + "\",\"source\":" + Escaped(path) + (kind == "table" ? ",\"table\":\"Cues\"" : "") + "}";
+    JsonElement Edit(string settings, string action, string more = "") => Post("/api/edit-inline", "{\"action\":\"" + action + "\",\"settings\":" + settings + more + "}");
+    static string Token(JsonElement open) => ",\"token\":\"" + open.GetProperty("token").GetString() + "\"";
     static string Change(int id, double start, double end, string text, string speaker) =>
-        JsonSerializer.Serialize(new Dictionary<string, object> { [StringTable.GetString156()] = id, [StringTable.GetString316()] = start, [StringTable.GetString392()] = end, [StringTable.GetString224()] = text, [StringTable.GetString226()] = speaker });
-    static object Open(string path) => Run("OpenEditFile", path, "{}", "", "", "", "", "");
+        ",\"current\":[" + JsonSerializer.Serialize(new { id, start, end, text, speaker }) + "]";
+
+    // Opens an edit session on the file and saves one changed cue.
+    JsonElement Save(string kind, string path, string change)
+    {
+        string settings = Settings(kind, path);
+        return Edit(settings, "save", Token(Edit(settings, "open")) + change);
+    }
 
     string Write(string name, string text) { string path = Path.Combine(folder, name); File.WriteAllText(path, text); return path; }
 
-    string Zip(string name, params (string Entry, string Xml)[] entries)
+    internal static string Zip(string path, params (string Entry, string Xml)[] entries)
     {
-        string path = Path.Combine(folder, name);
         using var zip = ZipFile.Open(path, ZipArchiveMode.Create);
         foreach (var (entry, xml) in entries) using (var writer = new StreamWriter(zip.CreateEntry(entry).Open())) writer.Write(xml);
         return path;
@@ -44,19 +41,26 @@ public sealed class SubtitleTests : IDisposable
 
     const string Main = "xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"";
     static string Cell(string reference, string text, int style = 0) => $"<c r=\"{reference}\" t=\"inlineStr\"" + (style > 0 ? $" s=\"{style}\"" : "") + $"><is><t>{text}</t></is></c>";
+    static string Time(string reference, double seconds, int style) => $"<c r=\"{reference}\" s=\"{style}\"><v>{seconds / 86400}</v></c>";
 
-    // A workbook with one sheet "Cues": start | end | text | speaker, Anna's cell filled red (style 1), Bob's font blue (style 2).
-    string Xlsx(string name) => Zip(name,
+    // One sheet "Cues": start (time cells shown hh:mm:ss.000) | end (hh:mm:ss) | text | speaker; Anna's cell filled red, Bob's font blue.
+    internal static string Xlsx(string path) => Zip(path,
         ("xl/workbook.xml", $"<workbook {Main} xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"><sheets><sheet name=\"Cues\" sheetId=\"1\" r:id=\"rId1\"/></sheets></workbook>"),
         ("xl/_rels/workbook.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet1.xml\"/></Relationships>"),
-        ("xl/styles.xml", $"<styleSheet {Main}><fonts><font/><font><color rgb=\"FF0000FF\"/></font></fonts><fills><fill><patternFill patternType=\"none\"/></fill><fill><patternFill patternType=\"gray125\"/></fill><fill><patternFill patternType=\"solid\"><fgColor rgb=\"FFFF0000\"/></patternFill></fill></fills>" +
-            "<cellXfs><xf fontId=\"0\" fillId=\"0\"/><xf fontId=\"0\" fillId=\"2\"/><xf fontId=\"1\" fillId=\"0\"/></cellXfs></styleSheet>"),
+        ("xl/styles.xml", $"<styleSheet {Main}><numFmts><numFmt numFmtId=\"164\" formatCode=\"hh:mm:ss.000\"/><numFmt numFmtId=\"165\" formatCode=\"hh:mm:ss\"/></numFmts>" +
+            "<fonts><font/><font><color rgb=\"FF0000FF\"/></font></fonts><fills><fill><patternFill patternType=\"none\"/></fill><fill><patternFill patternType=\"gray125\"/></fill><fill><patternFill patternType=\"solid\"><fgColor rgb=\"FFFF0000\"/></patternFill></fill></fills>" +
+            "<cellXfs><xf fontId=\"0\" fillId=\"0\"/><xf fontId=\"0\" fillId=\"2\"/><xf fontId=\"1\" fillId=\"0\"/><xf numFmtId=\"164\"/><xf numFmtId=\"165\"/></cellXfs></styleSheet>"),
         ("xl/sharedStrings.xml", $"<sst {Main}><si><t>start</t></si><si><t>end</t></si></sst>"),
         ("xl/worksheets/sheet1.xml", $"<worksheet {Main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c>{Cell("C1", "text")}{Cell("D1", "speaker")}</row>" +
-            $"<row r=\"2\">{Cell("A2", "00:00:01.000")}{Cell("B2", "00:00:02.000")}{Cell("C2", "Hello")}{Cell("D2", "Anna", 1)}</row>" +
-            $"<row r=\"3\">{Cell("A3", "00:00:03.000")}{Cell("B3", "00:00:04.000")}{Cell("C3", "Bye")}{Cell("D3", "Bob", 2)}</row></sheetData></worksheet>"));
+            $"<row r=\"2\">{Time("A2", 1, 3)}{Time("B2", 2, 4)}{Cell("C2", "Hello")}{Cell("D2", "Anna", 1)}</row>" +
+            $"<row r=\"3\">{Time("A3", 3, 3)}{Time("B3", 4, 4)}{Cell("C3", "Bye")}{Cell("D3", "Bob", 2)}</row></sheetData></worksheet>"));
 
     static string WordCell(string text, string properties = "") => $"<w:tc>{properties}<w:p><w:r><w:t>{text}</w:t></w:r></w:p></w:tc>";
+
+    // A Word table: start | speaker | text, Anna's cell shaded green.
+    internal static string Docx(string path) => Zip(path, ("word/document.xml", "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body><w:tbl>" +
+        $"<w:tr>{WordCell("start")}{WordCell("speaker")}{WordCell("text")}</w:tr>" +
+        $"<w:tr>{WordCell("00:00:01.000")}{WordCell("Anna", "<w:tcPr><w:shd w:val=\"clear\" w:fill=\"00FF00\"/></w:tcPr>")}{WordCell("Hi")}</w:tr></w:tbl></w:body></w:document>"));
 
     [Fact]
     public void LoadFileReadsEachSubtitleFormat()
@@ -65,6 +69,7 @@ public sealed class SubtitleTests : IDisposable
         {
             ("a.srt", "1\r\n00:00:01,000 --> 00:00:02,500\r\nHello\r\nthere\r\n\r\n2\r\n00:00:03,000 --> 00:00:04,000\r\nNext\r\n", 1, 2.5, "Hello\nthere", ""),
             ("a.vtt", "WEBVTT\n\n00:01.000 --> 00:02.500\nHello\n\n00:03.000 --> 00:04.000\nNext\n", 1, 2.5, "Hello", ""),
+            ("a.sbv", "0:00:01.000,0:00:02.500\nHello\n\n0:00:03.000,0:00:04.000\nNext\n", 1, 2.5, "Hello", ""),
             ("a.ass", "[Events]\nFormat: Layer, Start, End, Style, Name, MarginL, MarginR, MarginV, Effect, Text\nDialogue: 0,0:00:01.00,0:00:02.50,Default,Anna,0,0,0,,{\\i1}Hello\\Nthere, you\n", 1, 2.5, "Hello\nthere, you", "Anna"),
             ("a.ttml", "<tt xmlns=\"http://www.w3.org/ns/ttml\"><body><div><p begin=\"00:00:01.000\" end=\"00:00:02.500\" character=\"Anna\">Hello</p><p begin=\"00:00:03.000\" dur=\"1s\">Next</p></div></body></tt>", 1, 2.5, "Hello", "Anna"),
             ("a.smi", "<SAMI><BODY><SYNC Start=1000><P Class=ENCC>Hello</P><SYNC Start=2500><P Class=ENCC>Next</P></BODY></SAMI>", 1, 2.5, "Hello", ""),
@@ -73,7 +78,7 @@ public sealed class SubtitleTests : IDisposable
         };
         foreach (var file in files)
         {
-            var cues = Body(Run("LoadFile", Write(file.Name, file.Text))).GetProperty("cues");
+            var cues = Load(Write(file.Name, file.Text)).GetProperty("cues");
             Assert.True(cues.GetArrayLength() >= 1, file.Name);
             Assert.Equal(file.Start, cues[0].GetProperty("start").GetDouble(), 3);
             Assert.Equal(file.End, cues[0].GetProperty("end").GetDouble(), 3);
@@ -85,105 +90,87 @@ public sealed class SubtitleTests : IDisposable
     [Fact]
     public void LoadFileReadsTablesWithTheirColours()
     {
-        var sheet = Body(Run("LoadFile", Xlsx("cues.xlsx"))).ToString();
-        Assert.Contains("Cues", sheet);
-        Assert.Contains("#FF0000", sheet);
-        Assert.Contains("#0000FF", sheet);
+        var sheet = Load(Xlsx(Path.Combine(folder, "cues.xlsx"))).GetProperty("sheets")[0];
+        Assert.Equal("Cues", sheet.GetProperty("name").GetString());
+        Assert.Equal("[\"00:00:01\",\"00:00:02\",\"Hello\",\"Anna\"]", sheet.GetProperty("rows")[1].GetRawText());
+        Assert.Equal(("#FF0000", "#0000FF"), (sheet.GetProperty("colors")[1][3].GetString(), sheet.GetProperty("colors")[2][3].GetString()));
 
-        string word = Zip("cues.docx", ("word/document.xml", "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body><w:tbl>" +
-            $"<w:tr>{WordCell("start")}{WordCell("speaker")}{WordCell("text")}</w:tr>" +
-            $"<w:tr>{WordCell("00:00:01.000")}{WordCell("Anna", "<w:tcPr><w:shd w:val=\"clear\" w:fill=\"00FF00\"/></w:tcPr>")}{WordCell("Hi")}</w:tr></w:tbl></w:body></w:document>"));
-        var table = Tables(word).Single();
-        Assert.Equal("Anna", table.Rows[1][1]);
-        Assert.Equal("#00FF00", ((ColorPalette)table.Rows[1]).Colors[1]);
+        var word = Load(Docx(Path.Combine(folder, "cues.docx"))).GetProperty("sheets")[0];
+        Assert.Equal(("Anna", "#00FF00"), (word.GetProperty("rows")[1][1].GetString(), word.GetProperty("colors")[1][1].GetString()));
 
-        Assert.Equal("Hi, you", Tables(Write("cues.csv", "start,text\n1.5,\"Hi, you\"\n"))[0].Rows[1][1]);
-        Assert.Equal("Hi", Tables(Write("cues.tsv", "start\ttext\n1.5\tHi\n"))[0].Rows[1][1]);
+        Assert.Equal("Hi, you", Load(Write("cues.csv", "start,text\n1.5,\"Hi, you\"\n")).GetProperty("sheets")[0].GetProperty("rows")[1][1].GetString());
+        Assert.Equal("Hi", Load(Write("cues.tsv", "start\ttext\n1.5\tHi\n")).GetProperty("sheets")[0].GetProperty("rows")[1][1].GetString());
     }
 
     [Fact]
     public void ProcessSourceSavesTheCuesAndTheStatus()
     {
-        var host = (ActorHostContext)FormatterServices.GetUninitializedObject(typeof(ActorHostContext));
-        GC.SuppressFinalize(host);
-        string Process(string kind, string path, string extra = "") =>
-            ((HttpResponse)Call(host, "ProcessSubtitleSource", "{\"" + StringTable.GetString358() + "\":\"" + kind + "\",\"" + StringTable.GetString372() + "\":" + JsonSerializer.Serialize(path) + extra + "}")).BodyText;
+        Assert.True(Source(StringTable.GetString212(), Write("episode.srt", "1\n00:00:01,000 --> 00:00:02,000\nHello\n")).GetProperty("ok").GetBoolean());
+        var table = Source(StringTable.GetString136(), Write("episode.csv", "Start,Speaker,Text\n00:00:01.000,Anna,Hi\n00:00:03.000,Bob,Yo\n"));
+        Assert.Equal(2, table.GetProperty("count").GetInt32());
 
-        var file = Json(Process(StringTable.GetString212(), Write("episode.srt", "1\n00:00:01,000 --> 00:00:02,000\nHello\n")));
-        Assert.True(file.GetProperty("ok").GetBoolean());
-        var table = Json(Process(StringTable.GetString136(), Write("episode.csv", "Start;Speaker;Text\n00:00:01.000;Anna;Hi\n00:00:03.000;Bob;Yo\n".Replace(';', ','))));
-        Assert.True(table.GetProperty("ok").GetBoolean());
-
-        var lines = File.ReadAllLines((string)Run("GetStateFilePath"));
-        Assert.StartsWith(StringTable.Gr() + "episode.csv", lines[0]);
+        var lines = File.ReadAllLines(Path.Combine(bridge.DataFolder, "cues.tsv"));
+        Assert.Equal(StringTable.Gr() + "episode.csv", lines[0]);
         Assert.Contains(lines, line => line.Contains("\tAnna\tHi\t"));
-        Assert.Contains("\"count\":2", ((HttpResponse)Run("GetStatusReport")).BodyText);
+        Assert.Contains("\"count\":2", bridge.Get(BridgeHost.Audition + "/api/source"));
 
-        Assert.Equal(StringTable.GetString560(), Process(StringTable.GetString136(), Path.Combine(folder, "missing.csv")));
-        Assert.Contains(StringTable.GetString51() + "Voices", Process(StringTable.GetString136(), Write("voices.csv", "start,speaker,text\n1,Anna,Hi\n2,Bob,Yo\n"), ",\"" + StringTable.GetString574() + "\":\"Voices\""));
-        Assert.Contains(StringTable.GP(), Process(StringTable.GetString136(), Write("words.csv", "speaker,text\nAnna,Hi\nBob,Yo\n")));
+        Assert.Equal(StringTable.GetString560(), bridge.Post(BridgeHost.Audition + "/api/source", "{\"kind\":\"sub\",\"path\":\"C:\\\\subs\\\\missing.srt\"}"));
+        Assert.Contains(StringTable.GetString51() + "Voices", Source(StringTable.GetString136(), Write("voices.csv", "start,speaker,text\n1,Anna,Hi\n2,Bob,Yo\n"), ",\"" + StringTable.GetString574() + "\":\"Voices\"").GetProperty("error").GetString());
+        Assert.Equal(StringTable.GP(), Source(StringTable.GetString136(), Write("words.csv", "speaker,text\nAnna,Hi\nBob,Yo\n")).GetProperty("error").GetString());
     }
 
     [Fact]
     public void EditSessionRewritesTheFileAndKeepsABackup()
     {
         string srt = Write("edit.srt", "1\r\n00:00:01,000 --> 00:00:02,000\r\nHello\r\n\r\n2\r\n00:00:03,000 --> 00:00:04,000\r\nNext\r\n");
-        object session = Open(srt);
-        string backup = (string)Run("ReplaceFileAtomically", session, Edit(session, "[" + Change(1, 3.5, 4, "Changed\nlines", "") + "]"));
-        Assert.True(File.Exists(backup));
+        string backup = Save("sub", srt, Change(1, 3.5, 4, "Changed\nlines", "")).GetProperty("backup").GetString();
+        Assert.Contains("Next", File.ReadAllText(backup));
         Assert.Contains("00:00:03,500 --> 00:00:04,000\r\nChanged\r\nlines\r\n", File.ReadAllText(srt));
-        Assert.Equal("Changed\nlines", Parse(srt)[1].Text);
-        Assert.Throws<InvalidOperationException>(() => Run("ReplaceFileAtomically", session, new byte[0]));
+        Assert.Equal("Changed\nlines", Load(srt).GetProperty("cues")[1].GetProperty("text").GetString());
+        Assert.Equal(StringTable.GetString420(), Save("sub", srt, Change(0, 1, 2, "Hello", "Anna")).GetProperty("error").GetString());
 
-        string xlsx = Xlsx("edit.xlsx");
-        session = Open(xlsx);
-        Run("ReplaceFileAtomically", session, Edit(session, "[" + Change(0, 1.25, 2.5, "Hi there", "Carl") + "]"));
-        var row = Tables(xlsx)[0].Rows[1];
-        Assert.Equal(new[] { "00:00:01.250", "00:00:02.500", "Hi there", "Carl" }, row.Take(4));
-        Assert.Throws<InvalidOperationException>(() => Edit(Open(srt), "[" + Change(0, 1, 2, "Hello", "Anna") + "]"));
+        // A time cell keeps what its number format can show: .000 for the start even where it shows whole seconds, none for the end.
+        string xlsx = Xlsx(Path.Combine(folder, "edit.xlsx"));
+        Assert.True(Save("table", xlsx, Change(0, 1.25, 2, "Hi there", "Carl")).GetProperty("ok").GetBoolean());
+        Assert.Equal("[\"00:00:01.250\",\"00:00:02\",\"Hi there\",\"Carl\"]", Load(xlsx).GetProperty("sheets")[0].GetProperty("rows")[1].GetRawText());
+        Assert.Equal(StringTable.GetString401(), Save("table", xlsx, Change(0, 1.25, 2.5, "Hi there", "Carl")).GetProperty("error").GetString());
+
+        string settings = Settings("sub", srt), token = Token(Edit(settings, "open"));
+        Assert.True(Edit(settings, "close", token).GetProperty("ok").GetBoolean());
+        Assert.Equal(StringTable.GetString362(), Edit(settings, "save", token + Change(0, 1, 2, "Hi", "")).GetProperty("error").GetString());
     }
 
     [Fact]
     public void EditRulesForOtherFormats()
     {
         string ass = Write("edit.ass", "[Events]\nFormat: Layer, Start, End, Style, Name, Text\nDialogue: 0,0:00:01.00,0:00:02.00,Default,Anna,Hello, you\n");
-        Assert.Contains("Dialogue: 0,0:00:01.50,0:00:02.00,Default,Bob,Bye", Encoding.UTF8.GetString(Edit(Open(ass), "[" + Change(0, 1.5, 2, "Bye", "Bob") + "]")));
-        Assert.Throws<InvalidOperationException>(() => Edit(Open(ass), "[" + Change(0, 1.005, 2, "Hello, you", "Anna") + "]"));
+        Save("sub", ass, Change(0, 1.5, 2, "Bye", "Bob"));
+        Assert.Contains("Dialogue: 0,0:00:01.50,0:00:02.00,Default,Bob,Bye", File.ReadAllText(ass));
 
         string lrc = Write("edit.lrc", "[00:01.00][00:05.00]Hello\n[00:03.00]Next\n");
-        string text = Encoding.UTF8.GetString(Edit(Open(lrc), "[" + Change(2, 5.5, Parse(lrc)[2].End, "Hello", "") + "]"));
-        Assert.Equal("[00:01.00]Hello\n[00:05.50]Hello\n[00:03.00]Next\n", text);
+        double end = Edit(Settings("sub", lrc), "open").GetProperty("cues")[2].GetProperty("end").GetDouble();
+        Save("sub", lrc, Change(2, 5.5, end, "Hello", ""));
+        Assert.Equal("[00:01.00]Hello\n[00:05.50]Hello\n[00:03.00]Next\n", File.ReadAllText(lrc));
 
         string csv = Write("edit.csv", "start,end,text\n00:00:01.000,00:00:02.000,Hi\n");
-        Assert.Equal("start,end,text\n00:00:01.000,00:00:02.000,\"Hi, \"\"you\"\"\"\n", Encoding.UTF8.GetString(Edit(Open(csv), "[" + Change(0, 1, 2, "Hi, \"you\"", "") + "]")));
-        Assert.Throws<InvalidOperationException>(() => Edit(Open(csv), "[" + Change(0, 1, 2, "Hi", "Anna") + "]"));
+        Save("table", csv, Change(0, 1, 2, "Hi, \"you\"", ""));
+        Assert.Equal("start,end,text\n00:00:01.000,00:00:02.000,\"Hi, \"\"you\"\"\"\n", File.ReadAllText(csv));
     }
 
     [Fact]
     public void ExportCopyGoesBesideTheSource()
     {
-        var host = (ActorHostContext)FormatterServices.GetUninitializedObject(typeof(ActorHostContext));
-        GC.SuppressFinalize(host);
-        foreach (string field in new[] { "_cueEditGate", "_cueCopies", "_cueEditFiles" })
-        {
-            var info = typeof(ActorHostContext).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-            info.SetValue(host, Activator.CreateInstance(info.FieldType));
-        }
-        string source = Write("copy.srt", "1\n00:00:01,000 --> 00:00:02,000\nHello\n");
-        string settings = "{\"" + StringTable.GetString358() + "\":\"" + StringTable.GetString212() + "\"}";
-        var files = (System.Collections.IDictionary)typeof(ActorHostContext).GetField("_cueEditFiles", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(host);
-        files["s1"] = Run("OpenEditFile", source, settings, "", "", "", "", "");
-        JsonElement Export(string action, string key, string value, string more = "") => Body(Call(host, "HandleExportRequest",
-            Json("{\"" + StringTable.GetString324() + "\":\"" + action + "\",\"" + key + "\":\"" + value + "\"" + more + "}"), settings, true));
-
-        string id = Export(StringTable.GetString356(), StringTable.GetString361(), "s1", ",\"" + StringTable.GetString366() + "\":true,\"" + StringTable.GetString360() + "\":[" + Change(0, 1, 2, "Copied", "") + "]").GetProperty("requestId").GetString();
-        for (int wait = 0; wait < 100 && Export(StringTable.GetString369(), StringTable.GetString368(), id).TryGetProperty("pending", out var pending) && pending.GetBoolean(); wait++) Thread.Sleep(50);
-        var saved = Export(StringTable.GetString370(), StringTable.GetString368(), id);
-        string copy = saved.GetProperty("path").GetString();
+        string source = Write("copy.srt", "1\n00:00:01,000 --> 00:00:02,000\nHello\n"), settings = Settings("sub", source);
+        string request = ",\"requestId\":\"" + Edit(settings, "copy-create", Token(Edit(settings, "open")) + ",\"automaticPath\":true" + Change(0, 1, 2, "Copied", "")).GetProperty("requestId").GetString() + "\"";
+        BridgeHost.Until(() => !Edit(settings, "copy-status", request).GetProperty("pending").GetBoolean());
+        string copy = Edit(settings, "copy-save", request).GetProperty("path").GetString();
         Assert.Equal(folder, Path.GetDirectoryName(copy));
         Assert.Contains("Copied", File.ReadAllText(copy));
         Assert.Contains("Hello", File.ReadAllText(source));
     }
+
+    static object Run(string method, params object[] args) => typeof(ActorHostContext).GetMethods(BindingFlags.Static | BindingFlags.NonPublic)
+        .Single(m => m.Name == method && m.GetParameters().Length == args.Length && m.GetParameters().Zip(args, (p, a) => p.ParameterType.IsInstanceOfType(a)).All(ok => ok)).Invoke(null, args);
 
     [Fact]
     public void TimesAndColumnsAreFoundAsTheRulesSay()

@@ -1,22 +1,66 @@
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text.Json;
-using System.Windows.Forms;
 using App.Text;
 using Subtitles;
 using Updates;
 
 namespace Bridge.Tests;
 
-// The update route's first step, and the update worker (UpdateForm and its workflow) against the update-server stand-in,
-// on a job folder laid out as the Bridge writes it and a made-up Audition panel folder.
+// A deferred job laid out in the Bridge's update folder as the update route writes it (job.json, the worker's copy of the
+// Bridge, the pending mark), for a made-up Audition panel, with stubs/update-server serving a panel package that is damaged
+// once; the Bridge restores the job's worker when it starts.
+public sealed class UpdateBridge : BridgeHost
+{
+    internal string Job, Panel;
+
+    protected override void Prepare(ProcessStartInfo bridge)
+    {
+        Panel = Path.Combine(Home, "panel");
+        var server = UpdateTests.Serve(Home, Panel, "--bad-hash-once");
+        Stub("update-server/update_server.py", server.Arguments);
+        Until(() => Listening(new Uri(server.Url).Port));
+        bridge.EnvironmentVariables["SUBTITLE_PROMPTER_UPDATE_SERVER"] = server.Url;
+        Job = Guid.NewGuid().ToString("N");
+        string folder = Directory.CreateDirectory(Path.Combine(DataFolder, UpdateTests.S(310), Job)).FullName;
+        foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll")) File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "SubtitlePrompterBridge.exe"), Path.Combine(folder, UpdateTests.S(312)));
+        UpdateHelpers.WriteJsonAtomically(Path.Combine(folder, UpdateTests.S(311)), UpdateTests.Job(Job, DataFolder, Panel, true));
+        UpdateHelpers.WriteJsonAtomically(Path.Combine(folder, UpdateTests.S(331)), new { phase = UpdateTests.S(345) });
+        TempFolders.Prepare(folder);
+    }
+}
+
+public sealed class UpdateWorkerTests(UpdateBridge bridge) : IClassFixture<UpdateBridge>
+{
+    [Fact]
+    public void WorkerRetriesADamagedDownloadAndItsScheduledUpdateStaysReported()
+    {
+        JsonElement Update(string action) => bridge.PostJson(BridgeHost.Audition + UpdateTests.S(465), "{\"action\":\"" + action + "\",\"jobId\":\"" + bridge.Job + "\"}");
+        // The panel polls; a status read while the worker replaces status.json answers an error without a phase.
+        JsonElement status = default;
+        string Phase() => (status = Update(UpdateTests.S(127))).TryGetProperty("phase", out var phase) ? phase.GetString() : "";
+        BridgeHost.Until(() => Phase() == UpdateTests.S(203));
+        Assert.Equal(UpdateTests.S(1035), status.GetProperty("error").GetString());
+        Assert.Equal("old", File.ReadAllText(Path.Combine(bridge.Panel, "index.html")));
+
+        Assert.True(Update(UpdateTests.S(349)).GetProperty("ok").GetBoolean());
+        string worker = Path.Combine(bridge.DataFolder, UpdateTests.S(310), bridge.Job, UpdateTests.S(314));
+        int pid = JsonDocument.Parse(File.ReadAllText(worker)).RootElement.GetProperty(UpdateTests.S(315)).GetInt32();
+        // The worker's window closes once the update is scheduled; its status stays what it was.
+        BridgeHost.Until(() => { try { using var process = Process.GetProcessById(pid); return process.HasExited; } catch (ArgumentException) { return true; } });
+        Assert.Equal(UpdateTests.S(1144), Phase());
+        Assert.Equal("new", File.ReadAllText(Path.Combine(bridge.Panel, "index.html")));
+        Assert.Contains("old", Directory.GetFiles(Path.Combine(bridge.DataFolder, UpdateTests.S(310)), "*.bak", SearchOption.AllDirectories).Select(File.ReadAllText));
+    }
+}
+
+// The update workflow against the update-server stand-in on a job folder and a made-up Audition panel folder, the update
+// route's first step, and the rules the update classes rest on.
 public sealed class UpdateTests : IDisposable
 {
-    readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "update-tests-" + Guid.NewGuid().ToString("N"))).FullName;
-    readonly string bridgeVersion = FileVersionInfo.GetVersionInfo(typeof(PackageUpdater).Assembly.Location).ProductVersion;
+    readonly string root = BridgeHost.NewFolder("update-tests");
     Process server;
 
     public void Dispose()
@@ -26,68 +70,43 @@ public sealed class UpdateTests : IDisposable
         Directory.Delete(root, true);
     }
 
-    static string S(int index) => (string)typeof(StringTable).GetMethod("GetString" + index, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, null);
+    internal static string S(int index) => (string)typeof(StringTable).GetMethod("GetString" + index, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, null);
     string Panel(string name) => File.ReadAllText(Path.Combine(root, "panel", name));
 
-    // A panel-only package for version 1.8.0 on top of this Bridge, served by the stand-in; returns the job folder.
-    (UpdateJob Job, string Folder) Prepare(bool deferred, params string[] serverOptions)
+    internal static UpdateJob Job(string id, string toolRoot, string panel, bool deferred) => new(id, 0, 0, "", S(461), "1.7.9", "1.8.0", 0, 0,
+        typeof(PackageUpdater).Assembly.Location, toolRoot, "", panel, S(342), new(), "", "https://example.invalid/manual", deferred, "", false);
+
+    // The panel at 1.7.9 and a panel-only package for 1.8.0 on top of this Bridge; the stand-in's arguments and address.
+    internal static (string Arguments, string Url) Serve(string root, string panel, string options)
     {
-        var package = Path.Combine(root, "src");
+        var package = Path.Combine(root, "package");
         var panels = Path.Combine(package, S(236));
-        Write(Path.Combine(root, "panel", S(1299), S(1300)), "<ExtensionManifest " + S(1301) + "=\"1.7.9\"/>");
-        Write(Path.Combine(root, "panel", "index.html"), "old");
+        Write(Path.Combine(panel, S(1299), S(1300)), "<ExtensionManifest " + S(1301) + "=\"1.7.9\"/>");
+        Write(Path.Combine(panel, "index.html"), "old");
         Write(Path.Combine(panels, S(1308)), "<ExtensionManifest " + S(1301) + "=\"1.8.0\"/>");
         Write(Path.Combine(panels, "index.html"), "new");
         Write(Path.Combine(panels, "js", "main.js"), string.Concat(Enumerable.Range(0, 6000).Select(_ => Guid.NewGuid().ToString("N"))));
-        Write(Path.Combine(package, S(239)), string.Join("\n", S(240) + "1.8.0", S(1305), S(1306), S(1307) + bridgeVersion));
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        var script = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/update-server/update_server.py"));
-        server = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" \"{package}\" --version 1.8.0 --base {bridgeVersion} --port {port} --sums {S(242)} " + string.Join(" ", serverOptions)) { UseShellExecute = false });
-        for (var i = 0; i < 100 && !Listening(port); i++) Thread.Sleep(100);
-        Environment.SetEnvironmentVariable("SUBTITLE_PROMPTER_UPDATE_SERVER", $"http://127.0.0.1:{port}/api/update/latest");
-        var id = Guid.NewGuid().ToString("N");
-        var folder = Directory.CreateDirectory(Path.Combine(root, S(310), id)).FullName;
-        var job = new UpdateJob(id, 0, 0, "", S(461), "1.7.9", "1.8.0", 0, 0, typeof(PackageUpdater).Assembly.Location, root, "",
-            Path.Combine(root, "panel"), S(342), new(), "", "https://example.invalid/manual", deferred, "", false);
-        UpdateHelpers.WriteJsonAtomically(Path.Combine(folder, S(311)), job);
-        return (job, folder);
+        string version = FileVersionInfo.GetVersionInfo(typeof(PackageUpdater).Assembly.Location).ProductVersion;
+        Write(Path.Combine(package, S(239)), string.Join("\n", S(240) + "1.8.0", S(1305), S(1306), S(1307) + version));
+        int port = BridgeHost.FreePort();
+        return ($"\"{package}\" --version 1.8.0 --base {version} --port {port} --sums {S(242)} {options}", $"http://127.0.0.1:{port}/api/update/latest");
 
-        static bool Listening(int port) { try { using var client = new TcpClient("127.0.0.1", port); return true; } catch (SocketException) { return false; } }
         static void Write(string path, string text) { Directory.CreateDirectory(Path.GetDirectoryName(path)); File.WriteAllText(path, text); }
     }
 
-    // Runs the worker's window the way its Shown handler does and pumps its messages until the run ends.
-    static JsonElement RunWorker(UpdateForm form, string folder)
+    // The stand-in serving that package; returns a job folder in this test's folder.
+    (UpdateJob Job, string Folder) Prepare(bool deferred, string serverOptions)
     {
-        var run = (Task)typeof(UpdateForm).GetMethod("RunAsync", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
-        while (!run.IsCompleted) { Application.DoEvents(); Thread.Sleep(10); }
-        Application.DoEvents();
-        run.GetAwaiter().GetResult();
-        return JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, S(331)))).RootElement;
-    }
-
-    [Fact]
-    public void Worker_RefusesPackageWithWrongHashThenRetryInstallsPanelsWithBackup()
-    {
-        var (job, folder) = Prepare(true, "--bad-hash-once");
-        using var form = new UpdateForm(job, folder, false);
-        _ = form.Handle;
-
-        var failed = RunWorker(form, folder);
-        Assert.Equal(S(203), failed.GetProperty(S(332)).GetString());
-        Assert.Equal(S(1035), failed.GetProperty("error").GetString());
-        Assert.Equal("old", Panel("index.html"));
-
-        var done = RunWorker(form, folder);
-        Assert.Equal(S(1144), done.GetProperty(S(332)).GetString());
-        Assert.Equal("new", Panel("index.html"));
-        Assert.Contains("1.8.0", Panel(Path.Combine(S(1299), S(1300))));
-        var backups = Directory.GetFiles(Path.Combine(root, S(310)), "*.bak", SearchOption.AllDirectories).Select(File.ReadAllText);
-        Assert.Contains("old", backups);
-        Assert.Equal("", TempFolders.A(Path.Combine(root, S(310))));
+        var (arguments, url) = Serve(root, Path.Combine(root, "panel"), serverOptions);
+        var script = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/update-server/update_server.py"));
+        server = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" " + arguments) { UseShellExecute = false });
+        BridgeHost.Until(() => BridgeHost.Listening(new Uri(url).Port));
+        Environment.SetEnvironmentVariable("SUBTITLE_PROMPTER_UPDATE_SERVER", url);
+        var id = Guid.NewGuid().ToString("N");
+        var folder = Directory.CreateDirectory(Path.Combine(root, S(310), id)).FullName;
+        var job = Job(id, root, Path.Combine(root, "panel"), deferred);
+        UpdateHelpers.WriteJsonAtomically(Path.Combine(folder, S(311)), job);
+        return (job, folder);
     }
 
     [Fact]
@@ -109,7 +128,7 @@ public sealed class UpdateTests : IDisposable
     [Fact]
     public async Task Workflow_PanelPackageNeedsADeferredJob()
     {
-        var (job, folder) = Prepare(false);
+        var (job, folder) = Prepare(false, "");
         using var download = new UpdateDownloader(null);
         var reports = new List<ProgressReport>();
         await new UpdateWorkflow(new PackageUpdater(job, folder), download, job.ManualUrl).RunAsync("1.7.9", "1.8.0", folder, reports.Add, CancellationToken.None);
@@ -180,7 +199,7 @@ public sealed class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void JobFolders_PendingUntilRemovedThenPurged()
+    public void JobFolders_PendingUntilRemovedThenPurgedUnlessTheirWorkerRuns()
     {
         var updates = Directory.CreateDirectory(Path.Combine(root, S(310))).FullName;
         var job = Directory.CreateDirectory(Path.Combine(updates, "job")).FullName;
@@ -189,8 +208,12 @@ public sealed class UpdateTests : IDisposable
         TempFolders.Prepare(job);
         UpdateHelpers.PurgeStaleDirectories(updates);
         Assert.Equal(("job", false), (TempFolders.A(updates), Directory.Exists(backup)));
+        var running = Directory.CreateDirectory(Path.Combine(updates, "running")).FullName;
+        TempFolders.ScheduleRemoval(running);
+        using (var self = Process.GetCurrentProcess())
+            UpdateHelpers.WriteJsonAtomically(Path.Combine(running, S(314)), new ProcessEntry<int, long>(self.Id, self.StartTime.ToUniversalTime().Ticks));
         TempFolders.Remove(job);
         UpdateHelpers.PurgeStaleDirectories(updates);
-        Assert.Equal(("", false), (TempFolders.A(updates), Directory.Exists(job)));
+        Assert.Equal(("", false, true), (TempFolders.A(updates), Directory.Exists(job), Directory.Exists(running)));
     }
 }

@@ -1,3 +1,6 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
 using Installer;
 using SubtitlePrompter.Installation;
 
@@ -59,23 +62,57 @@ public class InstallerTests : IDisposable
         PackageDownloader.VerifyChecksum(file, Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(File.ReadAllBytes(file))).ToLowerInvariant());
     }
 
+    // The installer's start as a user runs it, on a REAPER folder; its package host is stubs/package-host serving a file that
+    // is not the package, and its temp folder holds the Audition panels' caches.
     [Fact]
-    public void CacheCleanerRemovesOnlyNamedCachesOfMatchingProfiles()
+    public void StartFindsReaperChecksX64DownloadsAndCleansOnlyThePanelCaches()
     {
-        string profile = "cep_cache/AUDT_24.0_com.fruitfake.subtitleprompter/";
+        string folder = Path.GetDirectoryName(Make("REAPER/reaper.ini"));
+        Make("REAPER/reaper.exe", PeHeader(0x8664));
+        Make("noexe/reaper.ini");
+        string profile = "tmp/cep_cache/AUDT_24.0_com.fruitfake.subtitleprompter/";
         Make(profile + "Cache/data_0");
         Make(profile + "Code Cache/js/index");
         Make(profile + "Local Storage/leveldb");
-        Make("cep_cache/PPRO_24.0_com.other.panel/Cache/data_0");
-        List<string> log = [];
+        Make("tmp/cep_cache/PPRO_24.0_com.other.panel/Cache/data_0");
+        string stubs = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(stubs, "stubs"))) stubs = Path.GetDirectoryName(stubs);
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using var host = Process.Start(new ProcessStartInfo("python3", $"\"{Path.Combine(stubs, "stubs", "package-host", "package_host.py")}\" \"{Make("served.zip", "not the package"u8.ToArray())}\" --port {port} --certs \"{Path.Combine(root, "certs")}\"")
+        {
+            RedirectStandardOutput = true,
+        });
+        try
+        {
+            host.StandardOutput.ReadLine();
+            (string Output, string Error) Start(string argument)
+            {
+                var info = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "SubtitlePrompterInstaller"), argument) { RedirectStandardOutput = true, RedirectStandardError = true };
+                info.Environment["TMPDIR"] = Path.Combine(root, "tmp");
+                info.Environment["HTTPS_PROXY"] = "http://127.0.0.1:" + port;
+                info.Environment["SSL_CERT_FILE"] = Path.Combine(root, "certs", "ca.pem");
+                using var installer = Process.Start(info);
+                var error = installer.StandardError.ReadToEndAsync();
+                string output = installer.StandardOutput.ReadToEnd();
+                installer.WaitForExit();
+                return (output, error.Result);
+            }
 
-        CacheCleaner.Clean(root, log.Add);
+            var (output, error) = Start(folder);
+            Assert.Contains("REAPER resource path: " + folder + "\nREAPER is x64: True\n", output);
+            Assert.Contains("Download failed: The downloaded package is damaged: checksum mismatch.", error);
+            Assert.Contains("Panel caches cleaned.", output);
+            Assert.False(Directory.Exists(Path.Combine(root, profile, "Cache")));
+            Assert.False(Directory.Exists(Path.Combine(root, profile, "Code Cache")));
+            Assert.True(File.Exists(Path.Combine(root, profile, "Local Storage/leveldb")));
+            Assert.True(File.Exists(Path.Combine(root, "tmp/cep_cache/PPRO_24.0_com.other.panel/Cache/data_0")));
 
-        Assert.False(Directory.Exists(Path.Combine(root, profile, "Cache")));
-        Assert.False(Directory.Exists(Path.Combine(root, profile, "Code Cache")));
-        Assert.True(File.Exists(Path.Combine(root, profile, "Local Storage/leveldb")));
-        Assert.True(File.Exists(Path.Combine(root, "cep_cache/PPRO_24.0_com.other.panel/Cache/data_0")));
-        Assert.Equal(2, log.Count);
+            Assert.Equal("REAPER executable was not found.\n", Start(Path.Combine(root, "noexe")).Error);
+        }
+        finally { host.Kill(); }
     }
 
     [Fact]
