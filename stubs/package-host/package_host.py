@@ -8,8 +8,8 @@
 # Usage: package_host.py [FILE] [--folder DIR] [--port 39790] [--certs DIR] [--url URL]
 #   FILE is served at URL (the installer's package). DIR's files answer the document hosts; every answer is computed
 #   from them and a name DIR lacks gets 404:
-#   docs.google.com/document/d/ID/export/docx (or export?format=docx)             DIR/ID.docx
-#   docs.google.com/spreadsheets/d/[e/]ID/export/xlsx (or export?format=xlsx)     DIR/ID.xlsx
+#   docs.google.com/document/d/ID/export?format=docx, .../d/e/ID/pub?output=docx DIR/ID.docx
+#   docs.google.com/spreadsheets/d/ID/export?format=xlsx, .../d/e/ID/pub?output=xlsx DIR/ID.xlsx
 #   docs.google.com/spreadsheets/d/[e/]ID/export?format=csv, .../pub?output=csv   DIR/ID.csv (any gid)
 #   docs.google.com/spreadsheets/d/[e/]ID/pubhtml, .../htmlview?gid=G             DIR/ID.csv as a table.waffle, cell
 #       background colours from DIR/ID.colors.csv (same shape, CSS colours or empty) when present
@@ -78,11 +78,11 @@ def documents(host, path, q):
     """(status, content type, bytes or a file's path) for a document host's GET, None for an unknown address."""
     js = lambda status, value: (status, 'application/json; charset=utf-8', json.dumps(value, ensure_ascii=False).encode())
     found = lambda f: f and os.path.isfile(f) and (200, mimetypes.guess_type(f)[0] or 'application/octet-stream', f)
-    m = re.fullmatch(r'/(document|spreadsheets)/d/(?:e/)?([\w-]+)/(export|pub|pubhtml|htmlview)(?:/(\w+))?', path)
+    m = re.fullmatch(r'/(document|spreadsheets)/d/(?:e/)?([\w-]+)/(export|pub|pubhtml|htmlview)', path)
     if host == GOOGLE and m:
-        kind, id, op, ext = m.groups()
-        if op == 'export' or q.get('output') == 'csv':
-            return found(local(id + '.' + (ext or q.get('format') or q.get('output', ''))))
+        kind, id, op = m.groups()
+        if op == 'export' or q.get('output'):
+            return found(local(id + '.' + (q.get('format') or q.get('output', ''))))
         f = kind == 'spreadsheets' and local(id + '.csv')
         return f and (200, 'text/html; charset=utf-8', waffle(f, local(id + '.colors.csv'), q.get('gid', '0')).encode())
     if host == YANDEX_API and path in ('/v1/disk/public/resources', '/v1/disk/public/resources/download'):

@@ -1,7 +1,8 @@
 #!/usr/bin/env python3
 # Stand-in for the Bridge's update server (the manifest address UpdateDownloader reads from the string table).
 # Serves, on 127.0.0.1, a manifest and a package that it builds on each manifest request from a local folder:
-# the folder's files plus their SHA-256 list, zipped; the manifest names the zip, its SHA-256 and the versions.
+# the folder's files plus their SHA-256 list, zipped with an entry for each subfolder as zip tools write it; the manifest
+# names the zip, its SHA-256 and the versions.
 # The worker reaches it through SUBTITLE_PROMPTER_UPDATE_SERVER=http://127.0.0.1:PORT/api/update/latest
 # Usage: update_server.py FOLDER --version V [--base BRIDGE_VERSION] [--port 39792]
 #        [--sums SHA256SUMS.txt] [--bad-hash-once] [--slow SECONDS]
@@ -20,8 +21,9 @@ state = {'package': b'', 'bad': a.bad_hash_once}
 
 
 def build():
-    sums, files = [], []
-    for root, _, names in os.walk(a.folder):
+    sums, files, folders = [], [], []
+    for root, subfolders, names in os.walk(a.folder):
+        folders += [os.path.relpath(os.path.join(root, name), a.folder).replace(os.sep, '/') + '/' for name in subfolders]
         for name in sorted(names):
             path = os.path.join(root, name)
             rel = os.path.relpath(path, a.folder).replace(os.sep, '/')
@@ -30,6 +32,8 @@ def build():
             sums.append(hashlib.sha256(data).hexdigest() + '  ' + rel)
     out = io.BytesIO()
     with zipfile.ZipFile(out, 'w', zipfile.ZIP_DEFLATED) as z:
+        for folder in folders:
+            z.writestr(folder, b'')
         for rel, data in files:
             z.writestr(rel, data)
         z.writestr(a.sums, '\n'.join(sums) + '\n')

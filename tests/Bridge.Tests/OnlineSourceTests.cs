@@ -46,6 +46,7 @@ public sealed class OnlineSourceTests(OnlineBridge bridge) : IClassFixture<Onlin
         var sheet = Load("sheet", "https://docs.google.com/spreadsheets/d/e/SHEET1/pubhtml?gid=0").GetProperty("sheets")[0];
         Assert.Equal(("Bye", "#FF0000"), (sheet.GetProperty("rows")[2][2].GetString(), sheet.GetProperty("colors")[1][3].GetString()));
         Assert.Equal("Hello", Rows(Load("yandex", Yandex))[1][2].GetString());
+        Assert.Equal("Hello", Rows(Load("yandex", Yandex + "."))[1][2].GetString());
         Assert.Equal("Mail", Rows(Load("mailru", "https://cloud.mail.ru/public/ABCD/lines.csv"))[1][2].GetString());
         Assert.Equal("{\"items\":[{\"title\":\"1.8\"}]}", bridge.Get(BridgeHost.Audition + "/api/news"));
 

@@ -147,6 +147,10 @@ public sealed class SubtitleTests(BridgeHost bridge) : IClassFixture<BridgeHost>
         Save("sub", ass, Change(0, 1.5, 2, "Bye", "Bob"));
         Assert.Contains("Dialogue: 0,0:00:01.50,0:00:02.00,Default,Bob,Bye", File.ReadAllText(ass));
 
+        string ttml = Write("edit.ttml", "<tt xmlns=\"http://www.w3.org/ns/ttml\" xmlns:tts=\"http://www.w3.org/ns/ttml#styling\"><body><div><p begin=\"00:00:01.000\" end=\"00:00:02.000\"><span tts:color=\"red\">Hello</span> you</p></div></body></tt>");
+        Save("sub", ttml, Change(0, 1, 2, "Hello there", ""));
+        Assert.Contains("<span tts:color=\"red\">Hello</span> there</p>", File.ReadAllText(ttml));
+
         string lrc = Write("edit.lrc", "[00:01.00][00:05.00]Hello\n[00:03.00]Next\n");
         double end = Edit(Settings("sub", lrc), "open").GetProperty("cues")[2].GetProperty("end").GetDouble();
         Save("sub", lrc, Change(2, 5.5, end, "Hello", ""));

@@ -324,7 +324,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
             {
                 total += entry.Length;
                 if (total > 64L*1024*1024) throw new UpdateException(StringTable.GetString1032(), null);
-                entry.ExtractToFile(EnsureParentDirectory(UpdateHelpers.ResolveSafePath(folder, entry.FullName)));
+                if (entry.Name.Length > 0) entry.ExtractToFile(EnsureParentDirectory(UpdateHelpers.ResolveSafePath(folder, entry.FullName)));
             }
             files = BuildFileList(folder, job, manifest.Version, manifest.BaseVersion);
             earlyPanels = files.Where(static file => !File.Exists(file.Target) || UpdateHelpers.ComputeFileSha256(file.Target) != file.Sha256).ToList();

@@ -79,7 +79,7 @@ internal static class PackageExtractor
             {
                 var path = UpdateHelpers.ResolveSafePath(folder, entry.FullName);
                 Directory.CreateDirectory(Path.GetDirectoryName(path)!);
-                entry.ExtractToFile(path);
+                if (entry.Name.Length > 0) entry.ExtractToFile(path);
             }
         }
         catch (InvalidDataException e) { throw new UpdateException(StringTable.GetString1032(), e); }

@@ -29,7 +29,7 @@ public static class YandexPublicDocument
     public static string NormalizeUrl(string? value)
     {
         value = (value ?? "").Trim();
-        while (value.EndsWith(".") && value.Count(ch => ch == ')') > value.Count(ch => ch == '(')) value = value[..^1];
+        while (value.EndsWith(".") || value.EndsWith(")") && value.Count(ch => ch == ')') > value.Count(ch => ch == '(')) value = value[..^1];
         return value;
     }
 
@@ -291,7 +291,7 @@ public static class GooglePublicDocument
         string source = Path.Combine(Path.GetTempPath(), "google-public-" + Guid.NewGuid().ToString("N") + "." + ext);
         try
         {
-            Uri export = new("https://docs.google.com/" + kind + "/d/" + id + "/export/" + ext);
+            Uri export = new("https://docs.google.com/" + kind + "/d/e/" + id + "/pub?output=" + ext);
             for (int hops = 0; hops < 5; hops++)
             {
                 if (export.Scheme != Uri.UriSchemeHttps || !export.IsDefaultPort || export.UserInfo.Length > 0 || !(export.Host == "docs.google.com" || export.Host == "drive.google.com" || export.Host.EndsWith(".googleusercontent.com", StringComparison.OrdinalIgnoreCase)))

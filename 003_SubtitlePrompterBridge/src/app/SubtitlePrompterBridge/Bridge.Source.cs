@@ -62,11 +62,12 @@ namespace Subtitles
                 string text = Encoding.UTF8.GetString(bytes);
                 string line = text.Contains(StringTable.GetString394(), StringComparison.Ordinal) ? StringTable.GetString394() : StringTable.GetString402();
                 text = text.TrimEnd() + line + line;
+                int number = edit.Cues.Count;
                 foreach (var value in additions)
                 {
                     if (extension == StringTable.GetString213())
                     {
-                        text += edit.Cues.Count + additions.IndexOf(value) + 1 + line;
+                        text += ++number + line;
                     }
                     text += FormatTimecode(value.start, extension == StringTable.GetString213() ? ',' : '.') + StringTable.GetString421() +
                         FormatTimecode(value.end, extension == StringTable.GetString213() ? ',' : '.') + line +

@@ -158,13 +158,13 @@ namespace Subtitles
             }
         }
 
-        private static bool TryApplyTextEdit(XmlNode node, string text)
+        private static bool TryApplyTextEdit(XmlNode node, string text, string path = null)
         {
             if (text.Contains('\n') || text.Contains('\r'))
             {
                 return false;
             }
-            var nodes = node.SelectNodes(StringTable.HC())!.Cast<XmlNode>().ToList();
+            var nodes = node.SelectNodes(path ?? StringTable.HC())!.Cast<XmlNode>().ToList();
             if (nodes.Count == 0)
             {
                 return false;
@@ -226,7 +226,7 @@ namespace Subtitles
                     if (changed != nodeText)
                     {
                         textNode.InnerText = changed;
-                        AddXmlSpaceAttribute((XmlElement)textNode);
+                        if (textNode is XmlElement element) AddXmlSpaceAttribute(element);
                     }
                 }
                 offset = nextOffset;
@@ -294,7 +294,7 @@ namespace Subtitles
                                 block.RemoveAttribute(StringTable.fu());
                                 block.RemoveAttribute(StringTable.fV());
                             }
-                            if (cue.Text != original[i].Text)
+                            if (cue.Text != original[i].Text && !TryApplyTextEdit(block, cue.Text, ".//text()"))
                             {
                                 block.InnerText = cue.Text;
                             }
@@ -342,7 +342,7 @@ namespace Subtitles
         private static string SerializeCuesToJson(List<List<string>> rows, ColumnLayout layout, List<SubtitleCue> cues, string name)
         {
             var index = FindColumnIndex(rows, layout, name);
-            return JsonSerializer.Serialize(cues.Where(cue => cue.SourceRow < 0 || FormatCueLine(rows[cue.SourceRow], layout).Length > 0).Select(cue => new { start = cue.Start, speaker = index >= 0 && index < rows[cue.SourceRow].Count ? rows[cue.SourceRow][index] : "", text = cue.Text, style = cue.Color }));
+            return JsonSerializer.Serialize(cues.Where(cue => cue.SourceRow < 0 || FormatCueLine(rows[cue.SourceRow], layout).Length > 0).Select(cue => new { start = cue.Start, speaker = index >= 0 && cue.SourceRow >= 0 && index < rows[cue.SourceRow].Count ? rows[cue.SourceRow][index] : "", text = cue.Text, style = cue.Color }));
         }
 
         private static string SerializeFile(string path)
