@@ -161,7 +161,7 @@ namespace Bridge.Tests
         [Fact]
         public void EveryGetterDecodesItsOwnWholeRangeWithoutOverlap()
         {
-            string source = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../003_SubtitlePrompterBridge/src/app/StringTable.cs"));
+            string source = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../003_SubtitlePrompterBridge/src/App/Text/StringTable.cs"));
             var getters = Regex.Matches(source, @"static string (\w+)\(\) => cache\[(\d+)\] \?\? Decode\(\d+, (\d+), (\d+)\)").Cast<Match>()
                 .Select(m => (Name: m.Groups[1].Value, Offset: int.Parse(m.Groups[3].Value), Length: int.Parse(m.Groups[4].Value))).OrderBy(g => g.Offset).ToList();
             Assert.True(getters.Count > 1100);
