@@ -6,7 +6,7 @@ namespace Installer;
 
 internal static class CacheCleaner
 {
-    internal static void Clean(string directory, System.Action<string> log = null)
+    internal static void Clean(string directory, Action<string> log = null)
     {
         string cacheRoot = Path.GetFullPath(Path.Combine(directory, StringTables.StringTable.TextResource2()));
         if (!Directory.Exists(cacheRoot)) {

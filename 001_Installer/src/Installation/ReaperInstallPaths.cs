@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection.PortableExecutable;
 using Microsoft.Win32;
 
 namespace SubtitlePrompter.Installation;
@@ -16,7 +17,7 @@ public static class ReaperInstallPaths
                 path = Path.GetDirectoryName(path);
             }
 
-            if (!System.IO.File.Exists(Path.Combine(path, StringTables.StringTable.TextResource16()))) {
+            if (!File.Exists(Path.Combine(path, StringTables.StringTable.TextResource16()))) {
                 throw new InvalidOperationException(StringTables.StringTable.TextResource17());
             }
 
@@ -24,18 +25,18 @@ public static class ReaperInstallPaths
         }
 
         if (!string.IsNullOrWhiteSpace(executable)) {
-            if (!System.IO.File.Exists(executable)) {
+            if (!File.Exists(executable)) {
                 throw new FileNotFoundException(StringTables.StringTable.TextResource18(), executable);
             }
 
             string directory = Path.GetDirectoryName(Path.GetFullPath(executable));
-            if (System.IO.File.Exists(Path.Combine(directory, StringTables.StringTable.TextResource16()))) {
+            if (File.Exists(Path.Combine(directory, StringTables.StringTable.TextResource16()))) {
                 return directory;
             }
         }
 
         roamingPath = Path.Combine(roaming, StringTables.StringTable.TextResource19());
-        if (!string.IsNullOrWhiteSpace(executable) || System.IO.File.Exists(Path.Combine(roamingPath, StringTables.StringTable.TextResource16()))) {
+        if (!string.IsNullOrWhiteSpace(executable) || File.Exists(Path.Combine(roamingPath, StringTables.StringTable.TextResource16()))) {
             return roamingPath;
         }
 
@@ -45,9 +46,9 @@ public static class ReaperInstallPaths
     public static bool IsX64(string executable)
     {
         try {
-            using (FileStream stream = System.IO.File.OpenRead(executable)) {
+            using (FileStream stream = File.OpenRead(executable)) {
                 using (BinaryReader reader = new BinaryReader(stream)) {
-                    if (reader.ReadUInt16() != 23117) {
+                    if (reader.ReadUInt16() != 0x5A4D) {
                         return false;
                     }
 
@@ -58,7 +59,7 @@ public static class ReaperInstallPaths
                     }
 
                     stream.Position = peOffset;
-                    return reader.ReadUInt32() == 17744u && reader.ReadUInt16() == 34404;
+                    return reader.ReadUInt32() == 0x4550u && (Machine)reader.ReadUInt16() == Machine.Amd64;
                 }
             }
         } catch {
@@ -72,7 +73,7 @@ public static class ReaperInstallPaths
             using (process) {
                 try {
                     string path = process.MainModule.FileName;
-                    if (System.IO.File.Exists(path)) {
+                    if (File.Exists(path)) {
                         return path;
                     }
                 } catch {
@@ -103,7 +104,7 @@ public static class ReaperInstallPaths
                             }
 
                             string path = registered.Trim('"');
-                            if (System.IO.File.Exists(path)) {
+                            if (File.Exists(path)) {
                                 return path;
                             }
                         }
@@ -117,7 +118,7 @@ public static class ReaperInstallPaths
                                     }
 
                                     string candidate = Path.Combine(entryKey.GetValue(StringTables.StringTable.TextResource26()) as string ?? StringTables.StringTable.TextResource23(), StringTables.StringTable.TextResource27());
-                                    if (Path.IsPathRooted(candidate) && System.IO.File.Exists(candidate)) {
+                                    if (Path.IsPathRooted(candidate) && File.Exists(candidate)) {
                                         return candidate;
                                     }
 
@@ -125,7 +126,7 @@ public static class ReaperInstallPaths
                                     int extensionIndex = uninstallCommand.LastIndexOf(StringTables.StringTable.TextResource29(), StringComparison.OrdinalIgnoreCase);
                                     if (extensionIndex >= 0) {
                                         candidate = uninstallCommand.Substring(0, extensionIndex + 4).Trim('"');
-                                        if (System.IO.File.Exists(candidate)) {
+                                        if (File.Exists(candidate)) {
                                             return candidate;
                                         }
                                     }
@@ -147,7 +148,7 @@ public static class ReaperInstallPaths
             string[] folderNames = new string[2] { StringTables.StringTable.TextResource30(), StringTables.StringTable.TextResource19() };
             foreach (string folderName in folderNames) {
                 string candidate = Path.Combine(programFolder, folderName, StringTables.StringTable.TextResource27());
-                if (System.IO.File.Exists(candidate)) {
+                if (File.Exists(candidate)) {
                     return candidate;
                 }
             }
