@@ -24,7 +24,7 @@ internal sealed class Result<TValue, TError>(TValue value, TError error)
     public override bool Equals(object obj)
     {
         Result<TValue, TError> other = obj as Result<TValue, TError>;
-        return (object)this == (object)other || other != null && System.Collections.Generic.EqualityComparer<TValue>.Default.Equals(_value, other._value) && System.Collections.Generic.EqualityComparer<TError>.Default.Equals(_error, other._error);
+        return this == other || other != null && System.Collections.Generic.EqualityComparer<TValue>.Default.Equals(_value, other._value) && System.Collections.Generic.EqualityComparer<TError>.Default.Equals(_error, other._error);
     }
 
     [System.Diagnostics.DebuggerHidden]
@@ -160,7 +160,7 @@ internal sealed class LicenseState<TKey, THasDaw, TMidiTimecode, TAudition, TRea
     public override bool Equals(object obj)
     {
         LicenseState<TKey, THasDaw, TMidiTimecode, TAudition, TReaper, TKnown, TLicensed, TTrial, TMode, TDaysRemaining, TSessionId> other = obj as LicenseState<TKey, THasDaw, TMidiTimecode, TAudition, TReaper, TKnown, TLicensed, TTrial, TMode, TDaysRemaining, TSessionId>;
-        return (object)this == (object)other || other != null && System.Collections.Generic.EqualityComparer<TKey>.Default.Equals(_key, other._key) && System.Collections.Generic.EqualityComparer<THasDaw>.Default.Equals(_hasDaw, other._hasDaw) && System.Collections.Generic.EqualityComparer<TMidiTimecode>.Default.Equals(_midiTimecode, other._midiTimecode) && System.Collections.Generic.EqualityComparer<TAudition>.Default.Equals(_audition, other._audition) && System.Collections.Generic.EqualityComparer<TReaper>.Default.Equals(_reaper, other._reaper) && System.Collections.Generic.EqualityComparer<TKnown>.Default.Equals(_known, other._known) && System.Collections.Generic.EqualityComparer<TLicensed>.Default.Equals(_licensed, other._licensed) && System.Collections.Generic.EqualityComparer<TTrial>.Default.Equals(_trial, other._trial) && System.Collections.Generic.EqualityComparer<TMode>.Default.Equals(_mode, other._mode) && System.Collections.Generic.EqualityComparer<TDaysRemaining>.Default.Equals(_daysRemaining, other._daysRemaining) && System.Collections.Generic.EqualityComparer<TSessionId>.Default.Equals(_sessionId, other._sessionId);
+        return this == other || other != null && System.Collections.Generic.EqualityComparer<TKey>.Default.Equals(_key, other._key) && System.Collections.Generic.EqualityComparer<THasDaw>.Default.Equals(_hasDaw, other._hasDaw) && System.Collections.Generic.EqualityComparer<TMidiTimecode>.Default.Equals(_midiTimecode, other._midiTimecode) && System.Collections.Generic.EqualityComparer<TAudition>.Default.Equals(_audition, other._audition) && System.Collections.Generic.EqualityComparer<TReaper>.Default.Equals(_reaper, other._reaper) && System.Collections.Generic.EqualityComparer<TKnown>.Default.Equals(_known, other._known) && System.Collections.Generic.EqualityComparer<TLicensed>.Default.Equals(_licensed, other._licensed) && System.Collections.Generic.EqualityComparer<TTrial>.Default.Equals(_trial, other._trial) && System.Collections.Generic.EqualityComparer<TMode>.Default.Equals(_mode, other._mode) && System.Collections.Generic.EqualityComparer<TDaysRemaining>.Default.Equals(_daysRemaining, other._daysRemaining) && System.Collections.Generic.EqualityComparer<TSessionId>.Default.Equals(_sessionId, other._sessionId);
     }
 
     [System.Diagnostics.DebuggerHidden]
