@@ -15,7 +15,7 @@ internal sealed class WindowDescriptor<TWindow, TClassName, TVisible, TBounds>(T
     public TBounds bounds { get; } = bounds;
 }
 
-internal sealed class WindowInfo2<TWindow, TPid, TOwner, TOwnerPid, TClassName, TOwnerClassName, TOwned, TVisible, TStyle, TBounds, TMonitor, TChildren>(TWindow window, TPid pid, TOwner owner, TOwnerPid ownerPid, TClassName className, TOwnerClassName ownerClassName, TOwned owned, TVisible visible, TStyle style, TBounds bounds, TMonitor monitor, TChildren children)
+internal sealed class TopLevelWindowInfo<TWindow, TPid, TOwner, TOwnerPid, TClassName, TOwnerClassName, TOwned, TVisible, TStyle, TBounds, TMonitor, TChildren>(TWindow window, TPid pid, TOwner owner, TOwnerPid ownerPid, TClassName className, TOwnerClassName ownerClassName, TOwned owned, TVisible visible, TStyle style, TBounds bounds, TMonitor monitor, TChildren children)
 {
     public TWindow window { get; } = window;
     public TPid pid { get; } = pid;
@@ -96,7 +96,7 @@ internal sealed class FullscreenResult<TOk, TFullscreen>(TOk ok, TFullscreen ful
     public TFullscreen fullscreen { get; } = fullscreen;
 }
 
-internal sealed class Box<TOk>(TOk ok)
+internal sealed class OkResult<TOk>(TOk ok)
 {
     public TOk ok { get; } = ok;
 }
