@@ -63,9 +63,9 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
 
     private void SelectChangedFiles(string folder)
     {
-        var current = IsManifestCompatible(File.ReadAllLines(Path.Combine(folder, StringTable.GetString239())), FileVersionInfo.GetVersionInfo(job.BridgeExe).ProductVersion, job.NativeVersion, job.Source);
+        var compatible = IsManifestCompatible(File.ReadAllLines(Path.Combine(folder, StringTable.GetString239())), FileVersionInfo.GetVersionInfo(job.BridgeExe).ProductVersion, job.NativeVersion, job.Source);
         files = files.Where(static file => !File.Exists(file.Target) || UpdateHelpers.ComputeFileSha256(file.Target) != file.Sha256).ToList();
-        earlyPanels = current ? files.Where(IsPanelFile).ToList() : [];
+        earlyPanels = compatible ? files.Where(IsPanelFile).ToList() : [];
     }
 
     private bool IsPanelFile(StagedFile file) => IsPathInside(file.Target, job.Source == StringTable.GetString461() ? job.AuditionRoot : job.ReaperPanelRoot);
@@ -185,7 +185,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
         catch (UnauthorizedAccessException) { return false; }
     }
 
-    internal bool IsUpToDate(PackageManifest manifest) => job.Deferred
+    internal bool CanApplyPanelOnly(PackageManifest manifest) => job.Deferred
         && manifest.BaseVersion == FileVersionInfo.GetVersionInfo(job.BridgeExe).ProductVersion
         && (job.AuditionRoot.Length == 0 || IsWritableFolder(job.AuditionRoot))
         && (!Directory.Exists(job.ReaperPanelRoot) || (File.Exists(job.NativeDll) && UpdateHelpers.ComputeFileSha256(job.NativeDll).Equals(manifest.NativeSha256, StringComparison.OrdinalIgnoreCase)));
@@ -265,7 +265,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
             }
             var writableFolders = new[]{processFolder, auditionRoot, Path.GetDirectoryName(nativeDll)}
                 .Where(static path => !string.IsNullOrEmpty(path)).Select(IsWritableFolder).ToArray();
-            var hasVerifiedPanelProtection = writableFolders.Contains(false);
+            var requiresInstaller = writableFolders.Contains(false);
             var current = Process.GetCurrentProcess();
             try
             {
@@ -278,7 +278,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
                     StringTable.GetString46(), current.Id, current.StartTime.ToUniversalTime().Ticks,
                     Environment.ProcessPath!, processFolder,
                     nativeDll, auditionRoot, StringTable.GetString342(), new(), projectPath ?? StringTable.GetString46(),
-                    StringTable.GetString355(), false, hostVersion, hasVerifiedPanelProtection);
+                    StringTable.GetString355(), false, hostVersion, requiresInstaller);
             }
             finally { current.Dispose(); }
         }
@@ -289,8 +289,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
         try
         {
             var process = Process.GetProcessById(job.HostPid);
-            var actual = process.StartTime.ToUniversalTime();
-            if (actual.Ticks == job.HostStart && process.MainModule!.FileName.Equals(job.HostExe, StringComparison.OrdinalIgnoreCase)) return process;
+            if (process.StartTime.ToUniversalTime().Ticks == job.HostStart && process.MainModule!.FileName.Equals(job.HostExe, StringComparison.OrdinalIgnoreCase)) return process;
             process.Dispose();
             throw new UpdateException(StringTable.GetString1177(), null);
         }
@@ -316,7 +315,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
         UpdateHelpers.VerifyFileIntegrity(package, manifest);
         if (manifest.PanelOnly)
         {
-            if (!IsUpToDate(manifest)) throw new UpdateException(StringTable.GetString1032(), null);
+            if (!CanApplyPanelOnly(manifest)) throw new UpdateException(StringTable.GetString1032(), null);
             using var zip = ZipFile.OpenRead(package);
             long total = 0;
             if (zip.Entries.Count > 512) throw new UpdateException(StringTable.GetString1032(), null);
@@ -486,14 +485,14 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
             }
             catch (InvalidOperationException) { }
         }
-        var handle = new PanelInstaller(directory);
+        var panelInstaller = new PanelInstaller(directory);
         if (job.AuditionRoot.Length != 0)
         {
             try { CacheCleaner.ClearCaches(Path.GetTempPath(), null); }
             catch (IOException e) { throw new UpdateException(StringTable.GetString1173(), e); }
             catch (UnauthorizedAccessException e) { throw new UpdateException(StringTable.GetString354(), e); }
         }
-        handle.Commit(files, progress, null);
+        panelInstaller.Commit(files, progress, null);
     }
 
     public async Task LoadAsync()
