@@ -113,14 +113,14 @@ public sealed class ActorAccessTests : IDisposable
     {
         string file = Path.Combine(folder, "grants.json");
         var store = new ActorAccessStore(null, file);
-        store.A("reaper", Actor, "tablet", "Boris", "9999");
-        store.A("reaper", "tablet", true);
-        string token = (string)store.A("reaper", Actor, "tablet", "Boris", "9999")["token"];
+        store.RequestAccess("reaper", Actor, "tablet", "Boris", "9999");
+        store.AnswerRequest("reaper", "tablet", true);
+        string token = (string)store.RequestAccess("reaper", Actor, "tablet", "Boris", "9999")["token"];
 
         var reopened = new ActorAccessStore(null, file);
-        Assert.True(reopened.a("reaper", Actor, token));
-        Assert.False(reopened.a("audition", Actor, token));
-        Assert.Equal("tablet", (string)reopened.a("reaper")[0]["id"]);
+        Assert.True(reopened.HasAccess("reaper", Actor, token));
+        Assert.False(reopened.HasAccess("audition", Actor, token));
+        Assert.Equal("tablet", (string)reopened.ListDevices("reaper")[0]["id"]);
     }
 
     [Fact]

@@ -20,13 +20,13 @@ internal sealed class ActorAccessStore
         catch { }
     }
 
-    internal bool a(string source, string remote, string token)
+    internal bool HasAccess(string source, string remote, string token)
     {
         if (string.IsNullOrEmpty(token)) return false;
         lock (gate) return devices.Any(d => d.Token == token && d.Source == source && d.Address == remote);
     }
 
-    internal JsonNode A(string source, string remote, string id, string name, string code)
+    internal JsonNode RequestAccess(string source, string remote, string id, string name, string code)
     {
         if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(code)) return new JsonObject { ["ok"] = false, ["error"] = "invalid request" };
         lock (gate)
@@ -40,7 +40,7 @@ internal sealed class ActorAccessStore
     }
 
     // The host's answer: allow grants the device a token, otherwise its request or grant is removed.
-    internal bool A(string source, string id, bool allow)
+    internal bool AnswerRequest(string source, string id, bool allow)
     {
         lock (gate)
         {
@@ -53,7 +53,7 @@ internal sealed class ActorAccessStore
         }
     }
 
-    internal JsonNode a(string source)
+    internal JsonNode ListDevices(string source)
     {
         lock (gate) return new JsonArray(devices.Where(d => d.Source == source).Select(d => (JsonNode)new JsonObject { ["id"] = d.Id, ["name"] = d.Name, ["code"] = d.Code, ["address"] = d.Address, ["granted"] = d.Token != null }).ToArray());
     }

@@ -67,12 +67,12 @@ internal sealed partial class ActorHostContext : ApplicationContext
         }
         return null;
     }
-    private bool HasActorAccess(HttpRequest request, string sessionId, string remote) => request.Headers.TryGetValue(StringTable.GetString288(), out string value) && actorAccess.a(sessionId, remote, value);
+    private bool HasActorAccess(HttpRequest request, string sessionId, string remote) => request.Headers.TryGetValue(StringTable.GetString288(), out string value) && actorAccess.HasAccess(sessionId, remote, value);
     private HttpResponse HandleAccessGrant(HttpRequest request, string sessionId, string remote)
     {
         if (request.Method != StringTable.GetString155() || request.Headers.ContainsKey(StringTable.GetString281()) || !request.Headers.TryGetValue(StringTable.GetString289(), out string value) || value != StringTable.GetString290() || !Licensing.LocalAddressGuard.IsRemoteAddress(remote)) return HttpResponse.Create(StringTable.GetString282(), StringTable.GetString283(), 403);
         if ((request.Body?.Length ?? 0) > 2048) return HttpResponse.Create(StringTable.GetString291(), StringTable.GetString283(), 413);
-        try { JsonNode o = JsonNode.Parse(request.Body); return HttpResponse.FromText(actorAccess.A(sessionId, remote, o?[StringTable.GetString170()]?.GetValue<string>(), o?[StringTable.GetString292()]?.GetValue<string>(), o?[StringTable.GetString293()]?.GetValue<string>()).ToJsonString()); }
+        try { JsonNode body = JsonNode.Parse(request.Body); return HttpResponse.FromText(actorAccess.RequestAccess(sessionId, remote, body?[StringTable.GetString170()]?.GetValue<string>(), body?[StringTable.GetString292()]?.GetValue<string>(), body?[StringTable.GetString293()]?.GetValue<string>()).ToJsonString()); }
         catch { return HttpResponse.FromText(StringTable.GetString174()); }
     }
     private HttpResponse HandleRelayRequest(HttpRequest request, string sessionId, string remote)
@@ -87,7 +87,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             if (host && request.Method == StringTable.GetString155())
             {
                 JsonNode root = JsonNode.Parse(request.Body);
-                if (root?[StringTable.GetString296()] is JsonObject followRequest) return HttpResponse.FromText(new JsonObject { [StringTable.GetString158()] = actorAccess.A(sessionId, followRequest[StringTable.GetString156()]?.GetValue<string>(), followRequest[StringTable.GetString297()]?.GetValue<bool>() == true) }.ToJsonString());
+                if (root?[StringTable.GetString296()] is JsonObject followRequest) return HttpResponse.FromText(new JsonObject { [StringTable.GetString158()] = actorAccess.AnswerRequest(sessionId, followRequest[StringTable.GetString156()]?.GetValue<string>(), followRequest[StringTable.GetString297()]?.GetValue<bool>() == true) }.ToJsonString());
                 if (root?[StringTable.GetString298()] is JsonValue setting && setting.TryGetValue(out bool before))
                 {
                     string flagPath = GetControlFilePath(sessionId);
@@ -98,7 +98,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             string result = actorRelay.HandleRequest(sessionId, remote, host, request.Method == StringTable.GetString165() ? "launch" : request.Method, request.Body, GetQueryParameter(request.Query, StringTable.GetString156()));
             if (host)
             {
-                JsonNode state = JsonNode.Parse(result) ?? new JsonObject(); state[StringTable.GetString300()] = actorKey; state[StringTable.GetString301()] = actorAccess.a(sessionId); state[StringTable.GetString302()] = actorVideo.HasViewerForSource(sessionId); state[StringTable.GetString298()] = ControlFileExists(sessionId); result = state.ToJsonString();
+                JsonNode state = JsonNode.Parse(result) ?? new JsonObject(); state[StringTable.GetString300()] = actorKey; state[StringTable.GetString301()] = actorAccess.ListDevices(sessionId); state[StringTable.GetString302()] = actorVideo.HasViewerForSource(sessionId); state[StringTable.GetString298()] = ControlFileExists(sessionId); result = state.ToJsonString();
             }
             else if (request.Method == StringTable.GetString165() && string.IsNullOrEmpty(GetQueryParameter(request.Query, StringTable.GetString156())))
             {
