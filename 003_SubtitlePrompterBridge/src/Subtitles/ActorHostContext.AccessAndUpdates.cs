@@ -202,9 +202,8 @@ internal sealed partial class ActorHostContext : ApplicationContext
                     string installer = TempFolders.A(Path.Combine(PackageUpdater.ToolRoot, StringTable.GetString310()));
                     if (installer.Length > 0) throw new UpdateException(StringTable.GetString335(), null);
                     var theme = root.TryGetProperty(StringTable.GetString339(), out JsonElement rawTheme) ? JsonSerializer.Deserialize<Dictionary<string, string>>(rawTheme.GetRawText()) : new Dictionary<string, string>();
-                    var interrupted = reviewed.Update.A(); interrupted.ExpectedVersion = approvedVersion; interrupted.Deferred = executeAfter; interrupted.Language = root.TryGetProperty(StringTable.GetString340(), out JsonElement language) && language.GetString() == StringTable.GetString341() ? StringTable.GetString341() : StringTable.GetString342(); interrupted.Theme = theme;
-                    if (root.TryGetProperty(StringTable.GetString343(), out JsonElement manual)) { interrupted = interrupted.A(); interrupted.ManualUrl = UpdateHelpers.ParseSecureUri(manual.GetString()).AbsoluteUri; }
-                    UpdateJob job = interrupted;
+                    var job = reviewed.Update.Copy(); job.ExpectedVersion = approvedVersion; job.Deferred = executeAfter; job.Language = root.TryGetProperty(StringTable.GetString340(), out JsonElement language) && language.GetString() == StringTable.GetString341() ? StringTable.GetString341() : StringTable.GetString342(); job.Theme = theme;
+                    if (root.TryGetProperty(StringTable.GetString343(), out JsonElement manual)) { job = job.Copy(); job.ManualUrl = UpdateHelpers.ParseSecureUri(manual.GetString()).AbsoluteUri; }
                     string jobDirectory = GetUpdateJobDirectory(job.Id);
                     Directory.CreateDirectory(jobDirectory);
                     string workerPath = Path.Combine(jobDirectory, StringTable.GetString312());

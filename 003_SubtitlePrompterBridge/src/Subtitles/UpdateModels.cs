@@ -17,7 +17,7 @@ namespace Subtitles
         // The REAPER panel's folder in REAPER's resource folder, the parent of the native plugin's UserPlugins.
         public string ReaperPanelRoot => NativeDll.Length == 0 ? "" : Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(NativeDll)), "Scripts", "SubtitlePrompter", "panel");
 
-        internal UpdateJob A() => this with { };
+        internal UpdateJob Copy() => this with { };
     }
 
     internal sealed record ProgressReport(string Stage, double? Percent, string Error, string Url, bool CanCancel);
