@@ -77,10 +77,10 @@ internal sealed class JobBroker
 
             if (jobs.Values.Count(job => job.Source == source && job.Result is null) >= 4)
                 return "{\"ok\":false,\"error\":\"busy\"}";
-            var job2 = new Job { Id = Guid.NewGuid().ToString("N"), Owner = owner, Source = source, Operation = operation };
-            job2.Payload = request["payload"]?.DeepClone() ?? new JsonObject();
-            jobs[job2.Id] = job2;
-            return new JsonObject { ["ok"] = true, ["id"] = job2.Id }.ToJsonString();
+            var newJob = new Job { Id = Guid.NewGuid().ToString("N"), Owner = owner, Source = source, Operation = operation };
+            newJob.Payload = request["payload"]?.DeepClone() ?? new JsonObject();
+            jobs[newJob.Id] = newJob;
+            return new JsonObject { ["ok"] = true, ["id"] = newJob.Id }.ToJsonString();
         }
     }
 

@@ -71,7 +71,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
                     if (int.TryParse(child.GetAttribute(StringTable.GetString453()), out var speed) && speed > 1) return new List<NamedTable>();
                     line.Add(ExtractText(child));
                     line.Colors.Add(new StyleColorResolver { styles = styles }.ResolveElementColor(child));
-                    int count = int.TryParse(child.GetAttribute(StringTable.GetString454()), out var count_) ? Math.Clamp(count_, 1, 1000) : 1;
+                    int count = int.TryParse(child.GetAttribute(StringTable.GetString454()), out var parsedCount) ? Math.Clamp(parsedCount, 1, 1000) : 1;
                     for (int i = 1; i < count; i++) { line.Add(StringTable.GetString46()); line.Colors.Add(StringTable.GetString46()); }
                 }
                 if (line.Any(s => s.Length > 0)) lines.Add(line);

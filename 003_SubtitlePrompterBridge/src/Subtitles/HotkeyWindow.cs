@@ -91,8 +91,8 @@ internal sealed class HotkeyWindow : Control
             if (_registrations.TryGetValue(entry.Key, out var registered)) { registered.Bindings = entry.Value; continue; }
             int id = 2000;
             while (_registrations.Values.Any(existing => existing.Id == id)) id++;
-            var first_binding = entry.Value[0];
-            if (RegisterHotKey(Handle, id, first_binding.Modifiers | MOD_NOREPEAT, first_binding.Key)) _registrations[entry.Key] = new Registration { Id = id, Bindings = entry.Value };
+            var firstBinding = entry.Value[0];
+            if (RegisterHotKey(Handle, id, firstBinding.Modifiers | MOD_NOREPEAT, firstBinding.Key)) _registrations[entry.Key] = new Registration { Id = id, Bindings = entry.Value };
             else
             {
                 var error = StringTable.GetString868() + Marshal.GetLastWin32Error();
