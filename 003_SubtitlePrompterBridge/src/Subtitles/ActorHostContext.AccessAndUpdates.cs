@@ -18,8 +18,8 @@ internal sealed partial class ActorHostContext : ApplicationContext
     private long updateWorkerStart;
     private readonly HotkeyWindow _hotkeys;
     private volatile bool _shutdownRequested;
-    private string GetControlFilePath(string sessionId) => Path.Combine(actorControlDirectory, sessionId == StringTable.GetString267() ? StringTable.GetString269() : StringTable.GetString268());
-    private bool ControlFileExists(string sessionId) => File.Exists(GetControlFilePath(sessionId));
+    private string GetControlFilePath(string source) => Path.Combine(actorControlDirectory, source == StringTable.GetString267() ? StringTable.GetString269() : StringTable.GetString268());
+    private bool ControlFileExists(string source) => File.Exists(GetControlFilePath(source));
     private static string LoadOrCreateAccessToken()
     {
         string value = Guid.NewGuid().ToString(StringTable.GetString105()) + Guid.NewGuid().ToString(StringTable.GetString105());
@@ -39,14 +39,14 @@ internal sealed partial class ActorHostContext : ApplicationContext
     }
     private string ResolveKeyIdentity(string fallback, string sessionId) => fallback;
     private static string GetSourceName() => StringTable.GetString274();
-    private HttpResponse AuthorizeRequest(HttpRequest request, string sessionId, string remote)
+    private HttpResponse AuthorizeRequest(HttpRequest request, string source, string remote)
     {
         if (IPAddress.TryParse(remote, out IPAddress? address) && IPAddress.IsLoopback(address)) return null;
         if (!request.Path.StartsWith(StringTable.GetString275(), StringComparison.Ordinal) || request.Path == StringTable.GetString276() || request.Path == StringTable.GetString277()) return null;
         bool mutating = request.Path == StringTable.GetString278() || (request.Path == StringTable.GetString279() && request.Method == StringTable.GetString165()) || (request.Path == StringTable.GetString280() && request.Method == StringTable.GetString155());
         if (!mutating || request.Headers.ContainsKey(StringTable.GetString281())) return HttpResponse.Create(StringTable.GetString282(), StringTable.GetString283(), 403);
-        if (!HasActorAccess(request, sessionId, remote)) return HttpResponse.FromText(StringTable.GetString284());
-        if (request.Method == StringTable.GetString155() && ControlFileExists(sessionId))
+        if (!HasActorAccess(request, source, remote)) return HttpResponse.FromText(StringTable.GetString284());
+        if (request.Method == StringTable.GetString155() && ControlFileExists(source))
         {
             bool allowed = false;
             if (request.Path == StringTable.GetString278())
@@ -61,25 +61,25 @@ internal sealed partial class ActorHostContext : ApplicationContext
             try
             {
                 string requestedSource = JsonNode.Parse(request.Body)?[StringTable.GetString286()]?.GetValue<string>();
-                if (!string.IsNullOrEmpty(requestedSource) && requestedSource != sessionId) return HttpResponse.Create(StringTable.GetString282(), StringTable.GetString283(), 403);
+                if (!string.IsNullOrEmpty(requestedSource) && requestedSource != source) return HttpResponse.Create(StringTable.GetString282(), StringTable.GetString283(), 403);
             }
             catch { return HttpResponse.Create(StringTable.GetString287(), StringTable.GetString283(), 400); }
         }
         return null;
     }
-    private bool HasActorAccess(HttpRequest request, string sessionId, string remote) => request.Headers.TryGetValue(StringTable.GetString288(), out string value) && actorAccess.HasAccess(sessionId, remote, value);
-    private HttpResponse HandleAccessGrant(HttpRequest request, string sessionId, string remote)
+    private bool HasActorAccess(HttpRequest request, string source, string remote) => request.Headers.TryGetValue(StringTable.GetString288(), out string value) && actorAccess.HasAccess(source, remote, value);
+    private HttpResponse HandleAccessGrant(HttpRequest request, string source, string remote)
     {
         if (request.Method != StringTable.GetString155() || request.Headers.ContainsKey(StringTable.GetString281()) || !request.Headers.TryGetValue(StringTable.GetString289(), out string value) || value != StringTable.GetString290() || !Licensing.LocalAddressGuard.IsRemoteAddress(remote)) return HttpResponse.Create(StringTable.GetString282(), StringTable.GetString283(), 403);
         if ((request.Body?.Length ?? 0) > 2048) return HttpResponse.Create(StringTable.GetString291(), StringTable.GetString283(), 413);
-        try { JsonNode body = JsonNode.Parse(request.Body); return HttpResponse.FromText(actorAccess.RequestAccess(sessionId, remote, body?[StringTable.GetString170()]?.GetValue<string>(), body?[StringTable.GetString292()]?.GetValue<string>(), body?[StringTable.GetString293()]?.GetValue<string>()).ToJsonString()); }
+        try { JsonNode body = JsonNode.Parse(request.Body); return HttpResponse.FromText(actorAccess.RequestAccess(source, remote, body?[StringTable.GetString170()]?.GetValue<string>(), body?[StringTable.GetString292()]?.GetValue<string>(), body?[StringTable.GetString293()]?.GetValue<string>()).ToJsonString()); }
         catch { return HttpResponse.FromText(StringTable.GetString174()); }
     }
-    private HttpResponse HandleRelayRequest(HttpRequest request, string sessionId, string remote)
+    private HttpResponse HandleRelayRequest(HttpRequest request, string source, string remote)
     {
         bool host = request.Path == StringTable.GetString294(), loopback = IPAddress.TryParse(remote, out IPAddress? address) && IPAddress.IsLoopback(address);
         if (request.Headers.ContainsKey(StringTable.GetString281()) || (host && !loopback)) return HttpResponse.Create(StringTable.GetString282(), StringTable.GetString283(), 403);
-        if (!host && !HasActorAccess(request, sessionId, remote)) return HttpResponse.FromText(StringTable.GetString284());
+        if (!host && !HasActorAccess(request, source, remote)) return HttpResponse.FromText(StringTable.GetString284());
         if (request.Method != StringTable.GetString165() && request.Method != StringTable.GetString155()) return HttpResponse.Create(StringTable.GetString295(), StringTable.GetString283(), 405);
         if ((request.Body?.Length ?? 0) > 2097152) return HttpResponse.Create(StringTable.GetString291(), StringTable.GetString283(), 413);
         try
@@ -87,43 +87,43 @@ internal sealed partial class ActorHostContext : ApplicationContext
             if (host && request.Method == StringTable.GetString155())
             {
                 JsonNode root = JsonNode.Parse(request.Body);
-                if (root?[StringTable.GetString296()] is JsonObject followRequest) return HttpResponse.FromText(new JsonObject { [StringTable.GetString158()] = actorAccess.AnswerRequest(sessionId, followRequest[StringTable.GetString156()]?.GetValue<string>(), followRequest[StringTable.GetString297()]?.GetValue<bool>() == true) }.ToJsonString());
-                if (root?[StringTable.GetString298()] is JsonValue setting && setting.TryGetValue(out bool before))
+                if (root?[StringTable.GetString296()] is JsonObject followRequest) return HttpResponse.FromText(new JsonObject { [StringTable.GetString158()] = actorAccess.AnswerRequest(source, followRequest[StringTable.GetString156()]?.GetValue<string>(), followRequest[StringTable.GetString297()]?.GetValue<bool>() == true) }.ToJsonString());
+                if (root?[StringTable.GetString298()] is JsonValue setting && setting.TryGetValue(out bool enabled))
                 {
-                    string flagPath = GetControlFilePath(sessionId);
-                    if (before) { Directory.CreateDirectory(Path.GetDirectoryName(flagPath)!); File.WriteAllText(flagPath, StringTable.GetString299()); } else File.Delete(flagPath);
-                    return HttpResponse.FromText(new JsonObject { [StringTable.GetString158()] = true, [StringTable.GetString298()] = ControlFileExists(sessionId) }.ToJsonString());
+                    string flagPath = GetControlFilePath(source);
+                    if (enabled) { Directory.CreateDirectory(Path.GetDirectoryName(flagPath)!); File.WriteAllText(flagPath, StringTable.GetString299()); } else File.Delete(flagPath);
+                    return HttpResponse.FromText(new JsonObject { [StringTable.GetString158()] = true, [StringTable.GetString298()] = ControlFileExists(source) }.ToJsonString());
                 }
             }
-            string result = actorRelay.HandleRequest(sessionId, remote, host, request.Method == StringTable.GetString165() ? "launch" : request.Method, request.Body, GetQueryParameter(request.Query, StringTable.GetString156()));
+            string result = actorRelay.HandleRequest(source, remote, host, request.Method == StringTable.GetString165() ? "launch" : request.Method, request.Body, GetQueryParameter(request.Query, StringTable.GetString156()));
             if (host)
             {
-                JsonNode state = JsonNode.Parse(result) ?? new JsonObject(); state[StringTable.GetString300()] = actorKey; state[StringTable.GetString301()] = actorAccess.ListDevices(sessionId); state[StringTable.GetString302()] = actorVideo.HasViewerForSource(sessionId); state[StringTable.GetString298()] = ControlFileExists(sessionId); result = state.ToJsonString();
+                JsonNode state = JsonNode.Parse(result) ?? new JsonObject(); state[StringTable.GetString300()] = actorKey; state[StringTable.GetString301()] = actorAccess.ListDevices(source); state[StringTable.GetString302()] = actorVideo.HasViewerForSource(source); state[StringTable.GetString298()] = ControlFileExists(source); result = state.ToJsonString();
             }
             else if (request.Method == StringTable.GetString165() && string.IsNullOrEmpty(GetQueryParameter(request.Query, StringTable.GetString156())))
             {
                 JsonNode state = JsonNode.Parse(result);
-                if (state?[StringTable.GetString136()] is JsonObject data) data[StringTable.GetString298()] = ControlFileExists(sessionId);
+                if (state?[StringTable.GetString136()] is JsonObject data) data[StringTable.GetString298()] = ControlFileExists(source);
                 result = state?.ToJsonString() ?? result;
             }
             return HttpResponse.FromText(result);
         }
         catch { return HttpResponse.FromText(StringTable.GetString174()); }
     }
-    private bool HandleVideoRequest(HttpRequest request, int port, string sessionId, Stream stream)
+    private bool HandleVideoRequest(HttpRequest request, int port, string remote, Stream stream)
     {
         if (request.Path != StringTable.GetString303() && !request.Path.StartsWith(StringTable.GetString304(), StringComparison.Ordinal)) return false;
-        if (request.Headers.ContainsKey(StringTable.GetString281()) || !HasActorAccess(request, GetSourceByPort(port), sessionId)) { LocalVideoHandler.WriteResponse(stream, 403, StringTable.GetString305(), StringTable.GetString283()); return true; }
+        if (request.Headers.ContainsKey(StringTable.GetString281()) || !HasActorAccess(request, GetSourceByPort(port), remote)) { LocalVideoHandler.WriteResponse(stream, 403, StringTable.GetString305(), StringTable.GetString283()); return true; }
         try
         {
-            string video = GetSourceByPort(port);
+            string source = GetSourceByPort(port);
             if (request.Path == StringTable.GetString303() && request.Method == StringTable.GetString155() && (request.Body?.Length ?? 0) <= 2048)
             {
                 JsonObject input = JsonNode.Parse(request.Body) as JsonObject ?? throw new ArgumentException(StringTable.GetString306());
-                JsonObject state = actorVideo.UpdateViewer(video, sessionId, input, actorRelay.GetDocument(video));
+                JsonObject state = actorVideo.UpdateViewer(source, remote, input, actorRelay.GetDocument(source));
                 LocalVideoHandler.WriteResponse(stream, 200, state.ToJsonString(), StringTable.GetString307());
             }
-            else if (request.Path != StringTable.GetString303() && (request.Method == StringTable.GetString165() || request.Method == StringTable.GetString308())) actorVideo.ServeViewerStream(video, sessionId, request.Path[(StringTable.GetString303().Length + 1)..], request.Method, request.Headers, stream);
+            else if (request.Path != StringTable.GetString303() && (request.Method == StringTable.GetString165() || request.Method == StringTable.GetString308())) actorVideo.ServeViewerStream(source, remote, request.Path[(StringTable.GetString303().Length + 1)..], request.Method, request.Headers, stream);
             else LocalVideoHandler.WriteResponse(stream, 405, StringTable.GetString295(), StringTable.GetString283());
         }
         catch (JsonException) { LocalVideoHandler.WriteResponse(stream, 400, StringTable.GetString306(), StringTable.GetString283()); }
