@@ -20,7 +20,7 @@ internal sealed class JobBroker
         }
     }
 
-    internal string? HandleRequest(string source, string sourcePage, bool isPrompterPage, string method, string text, string id)
+    internal string? HandleRequest(string source, string remote, bool isPrompterPage, string method, string text, string id)
     {
         lock (gate)
         {
@@ -63,7 +63,7 @@ internal sealed class JobBroker
             // The page asks only about its own job.
             if (method == "launch")
             {
-                if (!jobs.TryGetValue(id, out var job) || job.Source != source || !job.Owner.StartsWith(sourcePage + "|", StringComparison.Ordinal))
+                if (!jobs.TryGetValue(id, out var job) || job.Source != source || !job.Owner.StartsWith(remote + "|", StringComparison.Ordinal))
                     return "{\"ok\":false,\"error\":\"unknown request\"}";
                 return job.Result is null ? "{\"ok\":false,\"error\":\"not finished\"}" : job.Result.ToJsonString();
             }
@@ -73,7 +73,7 @@ internal sealed class JobBroker
             var launchId = request["launchId"]?.GetValue<string>() ?? "";
             if (launchId.Length < 16 || launchId.Length > 80 || (operation != "fetchText" && operation != "fetchDataUrl" && operation != "loadScript" && operation != "loadDefinition"))
                 return "{\"ok\":false,\"error\":\"rejected\"}";
-            var owner = sourcePage + "|" + launchId;
+            var owner = remote + "|" + launchId;
 
             if (jobs.Values.Count(job => job.Source == source && job.Result is null) >= 4)
                 return "{\"ok\":false,\"error\":\"busy\"}";
