@@ -324,8 +324,7 @@ internal static class LocalVideoHandler
         if (parts[0].Length == 0)
         {
             if (!long.TryParse(parts[1], NumberStyles.None, CultureInfo.InvariantCulture, out long suffix) || suffix <= 0) return false;
-            var offset = Math.Max(0, length - suffix);
-            start = offset;
+            start = Math.Max(0, length - suffix);
             return true;
         }
         if (!long.TryParse(parts[0], NumberStyles.None, CultureInfo.InvariantCulture, out start) || start >= length) return false;
@@ -382,8 +381,7 @@ internal sealed class ActorVideoService
         Viewer viewer;
         lock (gate) viewer = viewers.Values.FirstOrDefault(x => x.Source == source && x.Address == address && x.Token == token && IsActive(x))!;
         if (viewer == null) { LocalVideoHandler.WriteResponse(output, 403, StringTable.GetString999(), StringTable.GetString283()); return; }
-        var path = viewer.Path!;
-        LocalVideoHandler.StreamFile(method, path, headers, output, () => { lock (gate) return viewers.Values.Contains(viewer) && viewer.Token == token && IsActive(viewer); });
+        LocalVideoHandler.StreamFile(method, viewer.Path!, headers, output, () => { lock (gate) return viewers.Values.Contains(viewer) && viewer.Token == token && IsActive(viewer); });
     }
     private sealed class Viewer { internal string Source = "", Address = ""; internal string? Path, Token; internal DateTime Seen; }
 }

@@ -215,7 +215,7 @@ namespace Subtitles
                 StringTable.GetString1141() }, progress.Stage);
             if (progress.Stage == StringTable.GetString1142()) stage = 3;
             if (progress.Stage == StringTable.GetString1143()) stage = 4;
-            for (int i = 0; i < stages.Length; i++) { Label label = stages[i]; label.ForeColor = i == stage ? accent :
+            for (int i = 0; i < stages.Length; i++) { stages[i].ForeColor = i == stage ? accent :
                 i < stage || progress.Stage == StringTable.GetString333() || progress.Stage == StringTable.GetString1144() ? ForeColor : muted; }
             fill.Width = (int)(track.Width * (progress.Percent ?? (stage + 1) * 15) / 100);
             string text;
