@@ -6,7 +6,7 @@ namespace Subtitles
 
     interface IPanelLoader
     {
-        Task LoadPanelAsync(string name, PackageManifest manifest, CancellationToken token);
+        Task LoadPanelAsync(string package, PackageManifest manifest, CancellationToken token);
         Task LoadAllAsync(CancellationToken token);
         Task LoadWithProgressAsync(Action<int> progress);
         Task LoadAsync();

@@ -7,7 +7,7 @@ namespace Subtitles
 
     interface IPanelProvider
     {
-        ReleaseInfo GetPanel(string name);
-        Task FetchPanelAsync(string name, UpdateOffer offer, Action<ProgressReport> progress, CancellationToken token);
+        ReleaseInfo GetPanel(string version);
+        Task FetchPanelAsync(string package, UpdateOffer offer, Action<ProgressReport> progress, CancellationToken token);
     }
 }
