@@ -20,7 +20,7 @@ internal sealed class JobBroker
         }
     }
 
-    internal string? HandleRequest(string source, string sourcePage, bool isPrompterPage, string method, string text, string id)
+    internal string? HandleRequest(string source, string remote, bool isPrompterPage, string method, string text, string id)
     {
         lock (gate)
         {
@@ -63,7 +63,7 @@ internal sealed class JobBroker
             // The page asks only about its own job.
             if (method == "launch")
             {
-                if (!jobs.TryGetValue(id, out var job) || job.Source != source || !job.Owner.StartsWith(sourcePage + "|", StringComparison.Ordinal))
+                if (!jobs.TryGetValue(id, out var job) || job.Source != source || !job.Owner.StartsWith(remote + "|", StringComparison.Ordinal))
                     return "{\"ok\":false,\"error\":\"unknown request\"}";
                 return job.Result is null ? "{\"ok\":false,\"error\":\"not finished\"}" : job.Result.ToJsonString();
             }
@@ -73,14 +73,14 @@ internal sealed class JobBroker
             var launchId = request["launchId"]?.GetValue<string>() ?? "";
             if (launchId.Length < 16 || launchId.Length > 80 || (operation != "fetchText" && operation != "fetchDataUrl" && operation != "loadScript" && operation != "loadDefinition"))
                 return "{\"ok\":false,\"error\":\"rejected\"}";
-            var owner = sourcePage + "|" + launchId;
+            var owner = remote + "|" + launchId;
 
             if (jobs.Values.Count(job => job.Source == source && job.Result is null) >= 4)
                 return "{\"ok\":false,\"error\":\"busy\"}";
-            var job2 = new Job { Id = Guid.NewGuid().ToString("N"), Owner = owner, Source = source, Operation = operation };
-            job2.Payload = request["payload"]?.DeepClone() ?? new JsonObject();
-            jobs[job2.Id] = job2;
-            return new JsonObject { ["ok"] = true, ["id"] = job2.Id }.ToJsonString();
+            var newJob = new Job { Id = Guid.NewGuid().ToString("N"), Owner = owner, Source = source, Operation = operation };
+            newJob.Payload = request["payload"]?.DeepClone() ?? new JsonObject();
+            jobs[newJob.Id] = newJob;
+            return new JsonObject { ["ok"] = true, ["id"] = newJob.Id }.ToJsonString();
         }
     }
 
