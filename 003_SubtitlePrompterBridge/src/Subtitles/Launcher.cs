@@ -253,7 +253,7 @@ internal static class LocalVideoHandler
         if (route != StringTable.GetString968() && !route.StartsWith(StringTable.GetString969(), StringComparison.Ordinal)) return false;
         try
         {
-            if (!IPAddress.TryParse(remoteAddress, out var address) || !IPAddress.IsLoopback(address) || !headers.TryGetValue(StringTable.GetString317(), out var origin) || origin != StringTable.GetString318() + port && origin != StringTable.GetString456() + port) { WriteResponse(output, 403, StringTable.GetString282(), StringTable.GetString283()); return true; }
+            if (!IPAddress.TryParse(remoteAddress, out var address) || !IPAddress.IsLoopback(address) || !headers.TryGetValue(StringTable.GetString317(), out var host) || host != StringTable.GetString318() + port && host != StringTable.GetString456() + port) { WriteResponse(output, 403, StringTable.GetString282(), StringTable.GetString283()); return true; }
             if (route == StringTable.GetString968())
             {
                 if (method != StringTable.GetString155() || headers.ContainsKey(StringTable.GetString281()) || body.Length > 32768) { WriteResponse(output, 403, StringTable.GetString282(), StringTable.GetString283()); return true; }
