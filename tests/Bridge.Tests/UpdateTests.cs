@@ -207,13 +207,13 @@ public sealed class UpdateTests : IDisposable
         File.WriteAllText(Path.Combine(job, S(311)), "{}");
         TempFolders.Prepare(job);
         UpdateHelpers.PurgeStaleDirectories(updates);
-        Assert.Equal(("job", false), (TempFolders.A(updates), Directory.Exists(backup)));
+        Assert.Equal(("job", false), (TempFolders.FindPendingJobId(updates), Directory.Exists(backup)));
         var running = Directory.CreateDirectory(Path.Combine(updates, "running")).FullName;
         TempFolders.ScheduleRemoval(running);
         using (var self = Process.GetCurrentProcess())
             UpdateHelpers.WriteJsonAtomically(Path.Combine(running, S(314)), new ProcessEntry<int, long>(self.Id, self.StartTime.ToUniversalTime().Ticks));
         TempFolders.Remove(job);
         UpdateHelpers.PurgeStaleDirectories(updates);
-        Assert.Equal(("", false, true), (TempFolders.A(updates), Directory.Exists(job), Directory.Exists(running)));
+        Assert.Equal(("", false, true), (TempFolders.FindPendingJobId(updates), Directory.Exists(job), Directory.Exists(running)));
     }
 }

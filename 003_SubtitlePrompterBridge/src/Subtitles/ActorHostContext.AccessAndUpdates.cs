@@ -139,12 +139,12 @@ internal sealed partial class ActorHostContext : ApplicationContext
     {
         try
         {
-            string jobId = TempFolders.A(Path.Combine(PackageUpdater.ToolRoot, StringTable.GetString310()));
+            string jobId = TempFolders.FindPendingJobId(Path.Combine(PackageUpdater.ToolRoot, StringTable.GetString310()));
             if (jobId.Length == 0) return;
             string jobDirectory = GetUpdateJobDirectory(jobId);
             UpdateJob job = JsonSerializer.Deserialize<UpdateJob>(File.ReadAllText(Path.Combine(jobDirectory, StringTable.GetString311())));
             if (job?.Deferred != true || job.Id != jobId) return;
-            if (!TempFolders.b(jobDirectory))
+            if (!TempFolders.HasWorkerOrFinished(jobDirectory))
             {
                 using var process = Process.Start(new ProcessStartInfo(UpdateHelpers.ResolveSafePath(jobDirectory, StringTable.GetString312())) { UseShellExecute = false, CreateNoWindow = true, WindowStyle = ProcessWindowStyle.Hidden, ArgumentList = { StringTable.GetString313(), jobDirectory } });
                 if (process is not null) { updateWorkerPid = process.Id; updateWorkerStart = process.StartTime.ToUniversalTime().Ticks; }
@@ -156,7 +156,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
     }
     private bool IsUpdateWorkerAlive()
     {
-        if (updateJobId.Length > 0 && TempFolders.b(GetUpdateJobDirectory(updateJobId))) return true;
+        if (updateJobId.Length > 0 && TempFolders.HasWorkerOrFinished(GetUpdateJobDirectory(updateJobId))) return true;
         try { using Process process = Process.GetProcessById(updateWorkerPid); return process.StartTime.ToUniversalTime().Ticks == updateWorkerStart && !process.HasExited; }
         catch (ArgumentException) { return false; }
         catch (InvalidOperationException) { return false; }
@@ -179,7 +179,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
                 {
                     UpdateJob ticket = PackageUpdater.CreateJob(root, GetSourceByPort(port), delay, tracked); foreach (string tracking in new List<string>(updateTickets.Keys)) if (updateTickets[tracking].Expires < DateTime.UtcNow) updateTickets.Remove(tracking);
                     if (updateTickets.Count > 32) updateTickets.Clear(); updateTickets[ticket.Id] = (ticket, DateTime.UtcNow.AddMinutes(5));
-                    string installer = TempFolders.A(Path.Combine(PackageUpdater.ToolRoot, StringTable.GetString310()));
+                    string installer = TempFolders.FindPendingJobId(Path.Combine(PackageUpdater.ToolRoot, StringTable.GetString310()));
                     return HttpResponse.FromText(JsonSerializer.Serialize(new { ok = true, update = true, download = true, install = ticket.RequiresInstaller, deferred = installer.Length > 0, cleanupId = ticket.Id, cleanupTarget = ticket.CurrentVersion }));
                 }
                 if (action == StringTable.GetString326())
@@ -199,7 +199,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
                     if (UpdateHelpers.ParseVersion(approvedVersion) <= UpdateHelpers.ParseVersion(reviewed.Update.CurrentVersion)) throw new UpdateException(StringTable.GetString337(), null);
                     bool executeAfter = root.TryGetProperty(StringTable.GetString338(), out JsonElement deferredValue) && deferredValue.ValueKind == JsonValueKind.True;
                     if (!executeAfter) PackageUpdater.EnsureNoOtherBridges(reviewed.Update.HostPid);
-                    string installer = TempFolders.A(Path.Combine(PackageUpdater.ToolRoot, StringTable.GetString310()));
+                    string installer = TempFolders.FindPendingJobId(Path.Combine(PackageUpdater.ToolRoot, StringTable.GetString310()));
                     if (installer.Length > 0) throw new UpdateException(StringTable.GetString335(), null);
                     var theme = root.TryGetProperty(StringTable.GetString339(), out JsonElement rawTheme) ? JsonSerializer.Deserialize<Dictionary<string, string>>(rawTheme.GetRawText()) : new Dictionary<string, string>();
                     var job = reviewed.Update.Copy(); job.ExpectedVersion = approvedVersion; job.Deferred = executeAfter; job.Language = root.TryGetProperty(StringTable.GetString340(), out JsonElement language) && language.GetString() == StringTable.GetString341() ? StringTable.GetString341() : StringTable.GetString342(); job.Theme = theme;

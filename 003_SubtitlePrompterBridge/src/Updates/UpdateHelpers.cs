@@ -91,7 +91,7 @@ internal static class TempFolders
     internal static bool IsMarkedForRemoval(string folder) => File.Exists(Path.Combine(folder, "remove"));
 
     // The pending job's id, or "" when there is none.
-    internal static string A(string root)
+    internal static string FindPendingJobId(string root)
     {
         if (!Directory.Exists(root)) return "";
         foreach (var folder in Directory.GetDirectories(root))
@@ -100,7 +100,7 @@ internal static class TempFolders
     }
 
     // Whether the job still has its worker, or needs none since it finished as scheduled (finished.json, which Launch reads).
-    internal static bool b(string folder) => IsWorkerRunning(folder) || File.Exists(Path.Combine(folder, StringTable.GetString1104()));
+    internal static bool HasWorkerOrFinished(string folder) => IsWorkerRunning(folder) || File.Exists(Path.Combine(folder, StringTable.GetString1104()));
 
     // Whether the worker that wrote its pid and start time into the job folder is still running.
     internal static bool IsWorkerRunning(string folder)
