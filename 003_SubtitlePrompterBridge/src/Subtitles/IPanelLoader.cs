@@ -6,10 +6,10 @@ namespace Subtitles
 
     interface IPanelLoader
     {
-        Task LoadPanelAsync(string package, PackageManifest manifest, CancellationToken token);
-        Task LoadAllAsync(CancellationToken token);
-        Task LoadWithProgressAsync(Action<int> progress);
-        Task LoadAsync();
-        Task RefreshAsync();
+        Task StagePackageAsync(string package, PackageManifest manifest, CancellationToken token);
+        Task CloseHostAsync(CancellationToken token);
+        Task InstallFilesAsync(Action<int> progress);
+        Task StartHostAsync();
+        Task ReopenHostAsync();
     }
 }

@@ -7,7 +7,7 @@ namespace Subtitles
 
     interface IPanelProvider
     {
-        ReleaseInfo GetPanel(string version);
-        Task FetchPanelAsync(string package, UpdateOffer offer, Action<ProgressReport> progress, CancellationToken token);
+        ReleaseInfo FindInstalledRelease(string version);
+        Task InstallPackageAsync(string package, UpdateOffer offer, Action<ProgressReport> progress, CancellationToken token);
     }
 }

@@ -9,8 +9,8 @@ namespace Subtitles
         bool Deferred { get; }
         bool HasEarlyPanels { get; }
 
-        Task ScheduleAsync(Action<ProgressReport> progress, CancellationToken token);
+        Task InstallEarlyPanelsAsync(Action<ProgressReport> progress, CancellationToken token);
 
-        Task ProcessAsync(Action<ProgressReport> progress, CancellationToken token);
+        Task InstallRemainingAsync(Action<ProgressReport> progress, CancellationToken token);
     }
 }

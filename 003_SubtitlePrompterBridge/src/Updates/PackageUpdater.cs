@@ -72,7 +72,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
 
     private bool IsAuditionFile(StagedFile file) => IsPathInside(file.Target, job.AuditionRoot);
 
-    public async Task ScheduleAsync(Action<ProgressReport> report, CancellationToken token)
+    public async Task InstallEarlyPanelsAsync(Action<ProgressReport> report, CancellationToken token)
     {
         TempFolders.Prepare(directory);
         if (earlyPanels.Count == 0) return;
@@ -103,7 +103,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
             CacheCleaner.ClearCaches(Path.GetTempPath(), null);
     }
 
-    public async Task ProcessAsync(Action<ProgressReport> report, CancellationToken token)
+    public async Task InstallRemainingAsync(Action<ProgressReport> report, CancellationToken token)
     {
         if (files.Count > 0 || installerManifest != null)
         {
@@ -120,12 +120,12 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
                 await Task.Delay(1000, token);
             }
             report(new ProgressReport(StringTable.GetString352(), null, StringTable.GetString46(), StringTable.GetString46(), false));
-            await LoadWithProgressAsync(value => report(new ProgressReport(StringTable.GetString352(), value, StringTable.GetString46(), StringTable.GetString46(), false)));
+            await InstallFilesAsync(value => report(new ProgressReport(StringTable.GetString352(), value, StringTable.GetString46(), StringTable.GetString46(), false)));
         }
         TempFolders.Remove(directory);
     }
 
-    public ReleaseInfo? GetPanel(string version)
+    public ReleaseInfo? FindInstalledRelease(string version)
     {
         if (!job.Deferred || job.RequiresInstaller ||
             File.Exists(Path.Combine(VersionFolder(StringTable.GetString1288()), StringTable.GetString1289())))
@@ -136,7 +136,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
         return candidate?.Version == version && ReleaseInfo.IsSupportedBuild(candidate.Build) ? candidate : null;
     }
 
-    public async Task FetchPanelAsync(string package, UpdateOffer offer, Action<ProgressReport> report, CancellationToken token)
+    public async Task InstallPackageAsync(string package, UpdateOffer offer, Action<ProgressReport> report, CancellationToken token)
     {
         UpdateHelpers.PurgeStaleDirectories(UpdatesRoot);
         report(new ProgressReport(StringTable.GetString1143(), null, StringTable.GetString46(), StringTable.GetString46(), true));
@@ -156,7 +156,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
         files = PackageExtractor.Extract(package, offer, job, folder);
         token.ThrowIfCancellationRequested();
         report(new ProgressReport(StringTable.GetString352(), null, StringTable.GetString46(), StringTable.GetString46(), false));
-        await LoadWithProgressAsync(value => report(new ProgressReport(StringTable.GetString352(), value, StringTable.GetString46(), StringTable.GetString46(), false)));
+        await InstallFilesAsync(value => report(new ProgressReport(StringTable.GetString352(), value, StringTable.GetString46(), StringTable.GetString46(), false)));
     }
 
     private static string VersionFolder(string version) => UpdateHelpers.ResolveSafePath(ToolRoot, StringTable.GetString1290() + UpdateHelpers.ParseVersion(version)?.ToString() + StringTable.GetString1291());
@@ -303,7 +303,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
         catch (OperationCanceledException) when (!token.IsCancellationRequested) { throw new UpdateException(StringTable.GetString1168(), null); }
     }
 
-    public async Task LoadPanelAsync(string package, PackageManifest manifest, CancellationToken token)
+    public async Task StagePackageAsync(string package, PackageManifest manifest, CancellationToken token)
     {
         token.ThrowIfCancellationRequested();
         UpdateHelpers.PurgeStaleDirectories(UpdatesRoot);
@@ -421,7 +421,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
         }
     }
 
-    public async Task LoadAllAsync(CancellationToken token)
+    public async Task CloseHostAsync(CancellationToken token)
     {
         ValidateJob(job);
         using var host = FindHost();
@@ -445,7 +445,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
         hostClosed = true;
     }
 
-    public async Task LoadWithProgressAsync(Action<int> progress)
+    public async Task InstallFilesAsync(Action<int> progress)
     {
         ValidateJob(job);
         EnsureNoOtherBridges(-1);
@@ -495,7 +495,7 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
         panelInstaller.Commit(files, progress, null);
     }
 
-    public async Task LoadAsync()
+    public async Task StartHostAsync()
     {
         UpdateHelpers.PurgeStaleDirectories(UpdatesRoot);
         foreach (var process in Process.GetProcesses())
@@ -530,9 +530,9 @@ internal sealed class PackageUpdater(UpdateJob job, string directory) : IPanelPr
         }
     }
 
-    public Task RefreshAsync()
+    public Task ReopenHostAsync()
     {
         if (!hostClosed) return Task.CompletedTask;
-        return LoadAsync();
+        return StartHostAsync();
     }
 }

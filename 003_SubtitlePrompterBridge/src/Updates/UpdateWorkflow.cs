@@ -23,24 +23,24 @@ internal sealed class UpdateWorkflow(PackageUpdater platform, UpdateDownloader d
             report(new ProgressReport(StringTable.GetString1139(), 0, "", "", true));
             await download.DownloadPackageAsync(manifest, package, value => report(new ProgressReport(StringTable.GetString1139(), value, "", "", true)), token);
             report(new ProgressReport(StringTable.GetString1140(), null, "", "", true));
-            var release = platform.GetPanel(manifest.Version);
+            var release = platform.FindInstalledRelease(manifest.Version);
             if (release != null)
-                await platform.FetchPanelAsync(package, new UpdateOffer(manifest, release), report, token);
+                await platform.InstallPackageAsync(package, new UpdateOffer(manifest, release), report, token);
             else
             {
-                await platform.LoadPanelAsync(package, manifest, token);
+                await platform.StagePackageAsync(package, manifest, token);
                 if (platform.Deferred)
                 {
-                    await platform.ScheduleAsync(report, token);
-                    await platform.ProcessAsync(report, token);
+                    await platform.InstallEarlyPanelsAsync(report, token);
+                    await platform.InstallRemainingAsync(report, token);
                 }
                 else
                 {
-                    await platform.LoadAllAsync(token);
+                    await platform.CloseHostAsync(token);
                     report(new ProgressReport(StringTable.GetString352(), null, "", "", false));
-                    await platform.LoadWithProgressAsync(value => report(new ProgressReport(StringTable.GetString352(), value, "", "", false)));
+                    await platform.InstallFilesAsync(value => report(new ProgressReport(StringTable.GetString352(), value, "", "", false)));
                     report(new ProgressReport(StringTable.GetString1141(), null, "", "", false));
-                    await platform.RefreshAsync();
+                    await platform.ReopenHostAsync();
                 }
             }
             if (platform.Deferred) UpdateHelpers.WriteJsonAtomically(Path.Combine(directory, StringTable.GetString1104()), new { finished = true });
@@ -62,7 +62,7 @@ internal sealed class UpdateWorkflow(PackageUpdater platform, UpdateDownloader d
     // A host closed for the update is started again when the update stops.
     private async Task RestoreHostAsync()
     {
-        try { await platform.RefreshAsync(); }
+        try { await platform.ReopenHostAsync(); }
         catch (Exception) { }
     }
 }
