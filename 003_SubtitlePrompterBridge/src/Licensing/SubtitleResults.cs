@@ -6,7 +6,7 @@ internal sealed class ResultInfo<TOk, TError>(TOk ok, TError error)
     public TError error { get; } = error;
 }
 
-internal sealed class DialogueLine2<TStart, TText, TSpeaker, TActor>(TStart start, TText text, TSpeaker speaker, TActor actor)
+internal sealed class DialogueLine<TStart, TText, TSpeaker, TActor>(TStart start, TText text, TSpeaker speaker, TActor actor)
 {
     public TStart start { get; } = start;
     public TText text { get; } = text;

@@ -206,7 +206,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
     private static IEnumerable<string> SplitValues(string source) => new LineSuffixer(-2) { sourceText = source };
     private static IEnumerable<string> EnumerateValues(string source) => new BlockEnumerator(-2) { Input = source };
     private static IEnumerable<string> EnumerateCandidateUrls(string url) => new LineEnumerator(-2) { inputText = url };
-    private static IEnumerable<(int, string, double?)> EnumerateCueChanges(SourceDocument edit, SubtitleCue cue, int index) => new CueFieldDiffs(-2) { sourceEdit = edit, inputCue = cue, cueIndex2 = index };
+    private static IEnumerable<(int, string, double?)> EnumerateCueChanges(SourceDocument edit, SubtitleCue cue, int index) => new CueFieldDiffs(-2) { sourceEdit = edit, inputCue = cue, inputIndex = index };
     private static bool IsStaleCopy(KeyValuePair<string, ConversionJob> y) => y.Value.Complete && y.Value.Created < DateTime.UtcNow.AddHours(-1);
 
     // One SRT/VTT block (its lines up to the blank line); counts cues as ParseFile does.

@@ -81,7 +81,7 @@ namespace Subtitles
                                     sessionId,
                                     factory.session.Cues.Select(new Func<SubtitleCue, int, CueRecord<int, int, double, double, string, string, string, bool, string, string, bool, bool>>(factory.CreateCueRecord)),
                                     true,
-                                    IsSupportedExtension2(path))));
+                                    CanAddCues(path))));
                         }
                         var sessionKey = root.GetProperty(StringTable.GetString361()).GetString();
                         if (sessionKey == null || !_cueEditFiles.TryGetValue(sessionKey, out var edit))

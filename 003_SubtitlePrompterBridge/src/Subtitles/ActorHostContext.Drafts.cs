@@ -21,7 +21,7 @@ namespace Subtitles
     {
         private static byte[] BuildCueFileBytes(SourceDocument edit, JsonElement draft)
         {
-            if (!IsSupportedExtension2(edit.Path))
+            if (!CanAddCues(edit.Path))
             {
                 throw new InvalidOperationException(StringTable.GetString419());
             }

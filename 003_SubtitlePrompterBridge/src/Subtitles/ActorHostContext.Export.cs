@@ -336,7 +336,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
 
     static string QuoteField(string x) => Regex.Replace(x, StringTable.GetString416(), StringTable.GetString46()) +
         (x.Contains(',') ? StringTable.GetString418() : StringTable.GetString417());
-    static bool IsSupportedExtension2(string x) => new[] { StringTable.GetString93(), StringTable.GetString94(),
+    static bool CanAddCues(string x) => new[] { StringTable.GetString93(), StringTable.GetString94(),
             StringTable.GetString95(), StringTable.GetString96(), StringTable.GetString97(),
             StringTable.GetString213(), StringTable.GetString408() }
         .Contains(Path.GetExtension(x).ToLowerInvariant());

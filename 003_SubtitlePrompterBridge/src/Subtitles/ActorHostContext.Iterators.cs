@@ -57,10 +57,10 @@ namespace Subtitles
                 return StringTable.GetString1250() + Math.Round(cue.Start * 1000) + StringTable.GetString1251() + WebUtility.HtmlEncode(cue.Text).Replace(StringTable.GetString402(), StringTable.GetString1252()) + context.newline;
             }
         }
-        private sealed class HeaderLookup2
+        private sealed class HeaderLookup
         {
             public List<string> headers;
-            public HeaderLookup2() { }
+            public HeaderLookup() { }
             internal string GetHeader(int y)
             {
                 return ActorHostContext.GetCell(headers, y);
@@ -73,7 +73,7 @@ namespace Subtitles
             public List<List<string>> rows;
             public JsonRowState() { }
             internal bool HasSourceText(SubtitleCue y) => y.SourceRow >= 0 && index >= 0 && !string.IsNullOrWhiteSpace(ActorHostContext.GetCell(rows[y.SourceRow], index));
-            internal global::Licensing.DialogueLine2<double, string, string, string> BuildRow(SubtitleCue y) => new global::Licensing.DialogueLine2<double, string, string, string>(y.Start, y.Text, y.Speaker, ActorHostContext.GetCell(rows[y.SourceRow], index).Trim());
+            internal global::Licensing.DialogueLine<double, string, string, string> BuildRow(SubtitleCue y) => new global::Licensing.DialogueLine<double, string, string, string>(y.Start, y.Text, y.Speaker, ActorHostContext.GetCell(rows[y.SourceRow], index).Trim());
         }
         #endregion
         private sealed class SaveJob
@@ -132,12 +132,12 @@ namespace Subtitles
             public CellLookup() { }
             internal string LookupCell(int y) => formatter.EscapeField(cells.GetValueOrDefault(y, StringTable.GetString46()));
         }
-        private sealed class SourceIndexMatcher2
+        private sealed class SourceOffsetMatcher
         {
             public int first;
             public int i;
             public Func<SubtitleCue, bool> predicate;
-            public SourceIndexMatcher2() { }
+            public SourceOffsetMatcher() { }
             internal bool MatchesIndex(SubtitleCue y) => y.SourceIndex == first + i;
         }
         private sealed class CopyApplier
@@ -252,7 +252,7 @@ namespace Subtitles
             private SourceDocument edit;
             public SourceDocument sourceEdit;
             private int index;
-            public int cueIndex2;
+            public int inputIndex;
             private SubtitleCue cue;
             public SubtitleCue inputCue;
             private SubtitleCue existingCue;
@@ -354,7 +354,7 @@ namespace Subtitles
 
                 enumerator.edit = sourceEdit;
                 enumerator.cue = inputCue;
-                enumerator.index = cueIndex2;
+                enumerator.index = inputIndex;
                 return enumerator;
             }
 
