@@ -84,12 +84,12 @@ internal sealed partial class ActorHostContext : ApplicationContext
             {
                 using var archive = new ZipArchive(new MemoryStream(edit.Bytes), ZipArchiveMode.Read);
                 var sheets = ReadSheetRelations(archive);
-                if (sheets.Count == 0) sheets = archive.Entries.Where(DelegateCache.CacheHolder.IsCueArchiveEntry).Select(DelegateCache.CacheHolder.MakeNumberedEntryName).ToList();
+                if (sheets.Count == 0) sheets = archive.Entries.Where(DelegateCache.CacheHolder.IsWorksheetEntry).Select(DelegateCache.CacheHolder.MakeNumberedEntryName).ToList();
                 var checker = new SharedTextChecker { shared = ReadSharedStrings(archive) };
                 sheetRows = LoadXmlEntry(archive.GetEntry(sheets.First(new TableEditMatcher { edit = edit }.MatchesTable).Item2)).SelectNodes(StringTable.GetString696()).Cast<XmlNode>().Where(checker.HasSharedText).ToList();
                 timeFlags = ReadTimeFormatFlags(archive);
             }
-            var cell = sheetRows[row].ChildNodes.Cast<XmlNode>().FirstOrDefault(new ChangeRowMatcher { change = (column, null, null) }.IsChangedRow) as XmlElement;
+            var cell = sheetRows[row].ChildNodes.Cast<XmlNode>().FirstOrDefault(new ChangeRowMatcher { change = (column, null, null) }.IsChangedCell) as XmlElement;
             string type = cell?.GetAttribute(StringTable.GetString428());
             if (type != StringTable.GetString46() && type != StringTable.GetString698() || !int.TryParse(cell.GetAttribute(StringTable.GetString697()), out int style) || style >= timeFlags.Count || timeFlags[style] < 0) return text;
             return text.Split('.')[0] + (timeFlags[style] > 0 ? StringTable.GetString142() + new string('0', timeFlags[style]) : StringTable.GetString46());
@@ -125,8 +125,8 @@ internal sealed partial class ActorHostContext : ApplicationContext
     private sealed class ChangeRowMatcher
     {
         public (int, string, double?) change;
-        internal bool IsChangedRow(XmlNode y) => y is XmlElement cell && cell.LocalName == StringTable.GetString427() && ColumnLettersToIndex(cell.GetAttribute(StringTable.GetString426())) == change.Item1 + 1;
-        internal bool IsLaterRow(XmlNode y) => y is XmlElement cell && cell.LocalName == StringTable.GetString427() && ColumnLettersToIndex(cell.GetAttribute(StringTable.GetString426())) > change.Item1 + 1;
+        internal bool IsChangedCell(XmlNode y) => y is XmlElement cell && cell.LocalName == StringTable.GetString427() && ColumnLettersToIndex(cell.GetAttribute(StringTable.GetString426())) == change.Item1 + 1;
+        internal bool IsLaterCell(XmlNode y) => y is XmlElement cell && cell.LocalName == StringTable.GetString427() && ColumnLettersToIndex(cell.GetAttribute(StringTable.GetString426())) > change.Item1 + 1;
     }
 
     private sealed class SourceIndexMatcher
@@ -151,7 +151,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
         public Dictionary<int, SubtitleCue> original;
         public string newline;
         public Func<int, string> FormatIndex;
-        internal string FormatCueLine(int y)
+        internal string FormatLrcLine(int y)
         {
             var cue = changes.TryGetValue(y, out var changed) ? changed : original[y];
             long hundredths = (long)Math.Round(cue.Start * 100, MidpointRounding.AwayFromZero);
@@ -202,10 +202,10 @@ internal sealed partial class ActorHostContext : ApplicationContext
         IEnumerator IEnumerable.GetEnumerator() => ((IEnumerable<string>)this).GetEnumerator();
     }
 
-    private static IEnumerable<string> ApiRouter(string source) => new NumberedLineEnumerator(-2) { sourceText = source };
+    private static IEnumerable<string> ApiRouter(string source) => new HostUrlEnumerator(-2) { sourceText = source };
     private static IEnumerable<string> SplitValues(string source) => new LineSuffixer(-2) { sourceText = source };
     private static IEnumerable<string> EnumerateValues(string source) => new BlockEnumerator(-2) { Input = source };
-    private static IEnumerable<string> EnumerateCandidateUrls(string url) => new LineEnumerator(-2) { inputText = url };
+    private static IEnumerable<string> EnumerateCandidateUrls(string url) => new CandidateUrlEnumerator(-2) { inputText = url };
     private static IEnumerable<(int, string, double?)> EnumerateCueChanges(SourceDocument edit, SubtitleCue cue, int index) => new CueFieldDiffs(-2) { sourceEdit = edit, inputCue = cue, inputIndex = index };
     private static bool IsStaleCopy(KeyValuePair<string, ConversionJob> y) => y.Value.Complete && y.Value.Created < DateTime.UtcNow.AddHours(-1);
 

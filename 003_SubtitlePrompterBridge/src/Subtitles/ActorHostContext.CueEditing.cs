@@ -58,7 +58,7 @@ namespace Subtitles
                         if (action == StringTable.GetString612())
                         {
                             var factory = new CueRecordFactory();
-                            foreach (var key in _cueEditFiles.Where(DelegateCache.CacheHolder.GetEntryKey).Select(DelegateCache.CacheHolder.GetKey).ToArray())
+                            foreach (var key in _cueEditFiles.Where(DelegateCache.CacheHolder.IsExpiredSession).Select(DelegateCache.CacheHolder.GetKey).ToArray())
                             {
                                 _cueEditFiles.Remove(key);
                             }
@@ -380,7 +380,7 @@ namespace Subtitles
                     if (sheets.Count == 0)
                     {
                         sheets = archive.Entries
-                            .Where(DelegateCache.CacheHolder.IsCueArchiveEntry)
+                            .Where(DelegateCache.CacheHolder.IsWorksheetEntry)
                             .Select(DelegateCache.CacheHolder.MakeNumberedEntryName)
                             .ToList();
                     }
@@ -403,7 +403,7 @@ namespace Subtitles
                         }
                         else
                         {
-                            var cell = row.ChildNodes.Cast<XmlNode>().FirstOrDefault(rowMatcher.IsChangedRow) as XmlElement;
+                            var cell = row.ChildNodes.Cast<XmlNode>().FirstOrDefault(rowMatcher.IsChangedCell) as XmlElement;
                             if (cell == null)
                             {
                                 // 列番号 → 列名 (A, B, ..., Z, AA, ...)。
@@ -416,7 +416,7 @@ namespace Subtitles
                                 }
                                 cell = document.CreateElement(StringTable.GetString427(), row.NamespaceURI);
                                 cell.SetAttribute(StringTable.GetString426(), letters + row.Attributes[StringTable.GetString426()].Value);
-                                row.InsertBefore(cell, row.ChildNodes.Cast<XmlNode>().FirstOrDefault(rowMatcher.IsLaterRow));
+                                row.InsertBefore(cell, row.ChildNodes.Cast<XmlNode>().FirstOrDefault(rowMatcher.IsLaterCell));
                             }
                             if (cell.SelectSingleNode(StringTable.GetString752()) != null)
                             {
@@ -455,7 +455,7 @@ namespace Subtitles
                                                 }
                                                 if (TryApplyTextEdit(inlineText, rowMatcher.change.Item2))
                                                 {
-                                                    foreach (var old in cell.ChildNodes.Cast<XmlNode>().Where(DelegateCache.CacheHolder.IsHnOrEhNode).ToArray())
+                                                    foreach (var old in cell.ChildNodes.Cast<XmlNode>().Where(DelegateCache.CacheHolder.IsValueOrInlineStringNode).ToArray())
                                                     {
                                                         cell.RemoveChild(old);
                                                     }
@@ -467,7 +467,7 @@ namespace Subtitles
                                         }
                                     }
                                 }
-                                foreach (var old in cell.ChildNodes.Cast<XmlNode>().Where(DelegateCache.CacheHolder.IsHnOrEhElement).ToArray())
+                                foreach (var old in cell.ChildNodes.Cast<XmlNode>().Where(DelegateCache.CacheHolder.IsValueOrInlineStringElement).ToArray())
                                 {
                                     cell.RemoveChild(old);
                                 }

@@ -32,13 +32,13 @@ internal sealed partial class ActorHostContext : ApplicationContext
 
         internal static class CacheHolder
         {
-            internal static bool GetEntryKey(KeyValuePair<string, SourceDocument> y) => y.Value.Created < DateTime.UtcNow.AddHours(-12);
+            internal static bool IsExpiredSession(KeyValuePair<string, SourceDocument> y) => y.Value.Created < DateTime.UtcNow.AddHours(-12);
             internal static string GetKey(KeyValuePair<string, SourceDocument> y) => y.Key;
             internal static DateTime GetSessionCreated(KeyValuePair<string, SourceDocument> y) => y.Value.Created;
             internal static bool HasTrueFlag(JsonElement y) => y.TryGetProperty(StringTable.GetString440(), out var flag) && flag.ValueKind == JsonValueKind.True;
             internal static (string Name, List<List<string>> Rows) ToTrimmedRows(NamedTable y) => (y.Name, y.Rows.Select(row => row.Select(cell => (cell ?? StringTable.GetString46()).Trim()).ToList()).ToList());
             internal static string GetSpeakerName(SubtitleCue y) => y.Speaker;
-            internal static bool IsCueArchiveEntry(ZipArchiveEntry y) => y.FullName.StartsWith("xl/worksheets/sheet", StringComparison.Ordinal) && y.FullName.EndsWith(".xml", StringComparison.Ordinal);
+            internal static bool IsWorksheetEntry(ZipArchiveEntry y) => y.FullName.StartsWith("xl/worksheets/sheet", StringComparison.Ordinal) && y.FullName.EndsWith(".xml", StringComparison.Ordinal);
             internal static Tuple<string, string> MakeNumberedEntryName(ZipArchiveEntry y, int i) => Tuple.Create(i.ToString(CultureInfo.InvariantCulture), y.FullName);
             internal static bool IsCueEntryIgnoreCase(ZipArchiveEntry y) => y.FullName.StartsWith("xl/worksheets/sheet", StringComparison.OrdinalIgnoreCase) && y.FullName.EndsWith(".xml", StringComparison.OrdinalIgnoreCase);
             internal static Tuple<string, string> MakeEntryNameIgnoreCase(ZipArchiveEntry y, int i) => Tuple.Create(i.ToString(CultureInfo.InvariantCulture), y.FullName);
@@ -63,8 +63,8 @@ internal sealed partial class ActorHostContext : ApplicationContext
             internal static bool IsTextCell(XmlNode y) => IsTextTagNode(y);
             internal static bool IsTimingNode(XmlNode y) => y is XmlElement && y.LocalName == "c";
             internal static bool IsHnNode(XmlNode y) => y is XmlElement && y.LocalName == "v";
-            internal static bool IsHnOrEhNode(XmlNode y) => y is XmlElement && (y.LocalName == "v" || y.LocalName == "is");
-            internal static bool IsHnOrEhElement(XmlNode y) => IsHnOrEhNode(y);
+            internal static bool IsValueOrInlineStringNode(XmlNode y) => y is XmlElement && (y.LocalName == "v" || y.LocalName == "is");
+            internal static bool IsValueOrInlineStringElement(XmlNode y) => IsValueOrInlineStringNode(y);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Subtitles
                     var first = index;
                     index += timestamps.Count;
                     if (!Enumerable.Range(first, timestamps.Count).Any(Rewriter.changes.ContainsKey)) return text;
-                    return string.Join(Rewriter.newline, Enumerable.Range(first, timestamps.Count).Select(Rewriter.FormatIndex ??= new Func<int, string>(Rewriter.FormatCueLine)));
+                    return string.Join(Rewriter.newline, Enumerable.Range(first, timestamps.Count).Select(Rewriter.FormatIndex ??= new Func<int, string>(Rewriter.FormatLrcLine)));
                 }
                 var pattern = Rewriter.Extension2 == StringTable.GetString607() ? StringTable.GetString1249() : StringTable.GetString1248();
                 var line = Regex.Match(text, pattern);
@@ -361,7 +361,7 @@ namespace Subtitles
             [DebuggerHidden]
             IEnumerator IEnumerable.GetEnumerator() => ((IEnumerable<(int, string, double?)>)this).GetEnumerator();
         }
-        private sealed class LineEnumerator : IEnumerable<string>, IEnumerable, IEnumerator<string>, IEnumerator, IDisposable
+        private sealed class CandidateUrlEnumerator : IEnumerable<string>, IEnumerable, IEnumerator<string>, IEnumerator, IDisposable
         {
             private int state;
             private string current;
@@ -373,7 +373,7 @@ namespace Subtitles
             private string timestamp;
             private string matchedValue;
             [DebuggerHidden]
-            public LineEnumerator(int y)
+            public CandidateUrlEnumerator(int y)
             {
                 state = y;
                 threadId = Environment.CurrentManagedThreadId;
@@ -447,7 +447,7 @@ namespace Subtitles
             [DebuggerHidden]
             IEnumerator<string> IEnumerable<string>.GetEnumerator()
             {
-                LineEnumerator enumerator;
+                CandidateUrlEnumerator enumerator;
                 if (state == -2 && threadId == Environment.CurrentManagedThreadId)
                 {
                     state = 0;
@@ -455,7 +455,7 @@ namespace Subtitles
                 }
                 else
                 {
-                    enumerator = new LineEnumerator(0);
+                    enumerator = new CandidateUrlEnumerator(0);
                 }
 
                 enumerator.input = inputText;
@@ -567,17 +567,17 @@ namespace Subtitles
             IEnumerator IEnumerable.GetEnumerator() => ((IEnumerable<string>)this).GetEnumerator();
         }
 
-        private sealed class NumberedLineEnumerator : IEnumerable<string>, IEnumerable, IEnumerator<string>, IEnumerator, IDisposable
+        private sealed class HostUrlEnumerator : IEnumerable<string>, IEnumerable, IEnumerator<string>, IEnumerator, IDisposable
         {
             private int state;
             private string current;
             private int threadId;
             private string source;
             public string sourceText;
-            private int countValue;
+            private int port;
             private IEnumerator<string> lineEnumerator;
             [DebuggerHidden]
-            public NumberedLineEnumerator(int y)
+            public HostUrlEnumerator(int y)
             {
                 state = y;
                 threadId = Environment.CurrentManagedThreadId;
@@ -604,7 +604,7 @@ namespace Subtitles
                     {
                         case 0:
                             state = -1;
-                            countValue = ActorHostContext.GetPortForSource(source);
+                            port = ActorHostContext.GetPortForSource(source);
                             lineEnumerator = ActorHostContext.GetLocalIpAddresses().GetEnumerator();
                             state = -3;
                             break;
@@ -623,7 +623,7 @@ namespace Subtitles
                     if (lineEnumerator.MoveNext())
                     {
                         var address = lineEnumerator.Current;
-                        current = $"{StringTable.GetString1265()}{address}{StringTable.GetString398()}{countValue}";
+                        current = $"{StringTable.GetString1265()}{address}{StringTable.GetString398()}{port}";
                         state = 1;
                         completed = true;
                         return true;
@@ -631,7 +631,7 @@ namespace Subtitles
 
                     this.Finish();
                     lineEnumerator = null;
-                    current = $"{StringTable.GetString507()}{countValue}";
+                    current = $"{StringTable.GetString507()}{port}";
                     state = 2;
                     completed = true;
                     return true;
@@ -657,7 +657,7 @@ namespace Subtitles
             [DebuggerHidden]
             IEnumerator<string> IEnumerable<string>.GetEnumerator()
             {
-                NumberedLineEnumerator enumerator;
+                HostUrlEnumerator enumerator;
                 if (state == -2 && threadId == Environment.CurrentManagedThreadId)
                 {
                     state = 0;
@@ -665,7 +665,7 @@ namespace Subtitles
                 }
                 else
                 {
-                    enumerator = new NumberedLineEnumerator(0);
+                    enumerator = new HostUrlEnumerator(0);
                 }
 
                 enumerator.source = sourceText;
