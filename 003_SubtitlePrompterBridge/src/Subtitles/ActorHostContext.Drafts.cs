@@ -296,7 +296,7 @@ namespace Subtitles
                 throw new InvalidOperationException(StringTable.GetString363());
             }
 
-            var original0 = new Dictionary<int, (int changed, JsonElement row)>();
+            var originalRows = new Dictionary<int, (int cueIndex, JsonElement row)>();
             var seen = new HashSet<int>();
             foreach (var value in original.EnumerateArray())
             {
@@ -308,7 +308,7 @@ namespace Subtitles
                 {
                     match = matches[0];
                 }
-                if (match.item is null || !original0.TryAdd(value.GetProperty(StringTable.GetString156()).GetInt32(), (match.index, value)))
+                if (match.item is null || !originalRows.TryAdd(value.GetProperty(StringTable.GetString156()).GetInt32(), (match.index, value)))
                 {
                     throw new InvalidOperationException(StringTable.GetString363());
                 }
@@ -322,7 +322,7 @@ namespace Subtitles
             foreach (JsonElement value in updated.EnumerateArray())
             {
                 int index = value.GetProperty(StringTable.GetString156()).GetInt32();
-                if (!original0.TryGetValue(index, out (int changed, JsonElement row) match))
+                if (!originalRows.TryGetValue(index, out (int cueIndex, JsonElement row) match))
                 {
                     if (!value.TryGetProperty(StringTable.GetString440(), out JsonElement markedNew) || markedNew.ValueKind != JsonValueKind.True || !newRows.Add(index))
                     {
@@ -340,28 +340,28 @@ namespace Subtitles
                     });
                     continue;
                 }
-                if (!seen.Add(match.changed))
+                if (!seen.Add(match.cueIndex))
                 {
                     throw new InvalidOperationException(StringTable.GetString393());
                 }
-                JsonElement original1 = match.row;
-                var cue = edit.Cues[match.changed];
-                double start1 = value.GetProperty(StringTable.GetString316()).GetDouble();
-                double end1 = value.GetProperty(StringTable.GetString392()).GetDouble();
+                JsonElement originalRow = match.row;
+                var cue = edit.Cues[match.cueIndex];
+                double updatedStart = value.GetProperty(StringTable.GetString316()).GetDouble();
+                double updatedEnd = value.GetProperty(StringTable.GetString392()).GetDouble();
                 string text = GetJsonString(value, StringTable.GetString224());
                 string speaker = GetJsonString(value, StringTable.GetString226());
-                if (text == GetJsonString(original1, StringTable.GetString224()) && speaker == GetJsonString(original1, StringTable.GetString226()) &&
-                    start1 == original1.GetProperty(StringTable.GetString316()).GetDouble() && end1 == original1.GetProperty(StringTable.GetString392()).GetDouble())
+                if (text == GetJsonString(originalRow, StringTable.GetString224()) && speaker == GetJsonString(originalRow, StringTable.GetString226()) &&
+                    updatedStart == originalRow.GetProperty(StringTable.GetString316()).GetDouble() && updatedEnd == originalRow.GetProperty(StringTable.GetString392()).GetDouble())
                 {
                     continue;
                 }
                 rows.Add(new
                 {
-                    id = match.changed,
-                    start = start1 == original1.GetProperty(StringTable.GetString316()).GetDouble() ? cue.Start : start1,
-                    end = end1 == original1.GetProperty(StringTable.GetString392()).GetDouble() ? cue.End : end1,
-                    text = text == GetJsonString(original1, StringTable.GetString224()) ? cue.Text : text,
-                    speaker = speaker == GetJsonString(original1, StringTable.GetString226()) ? cue.Speaker : speaker
+                    id = match.cueIndex,
+                    start = updatedStart == originalRow.GetProperty(StringTable.GetString316()).GetDouble() ? cue.Start : updatedStart,
+                    end = updatedEnd == originalRow.GetProperty(StringTable.GetString392()).GetDouble() ? cue.End : updatedEnd,
+                    text = text == GetJsonString(originalRow, StringTable.GetString224()) ? cue.Text : text,
+                    speaker = speaker == GetJsonString(originalRow, StringTable.GetString226()) ? cue.Speaker : speaker
                 });
             }
             if (seen.Count != edit.Cues.Count)

@@ -515,8 +515,7 @@ namespace Subtitles
 
                     if (lineEnumerator.MoveNext())
                     {
-                        var lang = lineEnumerator.Current;
-                        current = $"{lang}{StringTable.GetString484()}";
+                        current = $"{lineEnumerator.Current}{StringTable.GetString484()}";
                         state = 1;
                         completed = true;
                         return true;
