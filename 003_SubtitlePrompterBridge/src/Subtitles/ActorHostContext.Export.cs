@@ -11,9 +11,9 @@ namespace Subtitles;
 
 internal sealed partial class ActorHostContext : ApplicationContext
 {
-    HttpResponse HandleExportRequest(JsonElement x, string settings, bool silent)
+    HttpResponse HandleExportRequest(JsonElement root, string settings, bool silent)
     {
-        string action = x.GetProperty(StringTable.GetString324()).GetString();
+        string action = root.GetProperty(StringTable.GetString324()).GetString();
         if (action == StringTable.GetString356())
         {
             foreach (string k in _cueCopies.Where(IsStaleCopy).Select(p => p.Key).ToArray())
@@ -33,17 +33,17 @@ internal sealed partial class ActorHostContext : ApplicationContext
                 Settings = settings,
                 Project = kind == StringTable.GetString211() || kind == StringTable.GetString210(),
                 Online = online,
-                Language = x.TryGetProperty(StringTable.GetString340(), out var l) &&
+                Language = root.TryGetProperty(StringTable.GetString340(), out var l) &&
                     l.GetString() == StringTable.GetString341()
                     ? StringTable.GetString341() : StringTable.GetString342()
             };
             if (job.copy.Project)
             {
-                job.copy.Bytes = EncodeCueTable(x.GetProperty(StringTable.GetString360()));
+                job.copy.Bytes = EncodeCueTable(root.GetProperty(StringTable.GetString360()));
             }
             else if (!job.copy.Online)
             {
-                string fileId = x.GetProperty(StringTable.GetString361()).GetString();
+                string fileId = root.GetProperty(StringTable.GetString361()).GetString();
                 if (fileId == null || !_cueEditFiles.TryGetValue(fileId, out var file))
                     throw new InvalidOperationException(StringTable.GetString362());
                 if (file.Settings != settings)
@@ -52,13 +52,13 @@ internal sealed partial class ActorHostContext : ApplicationContext
                 job.copy.SourceHash = file.Hash;
                 if (ComputeSha256Hex(ReadFileBytes(job.copy.Source)) != job.copy.SourceHash)
                     throw new InvalidOperationException(StringTable.GetString364());
-                job.copy.Bytes = ApplyCueEdits(file, x.GetProperty(StringTable.GetString360()));
+                job.copy.Bytes = ApplyCueEdits(file, root.GetProperty(StringTable.GetString360()));
             }
-            job.original = job.copy.Online ? x.GetProperty(StringTable.GetString365()).Clone() : default;
-            job.draft = job.copy.Online ? x.GetProperty(StringTable.GetString360()).Clone() : default;
+            job.original = job.copy.Online ? root.GetProperty(StringTable.GetString365()).Clone() : default;
+            job.draft = job.copy.Online ? root.GetProperty(StringTable.GetString360()).Clone() : default;
             string id = Guid.NewGuid().ToString(StringTable.GetString105());
             _cueCopies[id] = job.copy;
-            job.automatic = x.TryGetProperty(StringTable.GetString366(), out var a) &&
+            job.automatic = root.TryGetProperty(StringTable.GetString366(), out var a) &&
                 a.ValueKind == JsonValueKind.True;
             job.owner = DialogHelper.ForegroundOwner();
             var t = new Thread(job.RunSave) { IsBackground = true, Name = StringTable.GetString367() };
@@ -67,7 +67,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             return HttpResponse.FromText(JsonSerializer.Serialize(new CopyResult<bool, string>(true, id)));
         }
 
-        string copyId = x.GetProperty(StringTable.GetString368()).GetString();
+        string copyId = root.GetProperty(StringTable.GetString368()).GetString();
         if (copyId == null || !_cueCopies.TryGetValue(copyId, out var copy))
             throw new InvalidOperationException(StringTable.GetString362());
         if (copy.Settings != settings)
@@ -108,32 +108,32 @@ internal sealed partial class ActorHostContext : ApplicationContext
 
     static string BuildDocumentJson(ConversionJob x)
     {
-        var d = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(x.DocumentSettings ?? x.Settings);
-        d[StringTable.GetString286()] = d[StringTable.GetString124()] = d[StringTable.GetString372()] =
+        var values = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(x.DocumentSettings ?? x.Settings);
+        values[StringTable.GetString286()] = values[StringTable.GetString124()] = values[StringTable.GetString372()] =
             JsonSerializer.SerializeToElement(x.Destination);
         if (x.Project)
         {
-            d[StringTable.GetString358()] = JsonSerializer.SerializeToElement(StringTable.GetString136());
+            values[StringTable.GetString358()] = JsonSerializer.SerializeToElement(StringTable.GetString136());
             foreach (string k in new[] { StringTable.GetString373(), StringTable.GetString374(),
                     StringTable.GetString375(), StringTable.GetString376(), StringTable.GetString377() })
-                d[k] = JsonSerializer.SerializeToElement(StringTable.GetString46());
+                values[k] = JsonSerializer.SerializeToElement(StringTable.GetString46());
         }
-        return JsonSerializer.Serialize(d);
+        return JsonSerializer.Serialize(values);
     }
 
-    void PromptForDestination(ConversionJob x, IWin32Window h)
+    void PromptForDestination(ConversionJob x, IWin32Window owner)
     {
-        string f = null, hh = null, m = null;
+        string destination = null, destinationHash = null, error = null;
         try
         {
-            string e = x.Online ? x.Extension : x.Project ? StringTable.GetString97() : Path.GetExtension(x.Source);
-            using var d = new SaveFileDialog
+            string extension = x.Online ? x.Extension : x.Project ? StringTable.GetString97() : Path.GetExtension(x.Source);
+            using var dialog = new SaveFileDialog
             {
                 Title = GetDialogTitle(x),
-                DefaultExt = e.TrimStart('.'),
+                DefaultExt = extension.TrimStart('.'),
                 AddExtension = true,
-                Filter = e.TrimStart('.').ToUpperInvariant() + StringTable.GetString378() + e,
-                FileName = BuildFileName(x, e),
+                Filter = extension.TrimStart('.').ToUpperInvariant() + StringTable.GetString378() + extension,
+                FileName = BuildFileName(x, extension),
                 InitialDirectory = x.Project || x.Online
                     ? Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments)
                     : Path.GetDirectoryName(x.Source),
@@ -141,23 +141,23 @@ internal sealed partial class ActorHostContext : ApplicationContext
                 CheckPathExists = true,
                 RestoreDirectory = true
             };
-            if (d.ShowDialog(h) == DialogResult.OK)
+            if (dialog.ShowDialog(owner) == DialogResult.OK)
             {
-                f = Path.GetFullPath(d.FileName);
-                if (!Path.GetExtension(f).Equals(e, StringComparison.OrdinalIgnoreCase))
+                destination = Path.GetFullPath(dialog.FileName);
+                if (!Path.GetExtension(destination).Equals(extension, StringComparison.OrdinalIgnoreCase))
                     throw new InvalidOperationException(StringTable.GetString379());
-                if (x.Source != null && f.Equals(Path.GetFullPath(x.Source),
+                if (x.Source != null && destination.Equals(Path.GetFullPath(x.Source),
                         StringComparison.OrdinalIgnoreCase))
                     throw new InvalidOperationException(StringTable.GetString380());
-                if (File.Exists(f)) hh = ComputeSha256Hex(ReadFileBytes(f));
+                if (File.Exists(destination)) destinationHash = ComputeSha256Hex(ReadFileBytes(destination));
             }
         }
-        catch (Exception y) { m = y.Message; }
+        catch (Exception ex) { error = ex.Message; }
         lock (_cueEditGate)
         {
-            x.Destination = f;
-            x.DestinationHash = hh;
-            x.Error = m;
+            x.Destination = destination;
+            x.DestinationHash = destinationHash;
+            x.Error = error;
             x.Complete = true;
         }
     }
@@ -166,29 +166,29 @@ internal sealed partial class ActorHostContext : ApplicationContext
 
     void PrepareDestination(ConversionJob x)
     {
-        string e = x.Online ? x.Extension : x.Project ? StringTable.GetString97() : Path.GetExtension(x.Source);
-        string f = x.Project || x.Online ? Path.Combine(
+        string extension = x.Online ? x.Extension : x.Project ? StringTable.GetString97() : Path.GetExtension(x.Source);
+        string folder = x.Project || x.Online ? Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
                 StringTable.GetString384()) : Path.GetDirectoryName(x.Source);
-        Directory.CreateDirectory(f);
-        string d = x.Project || x.Online ? StringTable.GetString271() : Path.GetFileNameWithoutExtension(x.Source),
-         g = x.Language == StringTable.GetString341() ? StringTable.GetString386() : StringTable.GetString385(),
-         h = Path.Combine(f, d + g + e);
-        int m = 2;
-        while (File.Exists(h))
+        Directory.CreateDirectory(folder);
+        string name = x.Project || x.Online ? StringTable.GetString271() : Path.GetFileNameWithoutExtension(x.Source),
+         suffix = x.Language == StringTable.GetString341() ? StringTable.GetString386() : StringTable.GetString385(),
+         path = Path.Combine(folder, name + suffix + extension);
+        int number = 2;
+        while (File.Exists(path))
         {
-            h = Path.Combine(f, d + g + StringTable.GetString182() + m + e);
-            m++;
+            path = Path.Combine(folder, name + suffix + StringTable.GetString182() + number + extension);
+            number++;
         }
         lock (_cueEditGate)
         {
-            x.Destination = h;
+            x.Destination = path;
             x.Complete = true;
         }
     }
-    static string BuildFileName(ConversionJob x, string e) => (x.Project || x.Online ? StringTable.GetString271() :
+    static string BuildFileName(ConversionJob x, string extension) => (x.Project || x.Online ? StringTable.GetString271() :
         Path.GetFileNameWithoutExtension(x.Source)) + (x.Language == StringTable.GetString341()
-        ? StringTable.GetString386() : StringTable.GetString385()) + e;
+        ? StringTable.GetString386() : StringTable.GetString385()) + extension;
     static string CommitOutput(ConversionJob x)
     {
         if (x.Source != null && Path.GetFullPath(x.Source)
@@ -196,141 +196,141 @@ internal sealed partial class ActorHostContext : ApplicationContext
             throw new InvalidOperationException(StringTable.GetString380());
         if (x.Source != null && ComputeSha256Hex(ReadFileBytes(x.Source)) != x.SourceHash)
             throw new InvalidOperationException(StringTable.GetString364());
-        string h = x.Destination + StringTable.GetString387() + Guid.NewGuid().ToString(StringTable.GetString105()) +
+        string tempPath = x.Destination + StringTable.GetString387() + Guid.NewGuid().ToString(StringTable.GetString105()) +
             StringTable.GetString388();
-        string b = StringTable.GetString46();
+        string backupPath = StringTable.GetString46();
         try
         {
-            File.WriteAllBytes(h, x.Bytes);
+            File.WriteAllBytes(tempPath, x.Bytes);
             if (x.DestinationHash == null)
             {
-                File.Move(h, x.Destination);
+                File.Move(tempPath, x.Destination);
             }
             else
             {
                 if (!File.Exists(x.Destination) || ComputeSha256Hex(ReadFileBytes(x.Destination)) != x.DestinationHash)
                     throw new InvalidOperationException(StringTable.GetString389());
-                b = x.Destination + StringTable.GetString390() + Guid.NewGuid().ToString(StringTable.GetString105());
-                File.Replace(h, x.Destination, b);
+                backupPath = x.Destination + StringTable.GetString390() + Guid.NewGuid().ToString(StringTable.GetString105());
+                File.Replace(tempPath, x.Destination, backupPath);
             }
-            return b;
+            return backupPath;
         }
         finally
         {
-            DeleteFileSafely(h);
+            DeleteFileSafely(tempPath);
         }
     }
 
-    static byte[] EncodeCueTable(JsonElement x)
+    static byte[] EncodeCueTable(JsonElement cues)
     {
-        var s = new StringBuilder(StringTable.GetString391());
-        foreach (var d in x.EnumerateArray())
+        var builder = new StringBuilder(StringTable.GetString391());
+        foreach (var row in cues.EnumerateArray())
         {
-            double a = d.GetProperty(StringTable.GetString316()).GetDouble(),
-             b = d.GetProperty(StringTable.GetString392()).GetDouble();
-            string e = d.GetProperty(StringTable.GetString224()).GetString() ?? StringTable.GetString46(),
-             g = d.GetProperty(StringTable.GetString226()).GetString() ?? StringTable.GetString46();
-            if (!(double.IsFinite(a) && double.IsFinite(b) && a >= 0 && b > a && b <= 1000000000
-                    && e.Length <= 1000000 && g.Length <= 4096 && !e.Contains('\0') &&
-                        g.IndexOfAny(new[] { '\r', '\n', '\t', '\0' }) < 0))
+            double start = row.GetProperty(StringTable.GetString316()).GetDouble(),
+             end = row.GetProperty(StringTable.GetString392()).GetDouble();
+            string text = row.GetProperty(StringTable.GetString224()).GetString() ?? StringTable.GetString46(),
+             speaker = row.GetProperty(StringTable.GetString226()).GetString() ?? StringTable.GetString46();
+            if (!(double.IsFinite(start) && double.IsFinite(end) && start >= 0 && end > start && end <= 1000000000
+                    && text.Length <= 1000000 && speaker.Length <= 4096 && !text.Contains('\0') &&
+                        speaker.IndexOfAny(new[] { '\r', '\n', '\t', '\0' }) < 0))
                 throw new InvalidOperationException(StringTable.GetString393());
-            s.Append(FormatTimecode(a, '.')).Append('\t').Append(FormatTimecode(b, '.')).Append('\t').Append(
-                QuoteField2(e)).Append('\t').Append(QuoteField2(g)).Append(StringTable.GetString394());
+            builder.Append(FormatTimecode(start, '.')).Append('\t').Append(FormatTimecode(end, '.')).Append('\t').Append(
+                QuoteField2(text)).Append('\t').Append(QuoteField2(speaker)).Append(StringTable.GetString394());
         }
         return new UTF8Encoding(true).GetPreamble().Concat(Encoding.UTF8
-            .GetBytes(s.ToString())).ToArray();
+            .GetBytes(builder.ToString())).ToArray();
     }
-    static string NormalizeTimestamp(string x, string d = "00:00:00.000")
+    static string NormalizeTimestamp(string x, string fallback = "00:00:00.000")
     {
         var m = Regex.Match((x ?? StringTable.GetString46()).Trim(), StringTable.GetString395());
-        return m.Success ? m.Value : d;
+        return m.Success ? m.Value : fallback;
     }
     static int CountFractionDigits(string x)
     {
         var m = Regex.Match(x, StringTable.GetString396());
         return m.Success ? m.Groups[1].Length : 0;
     }
-    static string FormatTimestamp(double x, string z)
+    static string FormatTimestamp(double time, string format)
     {
-        int n = CountFractionDigits(z);
-        long q = (long)Math.Pow(10, n),
-         t = (long)Math.Round(x * q, MidpointRounding.AwayFromZero), s = t / q;
-        var p = z.Split(':');
-        int b = p[0].Split('.', ',')[0].Length;
-        string a = p.Length == 3 ? (s / 3600).ToString(StringTable.GetString397() + b) + StringTable.GetString398() +
-             (s / 60 % 60).ToString(StringTable.GetString399()) + StringTable.GetString398() +
-             (s % 60).ToString(StringTable.GetString399()) :
-            p.Length == 2 ? (s / 60).ToString(StringTable.GetString397() + b) + StringTable.GetString398() +
-            (s % 60).ToString(StringTable.GetString399()) : s.ToString(CultureInfo.InvariantCulture);
-        if (n > 0) a += (z.Contains(',') ? StringTable.GetString400() : StringTable.GetString142()) + (t % q)
-            .ToString(StringTable.GetString397() + n);
-        return a;
+        int digits = CountFractionDigits(format);
+        long scale = (long)Math.Pow(10, digits),
+         scaled = (long)Math.Round(time * scale, MidpointRounding.AwayFromZero), seconds = scaled / scale;
+        var parts = format.Split(':');
+        int width = parts[0].Split('.', ',')[0].Length;
+        string result = parts.Length == 3 ? (seconds / 3600).ToString(StringTable.GetString397() + width) + StringTable.GetString398() +
+             (seconds / 60 % 60).ToString(StringTable.GetString399()) + StringTable.GetString398() +
+             (seconds % 60).ToString(StringTable.GetString399()) :
+            parts.Length == 2 ? (seconds / 60).ToString(StringTable.GetString397() + width) + StringTable.GetString398() +
+            (seconds % 60).ToString(StringTable.GetString399()) : seconds.ToString(CultureInfo.InvariantCulture);
+        if (digits > 0) result += (format.Contains(',') ? StringTable.GetString400() : StringTable.GetString142()) + (scaled % scale)
+            .ToString(StringTable.GetString397() + digits);
+        return result;
     }
-    static void ValidatePrecision(double x, string z)
+    static void ValidatePrecision(double time, string format)
     {
-        if (Math.Abs(x - Math.Round(x, CountFractionDigits(z),
+        if (Math.Abs(time - Math.Round(time, CountFractionDigits(format),
                 MidpointRounding.AwayFromZero)) > 0.0000001)
             throw new InvalidOperationException(StringTable.GetString401());
     }
 
     static void ParseCaptionFile(SourceDocument x)
     {
-        var e = Path.GetExtension(x.Path).ToLowerInvariant();
-        using var r = new StreamReader(new MemoryStream(x.Bytes), Encoding.UTF8, true);
-        string s = r.ReadToEnd().Replace(StringTable.GetString394(), StringTable.GetString402());
-        var v = new List<(string, string, bool)>();
-        if (e == StringTable.GetString403() || e == StringTable.GetString404())
+        var extension = Path.GetExtension(x.Path).ToLowerInvariant();
+        using var reader = new StreamReader(new MemoryStream(x.Bytes), Encoding.UTF8, true);
+        string text = reader.ReadToEnd().Replace(StringTable.GetString394(), StringTable.GetString402());
+        var timings = new List<(string, string, bool)>();
+        if (extension == StringTable.GetString403() || extension == StringTable.GetString404())
         {
-            var k = new List<string>();
-            foreach (string z in s.Split('\n'))
+            var fields = new List<string>();
+            foreach (string line in text.Split('\n'))
             {
-                Match y = Regex.Match(z, StringTable.GetString405(), RegexOptions.IgnoreCase);
-                if (y.Success)
+                Match format = Regex.Match(line, StringTable.GetString405(), RegexOptions.IgnoreCase);
+                if (format.Success)
                 {
-                    k = y.Groups[1].Value.Split(',').Select(NormalizeText).ToList();
+                    fields = format.Groups[1].Value.Split(',').Select(NormalizeText).ToList();
                     continue;
                 }
-                Match w = Regex.Match(z, StringTable.GetString406(), RegexOptions.IgnoreCase);
-                if (!(w.Success && k.Any())) continue;
-                string[] a = w.Groups[1].Value.Split(new[] { ',' }, k.Count);
-                int p = k.IndexOf(StringTable.GetString316()), g = k.IndexOf(StringTable.GetString392());
-                if (a.Length < k.Count || p < 0 || !ParseTime(a[p], true).HasValue) continue;
-                v.Add((a[p], g >= 0 ? a[g] : StringTable.GetString46(), k.Contains(StringTable.GetString92()) ||
-                    k.Contains(StringTable.GetString407())));
+                Match dialogue = Regex.Match(line, StringTable.GetString406(), RegexOptions.IgnoreCase);
+                if (!(dialogue.Success && fields.Any())) continue;
+                string[] values = dialogue.Groups[1].Value.Split(new[] { ',' }, fields.Count);
+                int start = fields.IndexOf(StringTable.GetString316()), end = fields.IndexOf(StringTable.GetString392());
+                if (values.Length < fields.Count || start < 0 || !ParseTime(values[start], true).HasValue) continue;
+                timings.Add((values[start], end >= 0 ? values[end] : StringTable.GetString46(), fields.Contains(StringTable.GetString92()) ||
+                    fields.Contains(StringTable.GetString407())));
             }
         }
         else if (new[] { StringTable.GetString213(), StringTable.GetString408(), StringTable.GetString409(),
-                     StringTable.GetString410() }.Contains(e))
+                     StringTable.GetString410() }.Contains(extension))
         {
-            foreach (string b in new Regex(StringTable.GetString411()).Split(s))
+            foreach (string block in new Regex(StringTable.GetString411()).Split(text))
             {
-                foreach (string z in b.Split('\n'))
+                foreach (string line in block.Split('\n'))
                 {
-                    Match m = Regex.Match(z, StringTable.GetString412());
-                    if (m.Success)
+                    Match match = Regex.Match(line, StringTable.GetString412());
+                    if (match.Success)
                     {
-                        v.Add((m.Groups[1].Value, m.Groups[2].Value, false));
+                        timings.Add((match.Groups[1].Value, match.Groups[2].Value, false));
                         break;
                     }
                 }
             }
         }
-        foreach (var d in x.Cues)
+        foreach (var cue in x.Cues)
         {
-            var g = new ColumnFormat
+            var field = new ColumnFormat
             {
-                End = d.ExplicitEnd,
-                Speaker = e == StringTable.GetString413() || e == StringTable.GetString414() ||
-                    e == StringTable.GetString257()
+                End = cue.ExplicitEnd,
+                Speaker = extension == StringTable.GetString413() || extension == StringTable.GetString414() ||
+                    extension == StringTable.GetString257()
             };
-            if (d.SourceIndex >= 0 && d.SourceIndex < v.Count)
+            if (cue.SourceIndex >= 0 && cue.SourceIndex < timings.Count)
             {
-                var a = v[d.SourceIndex];
-                g.StartFormat = NormalizeTimestamp(a.Item1, StringTable.GetString415());
-                g.EndFormat = NormalizeTimestamp(a.Item2, StringTable.GetString415());
-                g.Speaker = a.Item3;
+                var timing = timings[cue.SourceIndex];
+                field.StartFormat = NormalizeTimestamp(timing.Item1, StringTable.GetString415());
+                field.EndFormat = NormalizeTimestamp(timing.Item2, StringTable.GetString415());
+                field.Speaker = timing.Item3;
             }
-            x.Fields.Add(g);
+            x.Fields.Add(field);
         }
     }
 
