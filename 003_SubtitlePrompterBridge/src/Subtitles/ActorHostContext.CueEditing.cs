@@ -79,7 +79,7 @@ namespace Subtitles
                                 new Quintuple<bool, string, IEnumerable<CueRecord<int, int, double, double, string, string, string, bool, string, string, bool, bool>>, bool, bool>(
                                     true,
                                     sessionId,
-                                    factory.session.Cues.Select(new Func<SubtitleCue, int, CueRecord<int, int, double, double, string, string, string, bool, string, string, bool, bool>>(factory.CreateCueRecord)),
+                                    factory.session.Cues.Select(factory.CreateCueRecord),
                                     true,
                                     CanAddCues(path))));
                         }

@@ -227,9 +227,9 @@ namespace Subtitles
                 return true;
             }
 
-            using (var checker = JsonDocument.Parse(edit.Settings))
+            using (var settings = JsonDocument.Parse(edit.Settings))
             {
-                string? requested = checker.RootElement.GetProperty(StringTable.GetString286()).GetString();
+                string? requested = settings.RootElement.GetProperty(StringTable.GetString286()).GetString();
                 if (YandexPublicDocument.IsPublicUrl(requested))
                 {
                     YandexPublicDocument.Read<bool>(requested, ApplyEdit, http);
