@@ -86,7 +86,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
                 var sheets = ReadSheetRelations(archive);
                 if (sheets.Count == 0) sheets = archive.Entries.Where(DelegateCache.CacheHolder.IsWorksheetEntry).Select(DelegateCache.CacheHolder.MakeNumberedEntryName).ToList();
                 var checker = new SharedTextChecker { shared = ReadSharedStrings(archive) };
-                sheetRows = LoadXmlEntry(archive.GetEntry(sheets.First(new TableEditMatcher { edit = edit }.MatchesTable).Item2)).SelectNodes(StringTable.GetString696()).Cast<XmlNode>().Where(checker.HasSharedText).ToList();
+                sheetRows = LoadXmlEntry(archive.GetEntry(sheets.First(new TableEditMatcher { edit = edit }.MatchesTable).Item2)).SelectNodes(StringTable.GetString696()).Cast<XmlNode>().Where(checker.HasCellText).ToList();
                 timeFlags = ReadTimeFormatFlags(archive);
             }
             var cell = sheetRows[row].ChildNodes.Cast<XmlNode>().FirstOrDefault(new ChangeRowMatcher { change = (column, null, null) }.IsChangedCell) as XmlElement;
@@ -106,7 +106,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
     private sealed class SharedTextChecker
     {
         public List<string> shared;
-        internal bool HasSharedText(XmlNode y) => y.ChildNodes.Cast<XmlNode>().Where(DelegateCache.CacheHolder.IsTimingNode).Any(cell =>
+        internal bool HasCellText(XmlNode y) => y.ChildNodes.Cast<XmlNode>().Where(DelegateCache.CacheHolder.IsTimingNode).Any(cell =>
         {
             string type = ((XmlElement)cell).GetAttribute(StringTable.GetString428());
             if (type == StringTable.GetString429()) return GetNodeText(cell).Length > 0;

@@ -387,7 +387,7 @@ namespace Subtitles
                     entryName = sheets.First(tableMatcher.MatchesTable).Item2;
                     document = LoadXmlEntry(archive.GetEntry(entryName));
                     sharedChecker.shared = ReadSharedStrings(archive);
-                    rows = document.SelectNodes(StringTable.GetString696()).Cast<XmlNode>().Where(sharedChecker.HasSharedText).ToList();
+                    rows = document.SelectNodes(StringTable.GetString696()).Cast<XmlNode>().Where(sharedChecker.HasCellText).ToList();
                 }
                 foreach (var index in changed)
                 {
