@@ -31,7 +31,7 @@ namespace Subtitles
                     var first = index;
                     index += timestamps.Count;
                     if (!Enumerable.Range(first, timestamps.Count).Any(Rewriter.changes.ContainsKey)) return text;
-                    return string.Join(Rewriter.newline, Enumerable.Range(first, timestamps.Count).Select(Rewriter.FormatIndex ??= new Func<int, string>(Rewriter.FormatCueLine)));
+                    return string.Join(Rewriter.newline, Enumerable.Range(first, timestamps.Count).Select(Rewriter.FormatIndex ??= new Func<int, string>(Rewriter.FormatLrcLine)));
                 }
                 var pattern = Rewriter.Extension2 == StringTable.GetString607() ? StringTable.GetString1249() : StringTable.GetString1248();
                 var line = Regex.Match(text, pattern);
@@ -57,10 +57,10 @@ namespace Subtitles
                 return StringTable.GetString1250() + Math.Round(cue.Start * 1000) + StringTable.GetString1251() + WebUtility.HtmlEncode(cue.Text).Replace(StringTable.GetString402(), StringTable.GetString1252()) + context.newline;
             }
         }
-        private sealed class HeaderLookup2
+        private sealed class HeaderLookup
         {
             public List<string> headers;
-            public HeaderLookup2() { }
+            public HeaderLookup() { }
             internal string GetHeader(int y)
             {
                 return ActorHostContext.GetCell(headers, y);
@@ -73,7 +73,7 @@ namespace Subtitles
             public List<List<string>> rows;
             public JsonRowState() { }
             internal bool HasSourceText(SubtitleCue y) => y.SourceRow >= 0 && index >= 0 && !string.IsNullOrWhiteSpace(ActorHostContext.GetCell(rows[y.SourceRow], index));
-            internal global::Licensing.DialogueLine2<double, string, string, string> BuildRow(SubtitleCue y) => new global::Licensing.DialogueLine2<double, string, string, string>(y.Start, y.Text, y.Speaker, ActorHostContext.GetCell(rows[y.SourceRow], index).Trim());
+            internal global::Licensing.DialogueLine<double, string, string, string> BuildRow(SubtitleCue y) => new global::Licensing.DialogueLine<double, string, string, string>(y.Start, y.Text, y.Speaker, ActorHostContext.GetCell(rows[y.SourceRow], index).Trim());
         }
         #endregion
         private sealed class SaveJob
@@ -132,12 +132,12 @@ namespace Subtitles
             public CellLookup() { }
             internal string LookupCell(int y) => formatter.EscapeField(cells.GetValueOrDefault(y, StringTable.GetString46()));
         }
-        private sealed class SourceIndexMatcher2
+        private sealed class SourceOffsetMatcher
         {
             public int first;
             public int i;
             public Func<SubtitleCue, bool> predicate;
-            public SourceIndexMatcher2() { }
+            public SourceOffsetMatcher() { }
             internal bool MatchesIndex(SubtitleCue y) => y.SourceIndex == first + i;
         }
         private sealed class CopyApplier
@@ -252,7 +252,7 @@ namespace Subtitles
             private SourceDocument edit;
             public SourceDocument sourceEdit;
             private int index;
-            public int cueIndex2;
+            public int inputIndex;
             private SubtitleCue cue;
             public SubtitleCue inputCue;
             private SubtitleCue existingCue;
@@ -354,14 +354,14 @@ namespace Subtitles
 
                 enumerator.edit = sourceEdit;
                 enumerator.cue = inputCue;
-                enumerator.index = cueIndex2;
+                enumerator.index = inputIndex;
                 return enumerator;
             }
 
             [DebuggerHidden]
             IEnumerator IEnumerable.GetEnumerator() => ((IEnumerable<(int, string, double?)>)this).GetEnumerator();
         }
-        private sealed class LineEnumerator : IEnumerable<string>, IEnumerable, IEnumerator<string>, IEnumerator, IDisposable
+        private sealed class CandidateUrlEnumerator : IEnumerable<string>, IEnumerable, IEnumerator<string>, IEnumerator, IDisposable
         {
             private int state;
             private string current;
@@ -373,7 +373,7 @@ namespace Subtitles
             private string timestamp;
             private string matchedValue;
             [DebuggerHidden]
-            public LineEnumerator(int y)
+            public CandidateUrlEnumerator(int y)
             {
                 state = y;
                 threadId = Environment.CurrentManagedThreadId;
@@ -447,7 +447,7 @@ namespace Subtitles
             [DebuggerHidden]
             IEnumerator<string> IEnumerable<string>.GetEnumerator()
             {
-                LineEnumerator enumerator;
+                CandidateUrlEnumerator enumerator;
                 if (state == -2 && threadId == Environment.CurrentManagedThreadId)
                 {
                     state = 0;
@@ -455,7 +455,7 @@ namespace Subtitles
                 }
                 else
                 {
-                    enumerator = new LineEnumerator(0);
+                    enumerator = new CandidateUrlEnumerator(0);
                 }
 
                 enumerator.input = inputText;
@@ -515,8 +515,7 @@ namespace Subtitles
 
                     if (lineEnumerator.MoveNext())
                     {
-                        var lang = lineEnumerator.Current;
-                        current = $"{lang}{StringTable.GetString484()}";
+                        current = $"{lineEnumerator.Current}{StringTable.GetString484()}";
                         state = 1;
                         completed = true;
                         return true;
@@ -567,17 +566,17 @@ namespace Subtitles
             IEnumerator IEnumerable.GetEnumerator() => ((IEnumerable<string>)this).GetEnumerator();
         }
 
-        private sealed class NumberedLineEnumerator : IEnumerable<string>, IEnumerable, IEnumerator<string>, IEnumerator, IDisposable
+        private sealed class HostUrlEnumerator : IEnumerable<string>, IEnumerable, IEnumerator<string>, IEnumerator, IDisposable
         {
             private int state;
             private string current;
             private int threadId;
             private string source;
             public string sourceText;
-            private int countValue;
+            private int port;
             private IEnumerator<string> lineEnumerator;
             [DebuggerHidden]
-            public NumberedLineEnumerator(int y)
+            public HostUrlEnumerator(int y)
             {
                 state = y;
                 threadId = Environment.CurrentManagedThreadId;
@@ -604,7 +603,7 @@ namespace Subtitles
                     {
                         case 0:
                             state = -1;
-                            countValue = ActorHostContext.GetPortForSource(source);
+                            port = ActorHostContext.GetPortForSource(source);
                             lineEnumerator = ActorHostContext.GetLocalIpAddresses().GetEnumerator();
                             state = -3;
                             break;
@@ -623,7 +622,7 @@ namespace Subtitles
                     if (lineEnumerator.MoveNext())
                     {
                         var address = lineEnumerator.Current;
-                        current = $"{StringTable.GetString1265()}{address}{StringTable.GetString398()}{countValue}";
+                        current = $"{StringTable.GetString1265()}{address}{StringTable.GetString398()}{port}";
                         state = 1;
                         completed = true;
                         return true;
@@ -631,7 +630,7 @@ namespace Subtitles
 
                     this.Finish();
                     lineEnumerator = null;
-                    current = $"{StringTable.GetString507()}{countValue}";
+                    current = $"{StringTable.GetString507()}{port}";
                     state = 2;
                     completed = true;
                     return true;
@@ -657,7 +656,7 @@ namespace Subtitles
             [DebuggerHidden]
             IEnumerator<string> IEnumerable<string>.GetEnumerator()
             {
-                NumberedLineEnumerator enumerator;
+                HostUrlEnumerator enumerator;
                 if (state == -2 && threadId == Environment.CurrentManagedThreadId)
                 {
                     state = 0;
@@ -665,7 +664,7 @@ namespace Subtitles
                 }
                 else
                 {
-                    enumerator = new NumberedLineEnumerator(0);
+                    enumerator = new HostUrlEnumerator(0);
                 }
 
                 enumerator.source = sourceText;
