@@ -169,7 +169,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
     {
         bool IEnumerator.MoveNext()
         {
-            if (state == 0) lineEnumerator = ApiRouter(source).GetEnumerator();
+            if (state == 0) lineEnumerator = EnumerateHostUrls(source).GetEnumerator();
             else if (state != 1) return false;
             state = -3;
             if (lineEnumerator.MoveNext())
@@ -202,7 +202,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
         IEnumerator IEnumerable.GetEnumerator() => ((IEnumerable<string>)this).GetEnumerator();
     }
 
-    private static IEnumerable<string> ApiRouter(string source) => new HostUrlEnumerator(-2) { sourceText = source };
+    private static IEnumerable<string> EnumerateHostUrls(string source) => new HostUrlEnumerator(-2) { sourceText = source };
     private static IEnumerable<string> SplitValues(string source) => new LineSuffixer(-2) { sourceText = source };
     private static IEnumerable<string> EnumerateValues(string source) => new BlockEnumerator(-2) { Input = source };
     private static IEnumerable<string> EnumerateCandidateUrls(string url) => new CandidateUrlEnumerator(-2) { inputText = url };

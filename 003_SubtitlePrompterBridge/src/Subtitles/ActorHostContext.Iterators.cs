@@ -502,7 +502,7 @@ namespace Subtitles
                     {
                         case 0:
                             state = -1;
-                            lineEnumerator = ActorHostContext.ApiRouter(source).GetEnumerator();
+                            lineEnumerator = ActorHostContext.EnumerateHostUrls(source).GetEnumerator();
                             state = -3;
                             break;
                         case 1:

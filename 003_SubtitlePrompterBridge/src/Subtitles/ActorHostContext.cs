@@ -178,7 +178,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
         {
             var target = NormalizeSource(GetQueryParameter(request.Query, StringTable.GetString286()), source);
             var values = SplitValues(target).ToList();
-            var headers = ApiRouter(target).Select(new RemoteHeaderResolver { request = request, app = this, remoteAddress = remoteAddress }.ResolveHeaderValue).ToList();
+            var headers = EnumerateHostUrls(target).Select(new RemoteHeaderResolver { request = request, app = this, remoteAddress = remoteAddress }.ResolveHeaderValue).ToList();
             var extras = EnumerateValues(target).ToList();
             int clients;
             lock (_gate) clients = this.CountActiveClients(target);
