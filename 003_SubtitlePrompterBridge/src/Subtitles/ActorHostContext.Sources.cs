@@ -449,9 +449,9 @@ namespace Subtitles
 			if (z == StringTable.GetString95())
 				return LoadSingleSheetTables(y);
 			if (z == StringTable.GetString96())
-				return new List<NamedTable>{ new NamedTable(Path.GetFileName(y), ParseCsvRows(ReadFileText2(y), ',')) };
+				return new List<NamedTable>{ new NamedTable(Path.GetFileName(y), ParseCsvRows(ReadSourceText(y), ',')) };
 			if (z == StringTable.GetString97() || z == StringTable.GetString98())
-				return new List<NamedTable>{ new NamedTable(Path.GetFileName(y), ParseCsvRows(ReadFileText2(y), '\t')) };
+				return new List<NamedTable>{ new NamedTable(Path.GetFileName(y), ParseCsvRows(ReadSourceText(y), '\t')) };
 			throw new InvalidOperationException(StringTable.GetString602());
 		}
 

@@ -42,7 +42,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
     private static void DeleteFileSafely(string path) { try { if (File.Exists(path)) File.Delete(path); } catch { } }
     private static string SanitizeField(string value) => (value ?? StringTable.GetString46()).Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ').Trim();
 
-    private static string PickBucketName(string key)
+    private static string PickSpeakerColor(string key)
     {
         string[] buckets = [StringTable.GetString680(), StringTable.GetString681(), StringTable.GetString682(), StringTable.GetString683(), StringTable.GetString684(), StringTable.GetString685(), StringTable.GetString686(), StringTable.GetString687()];
         uint hash = 2166136261;
@@ -99,14 +99,14 @@ internal sealed partial class ActorHostContext : ApplicationContext
         catch { memory.Dispose(); throw; }
     }
 
-    private static string ReadFileText2(string path) { using var reader = new StreamReader(ReadFileToMemory(path), Encoding.UTF8, true); return reader.ReadToEnd(); }
+    private static string ReadSourceText(string path) { using var reader = new StreamReader(ReadFileToMemory(path), Encoding.UTF8, true); return reader.ReadToEnd(); }
 
     private static List<NamedTable> LoadSingleSheetTables(string path)
     {
         using var stream = ReadFileToMemory(path);
         using var archive = new ZipArchive(stream, ZipArchiveMode.Read);
         var entry = archive.GetEntry(StringTable.GetString151()); if (entry is null) return [];
-        var document = LoadXmlEntry2(entry); var tables = new List<NamedTable>(); int tableNumber = 1;
+        var document = LoadXmlEntryWithoutWhitespace(entry); var tables = new List<NamedTable>(); int tableNumber = 1;
         var colors = OfficeThemeReader.ReadNamedColors(archive, StringTable.GetString693());
         foreach (XmlNode tableNode in document.GetElementsByTagName(StringTable.GetString422()))
         {
@@ -145,7 +145,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
         foreach (var sheet in sheets)
         {
             var entry = archive.GetEntry(sheet.Item2); if (entry == null) continue;
-            var document = LoadXmlEntry2(entry); var rows = new List<List<string>>();
+            var document = LoadXmlEntryWithoutWhitespace(entry); var rows = new List<List<string>>();
             foreach (XmlNode rowNode in document.SelectNodes(StringTable.GetString696()))
             {
                 var values = new SortedDictionary<int, string>(); var rowColors = new Dictionary<int, string>();
@@ -173,7 +173,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
         return tables;
     }
 
-    private static List<int> ReadTimeFormatFlags(ZipArchive archive) { var formats = new Dictionary<int, string> { [18] = StringTable.GetString699(), [19] = StringTable.GetString700(), [20] = StringTable.GetString701(), [21] = StringTable.GetString702(), [45] = StringTable.GetString703(), [46] = StringTable.GetString704(), [47] = StringTable.GetString705() }; var flags = new List<int>(); var entry = archive.GetEntry(StringTable.GetString706()); if (entry == null) return flags; var document = LoadXmlEntry2(entry); foreach (XmlElement numberFormat in document.SelectNodes(StringTable.GetString707())) if (int.TryParse(numberFormat.GetAttribute(StringTable.GetString708()), out int id)) formats[id] = numberFormat.GetAttribute(StringTable.GetString709()); foreach (XmlElement cellFormat in document.SelectNodes(StringTable.GetString710())) { int digits = -1; if (int.TryParse(cellFormat.GetAttribute(StringTable.GetString708()), out int formatId) && formats.TryGetValue(formatId, out string? code)) { string pattern = Regex.Replace(code, StringTable.GetString711(), StringTable.GetString46()); pattern = Regex.Replace(pattern, StringTable.GetString712(), StringTable.GetString46(), RegexOptions.IgnoreCase).Split(';')[0]; if (!Regex.IsMatch(pattern, StringTable.GetString713(), RegexOptions.IgnoreCase) && Regex.IsMatch(pattern, StringTable.GetString714(), RegexOptions.IgnoreCase)) { var match = Regex.Match(pattern, StringTable.GetString715(), RegexOptions.IgnoreCase); digits = match.Success ? Math.Min(3, match.Groups[1].Length) : Regex.IsMatch(pattern, StringTable.GetString697(), RegexOptions.IgnoreCase) ? 0 : 3; } } flags.Add(digits); } return flags; }
+    private static List<int> ReadTimeFormatFlags(ZipArchive archive) { var formats = new Dictionary<int, string> { [18] = StringTable.GetString699(), [19] = StringTable.GetString700(), [20] = StringTable.GetString701(), [21] = StringTable.GetString702(), [45] = StringTable.GetString703(), [46] = StringTable.GetString704(), [47] = StringTable.GetString705() }; var flags = new List<int>(); var entry = archive.GetEntry(StringTable.GetString706()); if (entry == null) return flags; var document = LoadXmlEntryWithoutWhitespace(entry); foreach (XmlElement numberFormat in document.SelectNodes(StringTable.GetString707())) if (int.TryParse(numberFormat.GetAttribute(StringTable.GetString708()), out int id)) formats[id] = numberFormat.GetAttribute(StringTable.GetString709()); foreach (XmlElement cellFormat in document.SelectNodes(StringTable.GetString710())) { int digits = -1; if (int.TryParse(cellFormat.GetAttribute(StringTable.GetString708()), out int formatId) && formats.TryGetValue(formatId, out string? code)) { string pattern = Regex.Replace(code, StringTable.GetString711(), StringTable.GetString46()); pattern = Regex.Replace(pattern, StringTable.GetString712(), StringTable.GetString46(), RegexOptions.IgnoreCase).Split(';')[0]; if (!Regex.IsMatch(pattern, StringTable.GetString713(), RegexOptions.IgnoreCase) && Regex.IsMatch(pattern, StringTable.GetString714(), RegexOptions.IgnoreCase)) { var match = Regex.Match(pattern, StringTable.GetString715(), RegexOptions.IgnoreCase); digits = match.Success ? Math.Min(3, match.Groups[1].Length) : Regex.IsMatch(pattern, StringTable.GetString697(), RegexOptions.IgnoreCase) ? 0 : 3; } } flags.Add(digits); } return flags; }
 
     private static string FormatSecondsRounded(double seconds, int digits) { if (!double.IsFinite(seconds) || seconds < 0 || seconds > 3650.0 * 86400) return StringTable.GetString46(); var millis = (long)Math.Round(Math.Round(seconds, digits, MidpointRounding.AwayFromZero) * 1000, MidpointRounding.AwayFromZero); var whole = millis / 1000; return (whole / 3600).ToString(StringTable.GetString399(), CultureInfo.InvariantCulture) + StringTable.GetString398() + (whole / 60 % 60).ToString(StringTable.GetString399(), CultureInfo.InvariantCulture) + StringTable.GetString398() + (whole % 60).ToString(StringTable.GetString399(), CultureInfo.InvariantCulture) + (digits > 0 && millis % 1000 != 0 ? StringTable.GetString142() + (millis % 1000).ToString(StringTable.GetString716(), CultureInfo.InvariantCulture)[..digits] : StringTable.GetString46()); }
 
@@ -188,17 +188,17 @@ internal sealed partial class ActorHostContext : ApplicationContext
         }
     }
 
-    private static List<string> ReadSharedStrings(ZipArchive archive) { var strings = new List<string>(); var entry = archive.GetEntry(StringTable.GetString720()); if (entry == null) return strings; var document = LoadXmlEntry2(entry); foreach (XmlNode node in document.SelectNodes(StringTable.GetString721())) strings.Add(GetNodeText(node)); return strings; }
+    private static List<string> ReadSharedStrings(ZipArchive archive) { var strings = new List<string>(); var entry = archive.GetEntry(StringTable.GetString720()); if (entry == null) return strings; var document = LoadXmlEntryWithoutWhitespace(entry); foreach (XmlNode node in document.SelectNodes(StringTable.GetString721())) strings.Add(GetNodeText(node)); return strings; }
 
     private static List<Tuple<string, string>> ReadSheetRelations(ZipArchive archive)
     {
         var sheets = new List<Tuple<string, string>>(); var workbook = archive.GetEntry(StringTable.GetString152()); var relations = archive.GetEntry(StringTable.GetString722()); if (workbook == null || relations == null) return sheets;
-        var targets = new Dictionary<string, string>(); var relationDoc = LoadXmlEntry2(relations); foreach (XmlNode relationNode in relationDoc.SelectNodes(StringTable.GetString723())) { var relation = (XmlElement)relationNode; if (relation.GetAttribute(StringTable.GetString724()) == StringTable.GetString725()) continue; Uri targetUri = new(new Uri(StringTable.GetString726()), relation.GetAttribute(StringTable.GetString727()).Replace(StringTable.GetString728(), StringTable.GetString125())); targets[relation.GetAttribute(StringTable.GetString729())] = Uri.UnescapeDataString(targetUri.AbsolutePath.TrimStart('/')); }
-        var workbookDoc = LoadXmlEntry2(workbook); foreach (XmlNode sheetNode in workbookDoc.SelectNodes(StringTable.GetString730())) { var sheet = (XmlElement)sheetNode; string name = sheet.GetAttribute(StringTable.GetString92()); string id = sheet.GetAttribute(StringTable.GetString156(), StringTable.GetString731()); if (targets.TryGetValue(id, out string? target)) sheets.Add(Tuple.Create(string.IsNullOrWhiteSpace(name) ? id : name, target)); }
+        var targets = new Dictionary<string, string>(); var relationDoc = LoadXmlEntryWithoutWhitespace(relations); foreach (XmlNode relationNode in relationDoc.SelectNodes(StringTable.GetString723())) { var relation = (XmlElement)relationNode; if (relation.GetAttribute(StringTable.GetString724()) == StringTable.GetString725()) continue; Uri targetUri = new(new Uri(StringTable.GetString726()), relation.GetAttribute(StringTable.GetString727()).Replace(StringTable.GetString728(), StringTable.GetString125())); targets[relation.GetAttribute(StringTable.GetString729())] = Uri.UnescapeDataString(targetUri.AbsolutePath.TrimStart('/')); }
+        var workbookDoc = LoadXmlEntryWithoutWhitespace(workbook); foreach (XmlNode sheetNode in workbookDoc.SelectNodes(StringTable.GetString730())) { var sheet = (XmlElement)sheetNode; string name = sheet.GetAttribute(StringTable.GetString92()); string id = sheet.GetAttribute(StringTable.GetString156(), StringTable.GetString731()); if (targets.TryGetValue(id, out string? target)) sheets.Add(Tuple.Create(string.IsNullOrWhiteSpace(name) ? id : name, target)); }
         return sheets;
     }
 
-    private static XmlDocument LoadXmlEntry2(ZipArchiveEntry entry) { var document = new XmlDocument { PreserveWhitespace = false, XmlResolver = null }; using var stream = entry.Open(); document.Load(stream); return document; }
+    private static XmlDocument LoadXmlEntryWithoutWhitespace(ZipArchiveEntry entry) { var document = new XmlDocument { PreserveWhitespace = false, XmlResolver = null }; using var stream = entry.Open(); document.Load(stream); return document; }
     private static string GetNodeText(XmlNode node) { var parts = new List<string>(); foreach (XmlNode textNode in node.SelectNodes(StringTable.GetString732())) parts.Add(textNode.InnerText); return string.Join(StringTable.GetString46(), parts).Trim(); }
     private static int ColumnLettersToIndex(string reference) { int index = 0; foreach (char letter in Regex.Match(reference ?? StringTable.GetString46(), StringTable.GetString733(), RegexOptions.IgnoreCase).Value.ToUpperInvariant()) index = index * 26 + (letter - 'A' + 1); return Math.Max(1, index); }
     private string GetDefaultLabel() => StringTable.GetString734();

@@ -19,7 +19,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
     private static List<SubtitleCue> ParseFile(string path)
 {
     if (!File.Exists(path)) throw new InvalidOperationException(StringTable.fS());
-    string content = ReadFileText2(path).Replace(StringTable.dP(), StringTable.dT()).Replace('\r', '\n');
+    string content = ReadSourceText(path).Replace(StringTable.dP(), StringTable.dT()).Replace('\r', '\n');
     string extension = Path.GetExtension(path).ToLowerInvariant();
     List<SubtitleCue> cues = new List<SubtitleCue>();
     if (extension == StringTable.dt() || extension == StringTable.dU())
@@ -44,7 +44,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             text = Regex.Replace(text.Replace(StringTable.fs(), StringTable.dT()).Replace(StringTable.Fr(), StringTable.dT()), StringTable.fT(), StringTable.GetString46()).Trim();
             cues.Add(new SubtitleCue { Start = start.Value, End = end ?? start.Value, ExplicitEnd = end != null && end.Value > start.Value, Text = text, Speaker = speakerIndex >= 0 ? CleanText(fields[speakerIndex]) : StringTable.GetString46() });
         }
-        ConvertTimeColumns(cues);
+        SortCuesAndFillEnds(cues);
         return cues;
     }
     if (extension == StringTable.dy() || extension == StringTable.dZ() || extension == StringTable.GetString257())
@@ -67,7 +67,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             string speaker = speakerText;
             cues.Add(new SubtitleCue { Start = start.Value, End = end ?? start.Value, ExplicitEnd = end != null && end.Value > start.Value, Text = CleanText(node.InnerText), Speaker = CleanText(speaker) });
         }
-        ConvertTimeColumns(cues);
+        SortCuesAndFillEnds(cues);
         return cues;
     }
     if (extension == StringTable.fQ() || extension == StringTable.fq())
@@ -82,7 +82,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             text = WebUtility.HtmlDecode(Regex.Replace(text, StringTable.GetString47(), StringTable.GetString48())).Trim();
             cues.Add(new SubtitleCue { Start = start, End = index + 1 < syncMatches.Count ? double.Parse(syncMatches[index + 1].Groups[1].Value, CultureInfo.InvariantCulture) / 1000.0 : start, ExplicitEnd = false, Text = text, Speaker = StringTable.GetString46() });
         }
-        ConvertTimeColumns(cues);
+        SortCuesAndFillEnds(cues);
         return cues;
     }
     if (extension == StringTable.fR())
@@ -98,7 +98,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
                 cues.Add(new SubtitleCue { Start = start, End = start, ExplicitEnd = false, Text = text, Speaker = StringTable.GetString46() });
             }
         }
-        ConvertTimeColumns(cues);
+        SortCuesAndFillEnds(cues);
         return cues;
     }
     if (extension == StringTable.fr())
@@ -110,7 +110,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             double end = int.Parse(block.Groups[2].Value, CultureInfo.InvariantCulture) / 10.0;
             cues.Add(new SubtitleCue { Start = start, End = end, ExplicitEnd = end > start, Text = block.Groups[3].Value.Replace('|', '\n').Trim(), Speaker = StringTable.GetString46() });
         }
-        ConvertTimeColumns(cues);
+        SortCuesAndFillEnds(cues);
         return cues;
     }
     if (extension == StringTable.dX() && Regex.IsMatch(content, StringTable.fy(), RegexOptions.Multiline))
@@ -123,7 +123,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             string text = Regex.Replace(frameLine.Groups[3].Value, StringTable.fz(), StringTable.GetString46(), RegexOptions.IgnoreCase).Replace('|', '\n').Trim();
             cues.Add(new SubtitleCue { Start = start, End = end, ExplicitEnd = end > start, Text = text, Speaker = StringTable.GetString46() });
         }
-        ConvertTimeColumns(cues);
+        SortCuesAndFillEnds(cues);
         return cues;
     }
     foreach (string block in Regex.Split(content, StringTable.GA()))
@@ -138,7 +138,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
         string text = string.Join(StringTable.dT(), lines.Skip(timingLine + 1)).Trim();
         cues.Add(new SubtitleCue { Start = start.Value, End = end ?? start.Value, ExplicitEnd = end != null && end.Value > start.Value, Text = text, Speaker = StringTable.GetString46() });
     }
-    ConvertTimeColumns(cues);
+    SortCuesAndFillEnds(cues);
     return cues;
 }
 private static ColumnLayout DetectColumns(List<List<string>> rows, string startName, string endName, string textName, string speakerName)
@@ -187,7 +187,7 @@ private static ColumnLayout DetectColumns(List<List<string>> rows, string startN
             if (score > bestScore) { bestScore = score; bestStart = column; bestEnd = column + 1; bestRow = firstRow; }
         }
     }
-    if (bestScore >= 2) return new ColumnLayout { DataRow = bestRow, StartColumn = bestStart, EndColumn = bestEnd, TextColumn = FindTextColumn(rows, bestRow, bestEnd + 1, bestStart, bestEnd), SpeakerColumn = FindFallbackTextColumn(rows, bestRow, bestStart, bestEnd, FindTextColumn(rows, bestRow, bestEnd + 1, bestStart, bestEnd)) };
+    if (bestScore >= 2) return new ColumnLayout { DataRow = bestRow, StartColumn = bestStart, EndColumn = bestEnd, TextColumn = FindTextColumn(rows, bestRow, bestEnd + 1, bestStart, bestEnd), SpeakerColumn = GuessSpeakerColumn(rows, bestRow, bestStart, bestEnd, FindTextColumn(rows, bestRow, bestEnd + 1, bestStart, bestEnd)) };
     bestStart = -1; bestRow = 0; bestScore = 0;
     for (int column = 0; column < columnCount; column++) for (int firstRow = 0; firstRow < Math.Min(rows.Count, 80); firstRow++)
     {
@@ -195,7 +195,7 @@ private static ColumnLayout DetectColumns(List<List<string>> rows, string startN
         for (int row = firstRow; row < Math.Min(rows.Count, firstRow + 80); row++) if (ParseTime(GetCell(rows[row], column), false) != null) score++;
         if (score > bestScore) { bestScore = score; bestStart = column; bestRow = firstRow; }
     }
-    if (bestScore >= 2) return new ColumnLayout { DataRow = bestRow, StartColumn = bestStart, EndColumn = -1, TextColumn = FindTextColumn(rows, bestRow, bestStart + 1, bestStart, -1), SpeakerColumn = FindFallbackTextColumn(rows, bestRow, bestStart, -1, FindTextColumn(rows, bestRow, bestStart + 1, bestStart, -1)) };
+    if (bestScore >= 2) return new ColumnLayout { DataRow = bestRow, StartColumn = bestStart, EndColumn = -1, TextColumn = FindTextColumn(rows, bestRow, bestStart + 1, bestStart, -1), SpeakerColumn = GuessSpeakerColumn(rows, bestRow, bestStart, -1, FindTextColumn(rows, bestRow, bestStart + 1, bestStart, -1)) };
     throw new InvalidOperationException(StringTable.GP());
 }
 private static List<SubtitleCue> FormatCueLine(List<List<string>> rows, ColumnLayout layout) => ReadCuesWithFormat(rows, layout, StringTable.GetString46(), StringTable.Fy());
@@ -226,10 +226,10 @@ private static List<SubtitleCue> ReadCuesWithFormat(List<List<string>> rows, Col
             Color = OfficeThemeReader.GetRowColor(row, layout.SpeakerColumn)
         });
     }
-    ConvertTimeColumns(cues);
+    SortCuesAndFillEnds(cues);
     return cues;
 }
-private static void ConvertTimeColumns(List<SubtitleCue> cues)
+private static void SortCuesAndFillEnds(List<SubtitleCue> cues)
 {
     for (int index = 0; index < cues.Count; index++) if (cues[index].SourceIndex < 0) cues[index].SourceIndex = index;
     cues.Sort((left, right) => { int order = left.Start.CompareTo(right.Start); return order != 0 ? order : left.SourceIndex.CompareTo(right.SourceIndex); });
@@ -256,7 +256,7 @@ private static int FindTextColumn(List<List<string>> rows, int dataRow, int pref
     }
     return bestColumn;
 }
-private static int FindFallbackTextColumn(List<List<string>> rows, int dataRow, int startColumn, int endColumn, int textColumn)
+private static int GuessSpeakerColumn(List<List<string>> rows, int dataRow, int startColumn, int endColumn, int textColumn)
 {
     int bestColumn = -1, bestScore = 0, columnCount = rows.Skip(dataRow).Take(80).Select(r => r.Count).DefaultIfEmpty(0).Max();
     for (int column = 0; column < columnCount; column++)
@@ -358,7 +358,7 @@ private static List<string> BuildLines(List<SubtitleCue> cues, string source, bo
     foreach (SubtitleCue cue in cues)
     {
         string color = speakerColors.TryGetValue(cue.Speaker, out string speakerColor) ? speakerColor : OfficeThemeReader.NormalizeHexColor(cue.Color);
-        if (color.Length == 0) color = PickBucketName(cue.Speaker);
+        if (color.Length == 0) color = PickSpeakerColor(cue.Speaker);
     lines.Add(cue.Start.ToString(StringTable.Gt(), CultureInfo.InvariantCulture) + StringTable.GT() + cue.End.ToString(StringTable.Gt(), CultureInfo.InvariantCulture) + StringTable.GT() + (cue.ExplicitEnd ? StringTable.GetString299() : StringTable.En()) + StringTable.GT() + SanitizeField(cue.Speaker) + StringTable.GT() + SanitizeField(cue.Text) + StringTable.GT() + color + StringTable.GT() + SanitizeField(cue.Actor));
 }
     return lines;
