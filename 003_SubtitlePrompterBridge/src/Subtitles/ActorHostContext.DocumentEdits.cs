@@ -310,12 +310,10 @@ namespace Subtitles
 
             if (extension == StringTable.fR() || extension == StringTable.fr() || (extension == StringTable.dX() && System.Text.RegularExpressions.Regex.IsMatch(text, StringTable.fy(), System.Text.RegularExpressions.RegexOptions.Multiline)))
             {
-                var index = 0;
                 return System.Text.RegularExpressions.Regex.Replace(text, StringTable.Ht(), new CueIndexCounter { Rewriter = new CueBlockRewriter { Extension2 = extension, original = original, changes = changes, newline = newline } }.ReplaceMatch);
             }
             if (extension == StringTable.fQ() || extension == StringTable.fq())
             {
-                var index = 0;
                 return System.Text.RegularExpressions.Regex.Replace(text, StringTable.HU(), new CueMarkupWriter { context = new CueBlockRewriter { original = original, changes = changes, newline = newline } }.EvaluateCue, RegexOptions.IgnoreCase);
             }
             var cueIndex = 0;

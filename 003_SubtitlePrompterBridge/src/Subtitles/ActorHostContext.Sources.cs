@@ -421,7 +421,7 @@ namespace Subtitles
 			{
 				z4.DefaultRequestHeaders.UserAgent.ParseAdd(StringTable.GetString600());
 				z4.DefaultRequestHeaders.Accept.ParseAdd(StringTable.GetString601());
-				return Encoding.UTF8.GetString((byte[])z4.GetByteArrayAsync(y).GetAwaiter().GetResult());
+				return Encoding.UTF8.GetString(z4.GetByteArrayAsync(y).GetAwaiter().GetResult());
 			}
 		}
 		private static List<NamedTable> ReadWithRetry(string y)

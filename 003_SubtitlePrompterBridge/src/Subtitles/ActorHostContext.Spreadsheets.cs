@@ -128,7 +128,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
         if (tables.Count == 0)
         {
             var lines = new List<List<string>>();
-            foreach (object node in document.GetElementsByTagName(StringTable.GetString694())) { string text = GetNodeText((XmlNode)node); if (!string.IsNullOrWhiteSpace(text)) lines.Add([text]); }
+            foreach (XmlNode node in document.GetElementsByTagName(StringTable.GetString694())) { string text = GetNodeText(node); if (!string.IsNullOrWhiteSpace(text)) lines.Add([text]); }
             tables.Add(new(StringTable.GetString695(), lines));
         }
         return tables;

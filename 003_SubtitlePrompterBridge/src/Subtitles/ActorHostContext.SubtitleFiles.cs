@@ -64,8 +64,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
                 ?? node.Attributes?[StringTable.GetString226()]?.Value
                 ?? node.Attributes?[StringTable.fW()]?.Value
                 ?? StringTable.GetString46();
-            string speaker = speakerText;
-            cues.Add(new SubtitleCue { Start = start.Value, End = end ?? start.Value, ExplicitEnd = end != null && end.Value > start.Value, Text = CleanText(node.InnerText), Speaker = CleanText(speaker) });
+            cues.Add(new SubtitleCue { Start = start.Value, End = end ?? start.Value, ExplicitEnd = end != null && end.Value > start.Value, Text = CleanText(node.InnerText), Speaker = CleanText(speakerText) });
         }
         SortCuesAndFillEnds(cues);
         return cues;
