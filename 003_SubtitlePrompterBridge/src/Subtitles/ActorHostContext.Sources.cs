@@ -25,61 +25,61 @@ namespace Subtitles
 		/// <summary>Список IPv4-адресов этого ПК по убыванию приоритета.</summary>
 		private static IEnumerable<string> GetLocalIpAddresses()
 		{
-			var z54 = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-			var z55 = new List<Tuple<int, string>>();
+			var seenAddresses = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			var rankedAddresses = new List<Tuple<int, string>>();
 			try
 			{
 				foreach (var adapter in NetworkInterface.GetAllNetworkInterfaces())
 				{
 					if (adapter.OperationalStatus != OperationalStatus.Up) continue;
 					if (adapter.NetworkInterfaceType == NetworkInterfaceType.Loopback || adapter.NetworkInterfaceType == NetworkInterfaceType.Tunnel) continue;
-					var z56 = adapter.GetIPProperties();
-					var z57 = (adapter.Name + StringTable.GetString48() + adapter.Description).ToLowerInvariant();
-					bool z58 = z57.Contains(StringTable.GetString530()) ||
-						z57.Contains(StringTable.GetString531()) ||
-						z57.Contains(StringTable.GetString532()) ||
-						z57.Contains(StringTable.GetString533()) ||
-						z57.Contains(StringTable.GetString534()) ||
-						z57.Contains(StringTable.GetString535()) ||
-						z57.Contains(StringTable.GetString536()) ||
-						z57.Contains(StringTable.GetString537()) ||
-						z57.Contains(StringTable.GetString538());
-					bool z59 = z56.GatewayAddresses.Any(DelegateCache.CacheHolder.IsRoutableGateway);
-					int z60 = 0;
-					if (z59) z60 += 1000;
-					if (adapter.NetworkInterfaceType == NetworkInterfaceType.Wireless80211 || adapter.NetworkInterfaceType == NetworkInterfaceType.Ethernet) z60 += 300;
-					if (z58) z60 -= 1000;
-					if (adapter.Speed > 0) z60 += (int)Math.Min(100, adapter.Speed / 10000000);
-					foreach (var z61 in z56.UnicastAddresses)
+					var ipProperties = adapter.GetIPProperties();
+					var adapterText = (adapter.Name + StringTable.GetString48() + adapter.Description).ToLowerInvariant();
+					bool isDeprioritized = adapterText.Contains(StringTable.GetString530()) ||
+						adapterText.Contains(StringTable.GetString531()) ||
+						adapterText.Contains(StringTable.GetString532()) ||
+						adapterText.Contains(StringTable.GetString533()) ||
+						adapterText.Contains(StringTable.GetString534()) ||
+						adapterText.Contains(StringTable.GetString535()) ||
+						adapterText.Contains(StringTable.GetString536()) ||
+						adapterText.Contains(StringTable.GetString537()) ||
+						adapterText.Contains(StringTable.GetString538());
+					bool hasRoutableGateway = ipProperties.GatewayAddresses.Any(DelegateCache.CacheHolder.IsRoutableGateway);
+					int priority = 0;
+					if (hasRoutableGateway) priority += 1000;
+					if (adapter.NetworkInterfaceType == NetworkInterfaceType.Wireless80211 || adapter.NetworkInterfaceType == NetworkInterfaceType.Ethernet) priority += 300;
+					if (isDeprioritized) priority -= 1000;
+					if (adapter.Speed > 0) priority += (int)Math.Min(100, adapter.Speed / 10000000);
+					foreach (var unicastInfo in ipProperties.UnicastAddresses)
 					{
-						var z62 = z61.Address;
-						if (z62.AddressFamily != AddressFamily.InterNetwork || IPAddress.IsLoopback(z62)) continue;
-						var z63 = z62.ToString();
-						if (z63.StartsWith(StringTable.GetString539(), StringComparison.Ordinal)) continue;
-						if (!z54.Add(z63)) continue;
-						z55.Add(Tuple.Create(z60, z63));
+						var ipAddress = unicastInfo.Address;
+						if (ipAddress.AddressFamily != AddressFamily.InterNetwork || IPAddress.IsLoopback(ipAddress)) continue;
+						var addressText = ipAddress.ToString();
+						if (addressText.StartsWith(StringTable.GetString539(), StringComparison.Ordinal)) continue;
+						if (!seenAddresses.Add(addressText)) continue;
+						rankedAddresses.Add(Tuple.Create(priority, addressText));
 					}
 				}
 			}
 			catch
 			{
 			}
-			return z55
-				.OrderByDescending(z27 => z27.Item1)
-				.Select(z27 => z27.Item2)
+			return rankedAddresses
+				.OrderByDescending(ranked => ranked.Item1)
+				.Select(ranked => ranked.Item2)
 				.ToList();
 		}
 
-		private static void WriteRequestLog(string y, string z)
+		private static void WriteRequestLog(string target, string command)
 		{
 			try
 			{
-				y = NormalizeSource(y, StringTable.GetString461());
-				string z1 = Path.Combine(GetDataFolder(), StringTable.GetString540(), StringTable.GetString541(), y);
-				Directory.CreateDirectory(z1);
-				string z3 = DateTime.UtcNow.ToString(StringTable.GetString542(), CultureInfo.InvariantCulture) + StringTable.GetString182() + Guid.NewGuid().ToString(StringTable.GetString105()) + StringTable.GetString258();
-				string z2 = StringTable.GetString525() + QuoteString(y) + StringTable.GetString543() + QuoteString(z) + StringTable.GetString512();
-				File.WriteAllText(Path.Combine(z1, z3), z2, UTF8);
+				target = NormalizeSource(target, StringTable.GetString461());
+				string logFolder = Path.Combine(GetDataFolder(), StringTable.GetString540(), StringTable.GetString541(), target);
+				Directory.CreateDirectory(logFolder);
+				string logFileName = DateTime.UtcNow.ToString(StringTable.GetString542(), CultureInfo.InvariantCulture) + StringTable.GetString182() + Guid.NewGuid().ToString(StringTable.GetString105()) + StringTable.GetString258();
+				string logJson = StringTable.GetString525() + QuoteString(target) + StringTable.GetString543() + QuoteString(command) + StringTable.GetString512();
+				File.WriteAllText(Path.Combine(logFolder, logFileName), logJson, UTF8);
 			}
 			catch
 			{
@@ -93,7 +93,7 @@ namespace Subtitles
 
 		private static string FindConfigFile()
 		{
-			string[] z = new[] {
+			string[] configNames = new[] {
 				StringTable.GetString544(),
 				StringTable.GetString545(),
 				StringTable.GetString546(),
@@ -102,14 +102,14 @@ namespace Subtitles
 				StringTable.GetString549(),
 				StringTable.GetString550()
 			};
-			foreach (string z3 in new[] { AppDomain.CurrentDomain.BaseDirectory, GetDataFolder() })
+			foreach (string searchFolder in new[] { AppDomain.CurrentDomain.BaseDirectory, GetDataFolder() })
 			{
-				foreach (string z1 in z)
+				foreach (string configName in configNames)
 				{
 					try
 					{
-						string z2 = Path.Combine(z3, z1);
-						if (File.Exists(z2)) return z2;
+						string configPath = Path.Combine(searchFolder, configName);
+						if (File.Exists(configPath)) return configPath;
 					}
 					catch
 					{
@@ -119,20 +119,20 @@ namespace Subtitles
 			return StringTable.GetString46();
 		}
 
-		private static string ExtractMatch(string y, string z)
+		private static string ExtractMatch(string text, string key)
 		{
-			if (string.IsNullOrEmpty(y)) return StringTable.GetString46();
-			var z1 = (new Regex(StringTable.GetString527() + Regex.Escape(z) + StringTable.GetString551(), RegexOptions.IgnoreCase)).Match(y);
-			if (!z1.Success) return StringTable.GetString46();
-			return DecodeUnicodeEscapes(z1.Groups[1].Value);
+			if (string.IsNullOrEmpty(text)) return StringTable.GetString46();
+			var keyMatch = (new Regex(StringTable.GetString527() + Regex.Escape(key) + StringTable.GetString551(), RegexOptions.IgnoreCase)).Match(text);
+			if (!keyMatch.Success) return StringTable.GetString46();
+			return DecodeUnicodeEscapes(keyMatch.Groups[1].Value);
 		}
-		private static string GetQueryParameter(string y, string z)
+		private static string GetQueryParameter(string query, string name)
 		{
-			foreach (var z1 in (y ?? StringTable.GetString46()).TrimStart('?').Split('&'))
+			foreach (var pair in (query ?? StringTable.GetString46()).TrimStart('?').Split('&'))
 			{
-				var z2 = z1.Split(new[] { '=' }, 2);
-				if (z2.Length == 2 && string.Equals(Uri.UnescapeDataString(z2[0]), z, StringComparison.OrdinalIgnoreCase))
-					return Uri.UnescapeDataString(z2[1]);
+				var parts = pair.Split(new[] { '=' }, 2);
+				if (parts.Length == 2 && string.Equals(Uri.UnescapeDataString(parts[0]), name, StringComparison.OrdinalIgnoreCase))
+					return Uri.UnescapeDataString(parts[1]);
 			}
 			return StringTable.GetString46();
 		}
@@ -142,26 +142,26 @@ namespace Subtitles
 			return Regex.Replace(y ?? StringTable.GetString46(), StringTable.GetString552(), DelegateCache.CacheHolder.DecodeEscape);
 		}
 
-		private static string QuoteString(string y)
+		private static string QuoteString(string value)
 		{
-			StringBuilder z = new StringBuilder(StringTable.GetString527());
-			string z1 = y ?? StringTable.GetString46();
-			for (int z2 = 0; z2 < z1.Length; z2++)
+			StringBuilder builder = new StringBuilder(StringTable.GetString527());
+			string text = value ?? StringTable.GetString46();
+			for (int index = 0; index < text.Length; index++)
 			{
-				char z3 = z1[z2];
-				switch (z3)
+				char character = text[index];
+				switch (character)
 				{
-					case '"': z.Append(StringTable.GetString554()); continue;
-					case '\n': z.Append(StringTable.GetString555()); continue;
-					case '\r': z.Append(StringTable.GetString556()); continue;
-					case '\t': z.Append(StringTable.GetString557()); continue;
-					case '\\': z.Append(StringTable.GetString553()); continue;
+					case '"': builder.Append(StringTable.GetString554()); continue;
+					case '\n': builder.Append(StringTable.GetString555()); continue;
+					case '\r': builder.Append(StringTable.GetString556()); continue;
+					case '\t': builder.Append(StringTable.GetString557()); continue;
+					case '\\': builder.Append(StringTable.GetString553()); continue;
 				}
-				if (z3 < ' ')
-					z.Append(StringTable.GetString558()).Append(((int)z3).ToString(StringTable.GetString559()));
-				else z.Append(z3);
+				if (character < ' ')
+					builder.Append(StringTable.GetString558()).Append(((int)character).ToString(StringTable.GetString559()));
+				else builder.Append(character);
 			}
-			return z.Append('"').ToString();
+			return builder.Append('"').ToString();
 		}
 
 		private static void OpenTarget(string y)
@@ -249,15 +249,15 @@ namespace Subtitles
 		{
 			return HttpResponse.FromText(StringTable.GetString566());
 		}
-		private HttpResponse ProcessSubtitleSource(string y)
+		private HttpResponse ProcessSubtitleSource(string body)
 		{
 			try
 			{
-				var z = new FrameRateSelector();
-				string z11 = (ExtractMatch(y, StringTable.GetString358()) ?? StringTable.GetString46()).Trim().ToLowerInvariant();
-				if (z11.Length == 0) z11 = (ExtractMatch(y, StringTable.GetString567()) ?? StringTable.GetString46()).Trim().ToLowerInvariant();
+				var rateSelector = new FrameRateSelector();
+				string z11 = (ExtractMatch(body, StringTable.GetString358()) ?? StringTable.GetString46()).Trim().ToLowerInvariant();
+				if (z11.Length == 0) z11 = (ExtractMatch(body, StringTable.GetString567()) ?? StringTable.GetString46()).Trim().ToLowerInvariant();
 				if (z11.Length == 0) z11 = StringTable.GetString210();
-				string z17 = StringTable.GetString568();
+				string sourceTitle = StringTable.GetString568();
 
 				if (z11 == StringTable.GetString210() || z11 == StringTable.GetString211())
 				{
@@ -266,178 +266,178 @@ namespace Subtitles
 					return HttpResponse.FromText(StringTable.GetString571());
 				}
 
-				string z7 = ExtractMatch(y, StringTable.GetString124());
-				if (string.IsNullOrWhiteSpace(z7)) z7 = ExtractMatch(y, StringTable.GetString372());
-				string z12 = ExtractMatch(y, StringTable.GetString373()), z13 = ExtractMatch(y, StringTable.GetString374());
-				string z3 = ExtractMatch(y, StringTable.GetString375()), z4 = ExtractMatch(y, StringTable.GetString376());
-				string z6 = ExtractMatch(y, StringTable.GetString377()), z8 = ExtractMatch(y, StringTable.GetString572());
-				string z14 = ExtractMatch(y, StringTable.GetString573()), z15 = StringTable.GetString570();
-				string z2 = ExtractMatch(y, StringTable.GetString574()), z16 = ExtractMatch(y, StringTable.GetString575()), z1 = ExtractMatch(y, StringTable.GetString576());
-				if (z16 == StringTable.GetString577()) { if (!double.TryParse(z1, NumberStyles.Float, CultureInfo.InvariantCulture, out z.rate) || !(new[] { 24d, 25d, 30d, 23.976023976023978, 29.97002997002997 }).Any(z.IsNearRate)) throw new InvalidOperationException(StringTable.GetString578()); }
+				string z7 = ExtractMatch(body, StringTable.GetString124());
+				if (string.IsNullOrWhiteSpace(z7)) z7 = ExtractMatch(body, StringTable.GetString372());
+				string requestedTable = ExtractMatch(body, StringTable.GetString373()), startColumnName = ExtractMatch(body, StringTable.GetString374());
+				string endColumnName = ExtractMatch(body, StringTable.GetString375()), textColumnName = ExtractMatch(body, StringTable.GetString376());
+				string speakerColumnName = ExtractMatch(body, StringTable.GetString377()), actorColumnName = ExtractMatch(body, StringTable.GetString572());
+				string itemsColumnName = ExtractMatch(body, StringTable.GetString573()), cueItemsJson = StringTable.GetString570();
+				string actorTableName = ExtractMatch(body, StringTable.GetString574()), requestedTimeFormat = ExtractMatch(body, StringTable.GetString575()), fpsText = ExtractMatch(body, StringTable.GetString576());
+				if (requestedTimeFormat == StringTable.GetString577()) { if (!double.TryParse(fpsText, NumberStyles.Float, CultureInfo.InvariantCulture, out rateSelector.rate) || !(new[] { 24d, 25d, 30d, 23.976023976023978, 29.97002997002997 }).Any(rateSelector.IsNearRate)) throw new InvalidOperationException(StringTable.GetString578()); }
 				if (string.IsNullOrWhiteSpace(z7)) return HttpResponse.FromText(StringTable.GetString579());
 
 				bool z18 = LicenseChecker.ShouldSkipFile(z11, z7);
 				if (z18 && !this.IsLicenseValid()) return CreateLicenseError();
 
-				List<SubtitleCue> z27;
+				List<SubtitleCue> loadedCues;
 
 				if (z11 == StringTable.GetString212() || IsSupportedExtension(z7))
 				{
-					z27 = ParseFile(z7);
-					z17 = Path.GetFileName(z7);
+					loadedCues = ParseFile(z7);
+					sourceTitle = Path.GetFileName(z7);
 					z11 = StringTable.GetString212();
 				}
 				else
 				{
-					List<NamedTable> z26;
+					List<NamedTable> sourceTables;
 					if (z11 == StringTable.GetString580() || MailRuPublicDocument.IsPublicUrl(z7))
 					{
-						z26 = MailRuPublicDocument.Read<List<NamedTable>>(z7, ReadWithRetry, null);
-						z17 = StringTable.GetString581();
+						sourceTables = MailRuPublicDocument.Read<List<NamedTable>>(z7, ReadWithRetry, null);
+						sourceTitle = StringTable.GetString581();
 						z11 = StringTable.GetString580();
 					}
 					else if (z11 == StringTable.GetString582() || YandexPublicDocument.IsPublicUrl(z7))
 					{
-						z26 = YandexPublicDocument.Read<List<NamedTable>>(z7, ReadWithRetry, null);
-						z17 = StringTable.GetString583();
+						sourceTables = YandexPublicDocument.Read<List<NamedTable>>(z7, ReadWithRetry, null);
+						sourceTitle = StringTable.GetString583();
 						z11 = StringTable.GetString582();
 					}
 					else if (z11 == StringTable.GetString584() || z7.IndexOf(StringTable.GetString585(), StringComparison.OrdinalIgnoreCase) >= 0)
 					{
-						z26 = ReadSpreadsheetWithFallback(z7);
-						z17 = StringTable.GetString455();
+						sourceTables = ReadSpreadsheetWithFallback(z7);
+						sourceTitle = StringTable.GetString455();
 						z11 = StringTable.GetString584();
 					}
 					else if (z11 == StringTable.GetString586() || z7.IndexOf(StringTable.GetString587(), StringComparison.OrdinalIgnoreCase) >= 0)
 					{
-						z26 = ReadGoogleDocument(z7);
-						z17 = StringTable.GetString588();
+						sourceTables = ReadGoogleDocument(z7);
+						sourceTitle = StringTable.GetString588();
 						z11 = StringTable.GetString586();
 					}
 					else
 					{
 						if (!File.Exists(z7)) return HttpResponse.FromText(StringTable.GetString560());
-						z26 = ReadWithRetry(z7);
-						z17 = Path.GetFileName(z7);
+						sourceTables = ReadWithRetry(z7);
+						sourceTitle = Path.GetFileName(z7);
 						z11 = StringTable.GetString136();
 					}
 
-					NamedTable z28 = FindColumnIndex(z26, z12);
-					ColumnLayout z29 = DetectColumns(z28.Rows, z13, z3, z4, z6);
-					z29.ActorColumn = FindSpeakerColumn(z28.Rows, z29, z8);
-					z27 = ReadCuesWithFormat(z28.Rows, z29, z16, z1);
-					z15 = SerializeCuesToJson(z28.Rows, z29, z27, z14);
-					var z35 = TableParser.LookupTable(z26.Select(z37 => (z37.Name, z37.Rows)), z2, z27.Select(z38 => z38.Speaker));
-					foreach (var z32 in z27)
-						if (string.IsNullOrWhiteSpace(z32.Actor) && z35.TryGetValue(TableParser.NormalizeText(z32.Speaker), out var z34)) z32.Actor = z34;
-					if (!string.IsNullOrWhiteSpace(z28.Name) && !string.Equals(z17, z28.Name, StringComparison.OrdinalIgnoreCase)) z17 += StringTable.GetString589() + z28.Name;
+					NamedTable chosenTable = FindColumnIndex(sourceTables, requestedTable);
+					ColumnLayout columnLayout = DetectColumns(chosenTable.Rows, startColumnName, endColumnName, textColumnName, speakerColumnName);
+					columnLayout.ActorColumn = FindSpeakerColumn(chosenTable.Rows, columnLayout, actorColumnName);
+					loadedCues = ReadCuesWithFormat(chosenTable.Rows, columnLayout, requestedTimeFormat, fpsText);
+					cueItemsJson = SerializeCuesToJson(chosenTable.Rows, columnLayout, loadedCues, itemsColumnName);
+					var actorsBySpeaker = TableParser.LookupTable(sourceTables.Select(t => (t.Name, t.Rows)), actorTableName, loadedCues.Select(c => c.Speaker));
+					foreach (var cue in loadedCues)
+						if (string.IsNullOrWhiteSpace(cue.Actor) && actorsBySpeaker.TryGetValue(TableParser.NormalizeText(cue.Speaker), out var actor)) cue.Actor = actor;
+					if (!string.IsNullOrWhiteSpace(chosenTable.Name) && !string.Equals(sourceTitle, chosenTable.Name, StringComparison.OrdinalIgnoreCase)) sourceTitle += StringTable.GetString589() + chosenTable.Name;
 				}
 
-				if (z27.Count == 0) return HttpResponse.FromText(StringTable.GetString590());
+				if (loadedCues.Count == 0) return HttpResponse.FromText(StringTable.GetString590());
 
 				if (z18 && !this.IsLicenseValid()) return CreateLicenseError();
 
-				SaveCues(z27, z17, z18);
-				WriteRunSummary(z11, z7, z12, z13, z3, z4, z6, z16, z1, z8, z2, z14, z15);
-				return HttpResponse.FromText(StringTable.GetString591() + QuoteString(z11) + StringTable.GetString592() + QuoteString(z17) + StringTable.GetString593() + z15 + StringTable.GetString594() + z27.Count.ToString(CultureInfo.InvariantCulture) + StringTable.GetString512());
+				SaveCues(loadedCues, sourceTitle, z18);
+				WriteRunSummary(z11, z7, requestedTable, startColumnName, endColumnName, textColumnName, speakerColumnName, requestedTimeFormat, fpsText, actorColumnName, actorTableName, itemsColumnName, cueItemsJson);
+				return HttpResponse.FromText(StringTable.GetString591() + QuoteString(z11) + StringTable.GetString592() + QuoteString(sourceTitle) + StringTable.GetString593() + cueItemsJson + StringTable.GetString594() + loadedCues.Count.ToString(CultureInfo.InvariantCulture) + StringTable.GetString512());
 			}
-			catch (Exception z)
+			catch (Exception error)
 			{
-				return HttpResponse.FromText(StringTable.GetString561() + QuoteString(z.Message) + StringTable.GetString512());
+				return HttpResponse.FromText(StringTable.GetString561() + QuoteString(error.Message) + StringTable.GetString512());
 			}
 		}
 		private static List<NamedTable> ReadGoogleDocument(string y)
 		{
 			return GooglePublicDocument.Read<List<NamedTable>>(y, ReadWithRetry, null);
 		}
-		private static List<NamedTable> ReadSpreadsheetWithFallback(string y)
+		private static List<NamedTable> ReadSpreadsheetWithFallback(string url)
 		{
-			var z10 = EnumerateCandidateUrls(y).ToList();
-			List<NamedTable> z6 = null;
-			if (z10.Count == 0) throw new InvalidOperationException(StringTable.GetString595());
-			Exception z18 = null;
-			foreach (var z11 in z10)
+			var candidateUrls = EnumerateCandidateUrls(url).ToList();
+			List<NamedTable> googleTables = null;
+			if (candidateUrls.Count == 0) throw new InvalidOperationException(StringTable.GetString595());
+			Exception lastError = null;
+			foreach (var candidateUrl in candidateUrls)
 			{
 				try
 				{
-					string z3 = DownloadText(z11);
-					if (z3.IndexOf(StringTable.GetString596(), StringComparison.OrdinalIgnoreCase) >= 0)
+					string csvText = DownloadText(candidateUrl);
+					if (csvText.IndexOf(StringTable.GetString596(), StringComparison.OrdinalIgnoreCase) >= 0)
 						throw new InvalidOperationException(StringTable.GetString597());
-					var z4 = ParseCsvRows(z3, ',');
-					if (z4.Count > 0)
+					var csvRows = ParseCsvRows(csvText, ',');
+					if (csvRows.Count > 0)
 					{
-						if (Regex.IsMatch(y ?? StringTable.GetString46(), StringTable.GetString598()))
+						if (Regex.IsMatch(url ?? StringTable.GetString46(), StringTable.GetString598()))
 						{
-							try { z6 = GooglePublicDocument.Read<List<NamedTable>>(y, ReadWithRetry, null); ApplyColorMapping(z4, z6); } catch { }
+							try { googleTables = GooglePublicDocument.Read<List<NamedTable>>(url, ReadWithRetry, null); ApplyColorMapping(csvRows, googleTables); } catch { }
 						}
-						try { ApplyColorMapping(z4, FetchPublicSheet(y)); } catch { }
-						return new[]{ new NamedTable(StringTable.GetString455(), z4) }.Concat(z6 ?? new List<NamedTable>()).ToList();
+						try { ApplyColorMapping(csvRows, FetchPublicSheet(url)); } catch { }
+						return new[]{ new NamedTable(StringTable.GetString455(), csvRows) }.Concat(googleTables ?? new List<NamedTable>()).ToList();
 					}
 				}
-				catch (Exception z17) { z18 = z17; }
+				catch (Exception error) { lastError = error; }
 			}
-			throw new InvalidOperationException(z18 == null ? StringTable.GetString599() : z18.Message);
+			throw new InvalidOperationException(lastError == null ? StringTable.GetString599() : lastError.Message);
 		}
 
-		private static void ApplyColorMapping(List<List<string>> y, List<NamedTable> z)
+		private static void ApplyColorMapping(List<List<string>> csvRows, List<NamedTable> sheetTables)
 		{
-			var aa = new LayoutDetector();
-			aa.layout = DetectColumns(y, StringTable.GetString46(), StringTable.GetString46(), StringTable.GetString46(), StringTable.GetString46());
-			var z1 = y.Select(aa.PairRowWithLabel).Where(aa.HasLabelRow).ToList();
-			if (z1.Count == 0) return;
+			var csvDetector = new LayoutDetector();
+			csvDetector.layout = DetectColumns(csvRows, StringTable.GetString46(), StringTable.GetString46(), StringTable.GetString46(), StringTable.GetString46());
+			var labelledRows = csvRows.Select(csvDetector.PairRowWithLabel).Where(csvDetector.HasLabelRow).ToList();
+			if (labelledRows.Count == 0) return;
 
-			var z15 = new List<(ColumnLayout, List<List<string>>)>();
-			foreach (var z24 in z)
+			var matchingTables = new List<(ColumnLayout, List<List<string>>)>();
+			foreach (var sheetTable in sheetTables)
 			{
 				try
 				{
-					var aac = new MappedValueFilter();
-					aac.map = DetectColumns(z24.Rows, StringTable.GetString46(), StringTable.GetString46(), StringTable.GetString46(), StringTable.GetString46());
-					var z16 = z24.Rows.Skip(aac.map.DataRow).Where(aac.HasMappedValue).ToList();
-					if (z16.Select(aac.GetMappedValue).SequenceEqual(z1.Select(z26 => z26.Item3)))
-						z15.Add((aac.map, z16));
+					var sheetFilter = new MappedValueFilter();
+					sheetFilter.map = DetectColumns(sheetTable.Rows, StringTable.GetString46(), StringTable.GetString46(), StringTable.GetString46(), StringTable.GetString46());
+					var tableRows = sheetTable.Rows.Skip(sheetFilter.map.DataRow).Where(sheetFilter.HasMappedValue).ToList();
+					if (tableRows.Select(sheetFilter.GetMappedValue).SequenceEqual(labelledRows.Select(labelled => labelled.Item3)))
+						matchingTables.Add((sheetFilter.map, tableRows));
 				}
 				catch { }
 			}
-			if (z15.Count != 1) return;
-			var z17 = z15[0];
+			if (matchingTables.Count != 1) return;
+			var matchingTable = matchingTables[0];
 
-			for (int z18 = 0; z18 < z1.Count; z18++)
+			for (int i = 0; i < labelledRows.Count; i++)
 			{
-				var z22 = new ColorPalette();
-				z22.AddRange(z1[z18].Item1);
-				z22.Colors.AddRange(z1[z18].Item1 is ColorPalette z23 ? z23.Colors : Enumerable.Repeat(StringTable.GetString46(), z22.Count));
-				if (z17.Item2[z18] is ColorPalette z19)
-					foreach (var z21 in new[] { (aa.layout.SpeakerColumn, z17.Item1.SpeakerColumn) })
-						if (z21.Item1 >= 0 && z21.Item1 < z22.Count && z21.Item2 >= 0 && z21.Item2 < z19.Colors.Count && z19.Colors[z21.Item2].Length > 0) z22.Colors[z21.Item1] = z19.Colors[z21.Item2];
-				y[z1[z18].Item2] = z22;
+				var coloredRow = new ColorPalette();
+				coloredRow.AddRange(labelledRows[i].Item1);
+				coloredRow.Colors.AddRange(labelledRows[i].Item1 is ColorPalette csvPalette ? csvPalette.Colors : Enumerable.Repeat(StringTable.GetString46(), coloredRow.Count));
+				if (matchingTable.Item2[i] is ColorPalette sheetPalette)
+					foreach (var speakerColumns in new[] { (csvDetector.layout.SpeakerColumn, matchingTable.Item1.SpeakerColumn) })
+						if (speakerColumns.Item1 >= 0 && speakerColumns.Item1 < coloredRow.Count && speakerColumns.Item2 >= 0 && speakerColumns.Item2 < sheetPalette.Colors.Count && sheetPalette.Colors[speakerColumns.Item2].Length > 0) coloredRow.Colors[speakerColumns.Item1] = sheetPalette.Colors[speakerColumns.Item2];
+				csvRows[labelledRows[i].Item2] = coloredRow;
 			}
 		}
 
-		private static string DownloadText(string y)
+		private static string DownloadText(string url)
 		{
-			using (var z = new HttpClientHandler { AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate })
-			using (var z4 = new HttpClient(z) { Timeout = TimeSpan.FromSeconds(15) })
+			using (var handler = new HttpClientHandler { AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate })
+			using (var httpClient = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(15) })
 			{
-				z4.DefaultRequestHeaders.UserAgent.ParseAdd(StringTable.GetString600());
-				z4.DefaultRequestHeaders.Accept.ParseAdd(StringTable.GetString601());
-				return Encoding.UTF8.GetString(z4.GetByteArrayAsync(y).GetAwaiter().GetResult());
+				httpClient.DefaultRequestHeaders.UserAgent.ParseAdd(StringTable.GetString600());
+				httpClient.DefaultRequestHeaders.Accept.ParseAdd(StringTable.GetString601());
+				return Encoding.UTF8.GetString(httpClient.GetByteArrayAsync(url).GetAwaiter().GetResult());
 			}
 		}
-		private static List<NamedTable> ReadWithRetry(string y)
+		private static List<NamedTable> ReadWithRetry(string path)
 		{
-			int z = 0;
+			int attempt = 0;
 			for (; ; )
 			{
 				try
 				{
-					return ParseByExtension(y);
+					return ParseByExtension(path);
 				}
-				catch (Exception z1) when (z < 3 && (z1 is IOException || z1 is InvalidDataException || z1 is XmlException))
+				catch (Exception error) when (attempt < 3 && (error is IOException || error is InvalidDataException || error is XmlException))
 				{
 					Thread.Sleep(150);
 				}
-				z++;
+				attempt++;
 			}
 		}
 
@@ -455,14 +455,14 @@ namespace Subtitles
 			throw new InvalidOperationException(StringTable.GetString602());
 		}
 
-		private static NamedTable FindColumnIndex(List<NamedTable> y, string z)
+		private static NamedTable FindColumnIndex(List<NamedTable> tables, string name)
 		{
-			var aac = new TableNameFilter();
-			aac.tableName = z;
-			if (y == null || y.Count == 0) throw new InvalidOperationException(StringTable.GetString603());
-			if (!string.IsNullOrWhiteSpace(aac.tableName))
-				{ var z1 = y.FirstOrDefault(aac.IsNamedTable); if (z1 != null) return z1; }
-			return y.Where(DelegateCache.CacheHolder.HasRows).OrderByDescending(DelegateCache.CacheHolder.CountFirstRows).First();
+			var nameFilter = new TableNameFilter();
+			nameFilter.tableName = name;
+			if (tables == null || tables.Count == 0) throw new InvalidOperationException(StringTable.GetString603());
+			if (!string.IsNullOrWhiteSpace(nameFilter.tableName))
+				{ var namedTable = tables.FirstOrDefault(nameFilter.IsNamedTable); if (namedTable != null) return namedTable; }
+			return tables.Where(DelegateCache.CacheHolder.HasRows).OrderByDescending(DelegateCache.CacheHolder.CountFirstRows).First();
 		}
 		private static bool IsSupportedExtension(string y)
 		{
