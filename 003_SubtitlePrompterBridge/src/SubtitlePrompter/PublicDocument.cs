@@ -218,7 +218,7 @@ public static class MailRuPublicDocument
     {
         JsonElement result = root.RootElement;
         if (!result.TryGetProperty("status", out JsonElement status) || !status.TryGetInt32(out int code)) throw new InvalidOperationException("Mail.ru вернул неверные данные публичного файла.");
-        Http(code);
+        RequireSuccess(code);
         if (!result.TryGetProperty("body", out JsonElement body) || body.ValueKind != JsonValueKind.Object) throw new InvalidOperationException("Mail.ru вернул неверные данные публичного файла.");
         return body;
     }
@@ -253,7 +253,7 @@ public static class MailRuPublicDocument
             HttpResponseMessage response = client.GetAsync(uri, HttpCompletionOption.ResponseHeadersRead, cancel).GetAwaiter().GetResult();
             if ((int)response.StatusCode >= 300 && (int)response.StatusCode < 400 && response.Headers.Location is not null)
             { url = new Uri(uri, response.Headers.Location).AbsoluteUri; response.Dispose(); continue; }
-            try { Http((int)response.StatusCode); return response; }
+            try { RequireSuccess((int)response.StatusCode); return response; }
             catch { response.Dispose(); throw; }
         }
         throw new InvalidOperationException("Mail.ru вернул неверные данные публичного файла.");
@@ -261,7 +261,7 @@ public static class MailRuPublicDocument
 
     /// <summary>Converts Mail.ru HTTP status codes to Cyrillic user diagnostics.</summary>
     /// <param name="status">HTTP status code.</param>
-    private static void Http(int status)
+    private static void RequireSuccess(int status)
     {
         if (status is 403 or 401) throw new InvalidOperationException("Mail.ru скрыл публичную ссылку.");
         if (status == 404) throw new InvalidOperationException("Mail.ru не нашел публичную ссылку.");
@@ -281,13 +281,13 @@ public static class GooglePublicDocument
     {
         if (!Uri.TryCreate(url, UriKind.Absolute, out Uri? original) || original.Scheme != Uri.UriSchemeHttps || original.Host != "docs.google.com" || !original.IsDefaultPort || original.UserInfo.Length > 0)
             throw new InvalidOperationException("Ожидалась публичная ссылка Google.");
-        bool slides = original.AbsolutePath.StartsWith("/spreadsheets/", StringComparison.Ordinal);
-        string kind = slides ? "spreadsheets" : "document";
-        string ext = slides ? "xlsx" : "docx";
+        bool isSpreadsheet = original.AbsolutePath.StartsWith("/spreadsheets/", StringComparison.Ordinal);
+        string kind = isSpreadsheet ? "spreadsheets" : "document";
+        string ext = isSpreadsheet ? "xlsx" : "docx";
         string id = Regex.Match(original.AbsolutePath, "^/" + kind + "/d/e/([^/]+)/pub$").Groups[1].Value;
         if (id.Length == 0) throw new InvalidOperationException("Ожидалась публичная ссылка Google.");
         bool own = client is null; client ??= new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { Timeout = TimeSpan.FromSeconds(20) };
-        using CancellationTokenSource operation = new(TimeSpan.FromSeconds(slides ? 15 : 60));
+        using CancellationTokenSource operation = new(TimeSpan.FromSeconds(isSpreadsheet ? 15 : 60));
         string source = Path.Combine(Path.GetTempPath(), "google-public-" + Guid.NewGuid().ToString("N") + "." + ext);
         try
         {
@@ -309,7 +309,7 @@ public static class GooglePublicDocument
                     byte[] buffer = new byte[81920]; int n;
                     while ((n = input.ReadAsync(buffer.AsMemory(), operation.Token).AsTask().GetAwaiter().GetResult()) > 0) { if (output.Length + n > 64L * 1024 * 1024) throw new InvalidOperationException("Публичный документ Google слишком большой."); output.Write(buffer, 0, n); }
                 }
-                using (ZipArchive archive = ZipFile.OpenRead(source)) { if (archive.Entries.Count > 10000 || archive.Entries.Sum(b => b.Length) > 256L * 1024 * 1024) throw new InvalidOperationException("Публичный документ Google слишком большой."); if (archive.GetEntry(slides ? "xl/workbook.xml" : "word/document.xml") is null) throw new InvalidOperationException("Google не дал открыть этот документ: проверьте доступ «по ссылке» или сначала публикацию."); }
+                using (ZipArchive archive = ZipFile.OpenRead(source)) { if (archive.Entries.Count > 10000 || archive.Entries.Sum(b => b.Length) > 256L * 1024 * 1024) throw new InvalidOperationException("Публичный документ Google слишком большой."); if (archive.GetEntry(isSpreadsheet ? "xl/workbook.xml" : "word/document.xml") is null) throw new InvalidOperationException("Google не дал открыть этот документ: проверьте доступ «по ссылке» или сначала публикацию."); }
                 return reader(source);
             }
             throw new InvalidOperationException("Google не дал открыть этот документ: проверьте доступ «по ссылке» или сначала публикацию.");
