@@ -455,13 +455,13 @@ namespace Subtitles
                 {
                     continue;
                 }
-                bool manual;
+                bool hostsAlive;
                 lock (_gate)
                 {
                     PruneHosts();
-                    manual = _hostHeartbeats.Count > 0;
+                    hostsAlive = _hostHeartbeats.Count > 0;
                 }
-                if (!manual)
+                if (!hostsAlive)
                 {
                     Shutdown();
                 }

@@ -27,12 +27,12 @@ internal sealed partial class ActorHostContext : ApplicationContext
 {
 
 
-    private static void WriteRunSummary(string first, string second, string third, string fourth, string fifth, string sixth, string seventh, string eighth = "", string ninth = "30", string tenth = "", string eleventh = "", string twelfth = "", string itemsJson = "[]")
+    private static void WriteRunSummary(string kind, string source, string tableName, string startColumn, string endColumn, string textColumn, string speakerColumn, string timeFormat = "", string fps = "30", string actorColumn = "", string actorTable = "", string itemsColumn = "", string itemsJson = "[]")
     {
         Directory.CreateDirectory(GetDataFolder());
-        var json = StringTable.GetString664() + QuoteString(first) + StringTable.GetString665() + QuoteString(second) + StringTable.GetString666() + QuoteString(third) + StringTable.GetString667() + QuoteString(fourth) + StringTable.GetString668()
-            + QuoteString(fifth) + StringTable.GetString669() + QuoteString(sixth) + StringTable.GetString670() + QuoteString(seventh) + StringTable.GetString671() + QuoteString(tenth) + StringTable.GetString672() + QuoteString(twelfth) + StringTable.GetString593() + itemsJson + StringTable.GetString673() + QuoteString(eleventh) + StringTable.GetString674() + QuoteString(eighth) + StringTable.GetString675()
-            + QuoteString(ninth) + StringTable.GetString676() + QuoteString(DateTime.UtcNow.ToString(StringTable.GetString677(), CultureInfo.InvariantCulture)) + StringTable.GetString512();
+        var json = StringTable.GetString664() + QuoteString(kind) + StringTable.GetString665() + QuoteString(source) + StringTable.GetString666() + QuoteString(tableName) + StringTable.GetString667() + QuoteString(startColumn) + StringTable.GetString668()
+            + QuoteString(endColumn) + StringTable.GetString669() + QuoteString(textColumn) + StringTable.GetString670() + QuoteString(speakerColumn) + StringTable.GetString671() + QuoteString(actorColumn) + StringTable.GetString672() + QuoteString(itemsColumn) + StringTable.GetString593() + itemsJson + StringTable.GetString673() + QuoteString(actorTable) + StringTable.GetString674() + QuoteString(timeFormat) + StringTable.GetString675()
+            + QuoteString(fps) + StringTable.GetString676() + QuoteString(DateTime.UtcNow.ToString(StringTable.GetString677(), CultureInfo.InvariantCulture)) + StringTable.GetString512();
         File.WriteAllText(GetLogFilePath(), json, new UTF8Encoding(false));
     }
 
