@@ -212,7 +212,7 @@ private static List<SubtitleCue> ReadCuesWithFormat(List<List<string>> rows, Col
         double? end = layout.EndColumn >= 0 ? ParseTimecode(GetCell(row, layout.EndColumn), settings.timeFormat, settings.documentFps) : null;
         string text = layout.TextColumn >= 0 ? CleanText(GetCell(row, layout.TextColumn)) : StringTable.GetString46();
         string speaker = layout.SpeakerColumn >= 0 ? CleanText(GetCell(row, layout.SpeakerColumn)) : StringTable.GetString46();
-        if (IsEmptyRow(speaker)) speaker = StringTable.GetString46();
+        if (IsEmptyValue(speaker)) speaker = StringTable.GetString46();
         cues.Add(new SubtitleCue
         {
             SourceRow = rowIndex,
@@ -271,13 +271,13 @@ private static int GuessSpeakerColumn(List<List<string>> rows, int dataRow, int 
         for (int row = dataRow; row < Math.Min(rows.Count, dataRow + 80); row++)
         {
             string value = CleanText(GetCell(rows[row], column));
-            if (value.Length > 0 && !IsEmptyRow(value) && ParseTime(value, false) == null && value.Length <= 48) score++;
+            if (value.Length > 0 && !IsEmptyValue(value) && ParseTime(value, false) == null && value.Length <= 48) score++;
         }
         if (score > bestScore) { bestScore = score; bestColumn = column; }
     }
     return bestScore >= 2 ? bestColumn : -1;
 }
-private static bool IsEmptyRow(string value) => Regex.IsMatch(CleanText(value), StringTable.Gp());
+private static bool IsEmptyValue(string value) => Regex.IsMatch(CleanText(value), StringTable.Gp());
 private static int FindSpeakerColumn(List<List<string>> rows, ColumnLayout layout, string columnName)
 {
     if (!string.IsNullOrWhiteSpace(columnName))
