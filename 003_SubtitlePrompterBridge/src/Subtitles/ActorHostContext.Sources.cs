@@ -137,9 +137,9 @@ namespace Subtitles
 			return StringTable.GetString46();
 		}
 
-		private static string DecodeUnicodeEscapes(string y)
+		private static string DecodeUnicodeEscapes(string text)
 		{
-			return Regex.Replace(y ?? StringTable.GetString46(), StringTable.GetString552(), DelegateCache.CacheHolder.DecodeEscape);
+			return Regex.Replace(text ?? StringTable.GetString46(), StringTable.GetString552(), DelegateCache.CacheHolder.DecodeEscape);
 		}
 
 		private static string QuoteString(string value)
@@ -164,54 +164,54 @@ namespace Subtitles
 			return builder.Append('"').ToString();
 		}
 
-		private static void OpenTarget(string y)
+		private static void OpenTarget(string target)
 		{
 			try
 			{
-				Process.Start(new ProcessStartInfo { FileName = y, UseShellExecute = true });
+				Process.Start(new ProcessStartInfo { FileName = target, UseShellExecute = true });
 			}
 			catch
 			{
 			}
 		}
 
-		private static HttpResponse LoadFile(string y)
+		private static HttpResponse LoadFile(string path)
 		{
 			try
 			{
-				if (string.IsNullOrWhiteSpace(y) || !File.Exists(y))
+				if (string.IsNullOrWhiteSpace(path) || !File.Exists(path))
 					return HttpResponse.FromText(StringTable.GetString560());
-				return HttpResponse.FromText(SerializeFile(y));
+				return HttpResponse.FromText(SerializeFile(path));
 
 			}
-			catch (Exception z)
+			catch (Exception error)
 			{
-				return HttpResponse.FromText(StringTable.GetString561() + QuoteString(z.Message) + StringTable.GetString512());
+				return HttpResponse.FromText(StringTable.GetString561() + QuoteString(error.Message) + StringTable.GetString512());
 			}
 		}
 
-		private static HttpResponse LoadGoogleDocument(string y)
+		private static HttpResponse LoadGoogleDocument(string url)
 		{
-			try { return HttpResponse.FromText(BuildSheetsJson(ReadGoogleDocument(y))); }
-			catch (Exception z) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(z.Message) + StringTable.GetString512()); }
+			try { return HttpResponse.FromText(BuildSheetsJson(ReadGoogleDocument(url))); }
+			catch (Exception error) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(error.Message) + StringTable.GetString512()); }
 		}
 
-		private static HttpResponse LoadSheetDocument(string y)
+		private static HttpResponse LoadSheetDocument(string url)
 		{
-			try { return HttpResponse.FromText(BuildSheetsJson(ReadSpreadsheetWithFallback(y))); }
-			catch (Exception z) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(z.Message) + StringTable.GetString512()); }
+			try { return HttpResponse.FromText(BuildSheetsJson(ReadSpreadsheetWithFallback(url))); }
+			catch (Exception error) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(error.Message) + StringTable.GetString512()); }
 		}
 
-		private static HttpResponse LoadYandexDocument(string y)
+		private static HttpResponse LoadYandexDocument(string url)
 		{
-			try { return HttpResponse.FromText(BuildSheetsJson(YandexPublicDocument.Read<List<NamedTable>>(y, ReadWithRetry, null))); }
-			catch (Exception z) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(z.Message) + StringTable.GetString512()); }
+			try { return HttpResponse.FromText(BuildSheetsJson(YandexPublicDocument.Read<List<NamedTable>>(url, ReadWithRetry, null))); }
+			catch (Exception error) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(error.Message) + StringTable.GetString512()); }
 		}
 
-		private static HttpResponse LoadMailRuDocument(string y)
+		private static HttpResponse LoadMailRuDocument(string url)
 		{
-			try { return HttpResponse.FromText(BuildSheetsJson(MailRuPublicDocument.Read<List<NamedTable>>(y, ReadWithRetry, null))); }
-			catch (Exception z) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(z.Message) + StringTable.GetString512()); }
+			try { return HttpResponse.FromText(BuildSheetsJson(MailRuPublicDocument.Read<List<NamedTable>>(url, ReadWithRetry, null))); }
+			catch (Exception error) { return HttpResponse.FromText(StringTable.GetString561() + QuoteString(error.Message) + StringTable.GetString512()); }
 		}
 
 		private static HttpResponse GetStatusReport()
@@ -346,9 +346,9 @@ namespace Subtitles
 				return HttpResponse.FromText(StringTable.GetString561() + QuoteString(error.Message) + StringTable.GetString512());
 			}
 		}
-		private static List<NamedTable> ReadGoogleDocument(string y)
+		private static List<NamedTable> ReadGoogleDocument(string url)
 		{
-			return GooglePublicDocument.Read<List<NamedTable>>(y, ReadWithRetry, null);
+			return GooglePublicDocument.Read<List<NamedTable>>(url, ReadWithRetry, null);
 		}
 		private static List<NamedTable> ReadSpreadsheetWithFallback(string url)
 		{
@@ -441,17 +441,17 @@ namespace Subtitles
 			}
 		}
 
-		private static List<NamedTable> ParseByExtension(string y)
+		private static List<NamedTable> ParseByExtension(string path)
 		{
-			string z = Path.GetExtension(y).ToLowerInvariant();
-			if (z == StringTable.GetString93() || z == StringTable.GetString94())
-				return LoadAllSheetTables(y);
-			if (z == StringTable.GetString95())
-				return LoadSingleSheetTables(y);
-			if (z == StringTable.GetString96())
-				return new List<NamedTable>{ new NamedTable(Path.GetFileName(y), ParseCsvRows(ReadSourceText(y), ',')) };
-			if (z == StringTable.GetString97() || z == StringTable.GetString98())
-				return new List<NamedTable>{ new NamedTable(Path.GetFileName(y), ParseCsvRows(ReadSourceText(y), '\t')) };
+			string extension = Path.GetExtension(path).ToLowerInvariant();
+			if (extension == StringTable.GetString93() || extension == StringTable.GetString94())
+				return LoadAllSheetTables(path);
+			if (extension == StringTable.GetString95())
+				return LoadSingleSheetTables(path);
+			if (extension == StringTable.GetString96())
+				return new List<NamedTable>{ new NamedTable(Path.GetFileName(path), ParseCsvRows(ReadSourceText(path), ',')) };
+			if (extension == StringTable.GetString97() || extension == StringTable.GetString98())
+				return new List<NamedTable>{ new NamedTable(Path.GetFileName(path), ParseCsvRows(ReadSourceText(path), '\t')) };
 			throw new InvalidOperationException(StringTable.GetString602());
 		}
 
@@ -464,10 +464,10 @@ namespace Subtitles
 				{ var namedTable = tables.FirstOrDefault(nameFilter.IsNamedTable); if (namedTable != null) return namedTable; }
 			return tables.Where(DelegateCache.CacheHolder.HasRows).OrderByDescending(DelegateCache.CacheHolder.CountFirstRows).First();
 		}
-		private static bool IsSupportedExtension(string y)
+		private static bool IsSupportedExtension(string path)
 		{
-			string z = Path.GetExtension(y ?? StringTable.GetString46()).ToLowerInvariant();
-			return new[] { StringTable.GetString213(), StringTable.GetString408(), StringTable.GetString403(), StringTable.GetString404(), StringTable.GetString409(), StringTable.GetString413(), StringTable.GetString414(), StringTable.GetString257(), StringTable.GetString604(), StringTable.GetString605(), StringTable.GetString606(), StringTable.GetString607(), StringTable.GetString410() }.Contains(z);
+			string extension = Path.GetExtension(path ?? StringTable.GetString46()).ToLowerInvariant();
+			return new[] { StringTable.GetString213(), StringTable.GetString408(), StringTable.GetString403(), StringTable.GetString404(), StringTable.GetString409(), StringTable.GetString413(), StringTable.GetString414(), StringTable.GetString257(), StringTable.GetString604(), StringTable.GetString605(), StringTable.GetString606(), StringTable.GetString607(), StringTable.GetString410() }.Contains(extension);
 		}
 	}
 }
