@@ -13,7 +13,7 @@ internal static class TableParser
 
     internal static bool IsValueHeader(string? text) => Regex.IsMatch(NormalizeText(text), StringTable.GetString50());
 
-    internal static int FindHeaderRow(IEnumerable<string> cells) => cells.ToList().FindIndex(IsValueHeader);
+    internal static int FindValueHeaderColumn(IEnumerable<string> cells) => cells.ToList().FindIndex(IsValueHeader);
 
     internal static Dictionary<string, string> LookupTable(IEnumerable<(string Name, List<List<string>> Rows)> tables, string? name, IEnumerable<string>? knownNames = null)
     {

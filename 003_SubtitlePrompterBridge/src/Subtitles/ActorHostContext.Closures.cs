@@ -146,7 +146,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
 
     private sealed class CueBlockRewriter
     {
-        public string Extension2;
+        public string FileExtension;
         public Dictionary<int, SubtitleCue> changes;
         public Dictionary<int, SubtitleCue> original;
         public string newline;

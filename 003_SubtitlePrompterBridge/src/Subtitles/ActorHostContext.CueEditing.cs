@@ -195,18 +195,18 @@ namespace Subtitles
                 else
                 {
                     var tables = ReadWithRetry(tempPath);
-                    converter.chosen = FindColumnIndex(tables, table);
+                    converter.chosen = PickTable(tables, table);
                     converter.edit.Table = converter.chosen.Name;
                     converter.edit.Layout = DetectColumns(converter.chosen.Rows, startColumn, endColumn, textColumn, speakerColumn);
-                    converter.edit.Layout.ActorColumn = FindSpeakerColumn(converter.chosen.Rows, converter.edit.Layout, StringTable.GetString46());
+                    converter.edit.Layout.ActorColumn = FindActorColumn(converter.chosen.Rows, converter.edit.Layout, StringTable.GetString46());
                     using (var settingsDoc = JsonDocument.Parse(settings))
                     {
                         if (settingsDoc.RootElement.TryGetProperty(StringTable.GetString572(), out var actorColumn))
                         {
-                            converter.edit.Layout.ActorColumn = FindSpeakerColumn(converter.chosen.Rows, converter.edit.Layout, actorColumn.GetString() ?? StringTable.GetString46());
+                            converter.edit.Layout.ActorColumn = FindActorColumn(converter.chosen.Rows, converter.edit.Layout, actorColumn.GetString() ?? StringTable.GetString46());
                         }
                     }
-                    converter.edit.Cues = FormatCueLine(converter.chosen.Rows, converter.edit.Layout);
+                    converter.edit.Cues = ReadCues(converter.chosen.Rows, converter.edit.Layout);
                     using (var settingsDoc = JsonDocument.Parse(settings))
                     {
                         var actorTable = settingsDoc.RootElement.TryGetProperty(StringTable.GetString574(), out var tableName) ? tableName.GetString() : StringTable.GetString46();

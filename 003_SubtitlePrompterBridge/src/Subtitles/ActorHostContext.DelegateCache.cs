@@ -48,7 +48,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             internal static bool HasRows(NamedTable y) => y.Rows.Count > 0;
             internal static int CountFirstRows(NamedTable y) => y.Rows.Count;
             internal static bool HasElementText(IElement y) => !string.IsNullOrWhiteSpace(y.TextContent);
-            // The rows LoadSingleSheetTables keeps, so that "Table N" and SourceRow point at the same nodes.
+            // The rows LoadWordTables keeps, so that "Table N" and SourceRow point at the same nodes.
             internal static List<XmlNode> GetFilteredChildren(XmlNode y) => y.ChildNodes.Cast<XmlNode>().Where(IsRowTagNode).Where(row => row.ChildNodes.Cast<XmlNode>().Where(IsTextTagNode).Any(cell => GetNodeText(cell).Trim().Length > 0)).ToList();
             internal static bool HasAnyNodes(List<XmlNode> y) => y.Count > 0;
             internal static bool HasRowItems(NamedTable y) => y.Rows.Count > 0;

@@ -310,7 +310,7 @@ namespace Subtitles
 
             if (extension == StringTable.fR() || extension == StringTable.fr() || (extension == StringTable.dX() && System.Text.RegularExpressions.Regex.IsMatch(text, StringTable.fy(), System.Text.RegularExpressions.RegexOptions.Multiline)))
             {
-                return System.Text.RegularExpressions.Regex.Replace(text, StringTable.Ht(), new CueIndexCounter { Rewriter = new CueBlockRewriter { Extension2 = extension, original = original, changes = changes, newline = newline } }.ReplaceMatch);
+                return System.Text.RegularExpressions.Regex.Replace(text, StringTable.Ht(), new CueIndexCounter { Rewriter = new CueBlockRewriter { FileExtension = extension, original = original, changes = changes, newline = newline } }.ReplaceMatch);
             }
             if (extension == StringTable.fQ() || extension == StringTable.fq())
             {
@@ -354,7 +354,7 @@ namespace Subtitles
             Shutdown();
         }
 
-        internal static string QuoteField2(string value)
+        internal static string QuoteTsvField(string value)
         {
             return StringTable.Fd() + value.Replace(StringTable.Fd(), StringTable.Hv()) + StringTable.Fd();
         }

@@ -235,7 +235,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
                         speaker.IndexOfAny(new[] { '\r', '\n', '\t', '\0' }) < 0))
                 throw new InvalidOperationException(StringTable.GetString393());
             builder.Append(FormatTimecode(start, '.')).Append('\t').Append(FormatTimecode(end, '.')).Append('\t').Append(
-                QuoteField2(text)).Append('\t').Append(QuoteField2(speaker)).Append(StringTable.GetString394());
+                QuoteTsvField(text)).Append('\t').Append(QuoteTsvField(speaker)).Append(StringTable.GetString394());
         }
         return new UTF8Encoding(true).GetPreamble().Concat(Encoding.UTF8
             .GetBytes(builder.ToString())).ToArray();

@@ -24,7 +24,7 @@ namespace Subtitles
             internal string ReplaceMatch(Match y)
             {
                 string text = y.Value;
-                if (Rewriter.Extension2 == StringTable.GetString606())
+                if (Rewriter.FileExtension == StringTable.GetString606())
                 {
                     var timestamps = Regex.Matches(text, StringTable.GetString619());
                     if (timestamps.Count == 0) return text;
@@ -33,14 +33,14 @@ namespace Subtitles
                     if (!Enumerable.Range(first, timestamps.Count).Any(Rewriter.changes.ContainsKey)) return text;
                     return string.Join(Rewriter.newline, Enumerable.Range(first, timestamps.Count).Select(Rewriter.FormatIndex ??= new Func<int, string>(Rewriter.FormatLrcLine)));
                 }
-                var pattern = Rewriter.Extension2 == StringTable.GetString607() ? StringTable.GetString1249() : StringTable.GetString1248();
+                var pattern = Rewriter.FileExtension == StringTable.GetString607() ? StringTable.GetString1249() : StringTable.GetString1248();
                 var line = Regex.Match(text, pattern);
                 if (!line.Success) return text;
                 int i = index++;
                 if (!Rewriter.changes.TryGetValue(i, out var cue)) return text;
-                var per = Rewriter.Extension2 == StringTable.GetString607() ? 10 : 25;
-                var divider = Rewriter.Extension2 == StringTable.GetString607() ? StringTable.GetString896() : StringTable.GetString1244();
-                var suffix = Rewriter.Extension2 == StringTable.GetString607() ? StringTable.GetString897() : StringTable.GetString512();
+                var per = Rewriter.FileExtension == StringTable.GetString607() ? 10 : 25;
+                var divider = Rewriter.FileExtension == StringTable.GetString607() ? StringTable.GetString896() : StringTable.GetString1244();
+                var suffix = Rewriter.FileExtension == StringTable.GetString607() ? StringTable.GetString897() : StringTable.GetString512();
                 return line.Groups[1].Value + divider + Math.Round(cue.Start * per) + suffix + divider + Math.Round(cue.End * per) + suffix + cue.Text.Replace(StringTable.GetString402(), StringTable.GetString167());
             }
         }

@@ -322,9 +322,9 @@ namespace Subtitles
 						z11 = StringTable.GetString136();
 					}
 
-					NamedTable chosenTable = FindColumnIndex(sourceTables, requestedTable);
+					NamedTable chosenTable = PickTable(sourceTables, requestedTable);
 					ColumnLayout columnLayout = DetectColumns(chosenTable.Rows, startColumnName, endColumnName, textColumnName, speakerColumnName);
-					columnLayout.ActorColumn = FindSpeakerColumn(chosenTable.Rows, columnLayout, actorColumnName);
+					columnLayout.ActorColumn = FindActorColumn(chosenTable.Rows, columnLayout, actorColumnName);
 					loadedCues = ReadCuesWithFormat(chosenTable.Rows, columnLayout, requestedTimeFormat, fpsText);
 					cueItemsJson = SerializeCuesToJson(chosenTable.Rows, columnLayout, loadedCues, itemsColumnName);
 					var actorsBySpeaker = TableParser.LookupTable(sourceTables.Select(t => (t.Name, t.Rows)), actorTableName, loadedCues.Select(c => c.Speaker));
@@ -447,7 +447,7 @@ namespace Subtitles
 			if (extension == StringTable.GetString93() || extension == StringTable.GetString94())
 				return LoadAllSheetTables(path);
 			if (extension == StringTable.GetString95())
-				return LoadSingleSheetTables(path);
+				return LoadWordTables(path);
 			if (extension == StringTable.GetString96())
 				return new List<NamedTable>{ new NamedTable(Path.GetFileName(path), ParseCsvRows(ReadSourceText(path), ',')) };
 			if (extension == StringTable.GetString97() || extension == StringTable.GetString98())
@@ -455,7 +455,7 @@ namespace Subtitles
 			throw new InvalidOperationException(StringTable.GetString602());
 		}
 
-		private static NamedTable FindColumnIndex(List<NamedTable> tables, string name)
+		private static NamedTable PickTable(List<NamedTable> tables, string name)
 		{
 			var nameFilter = new TableNameFilter();
 			nameFilter.tableName = name;

@@ -101,7 +101,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
 
     private static string ReadSourceText(string path) { using var reader = new StreamReader(ReadFileToMemory(path), Encoding.UTF8, true); return reader.ReadToEnd(); }
 
-    private static List<NamedTable> LoadSingleSheetTables(string path)
+    private static List<NamedTable> LoadWordTables(string path)
     {
         using var stream = ReadFileToMemory(path);
         using var archive = new ZipArchive(stream, ZipArchiveMode.Read);

@@ -197,7 +197,7 @@ private static ColumnLayout DetectColumns(List<List<string>> rows, string startN
     if (bestScore >= 2) return new ColumnLayout { DataRow = bestRow, StartColumn = bestStart, EndColumn = -1, TextColumn = FindTextColumn(rows, bestRow, bestStart + 1, bestStart, -1), SpeakerColumn = GuessSpeakerColumn(rows, bestRow, bestStart, -1, FindTextColumn(rows, bestRow, bestStart + 1, bestStart, -1)) };
     throw new InvalidOperationException(StringTable.GP());
 }
-private static List<SubtitleCue> FormatCueLine(List<List<string>> rows, ColumnLayout layout) => ReadCuesWithFormat(rows, layout, StringTable.GetString46(), StringTable.Fy());
+private static List<SubtitleCue> ReadCues(List<List<string>> rows, ColumnLayout layout) => ReadCuesWithFormat(rows, layout, StringTable.GetString46(), StringTable.Fy());
 private static List<SubtitleCue> ReadCuesWithFormat(List<List<string>> rows, ColumnLayout layout, string timeFormat, string documentFps)
 {
     FrameSettings settings = default;
@@ -278,7 +278,7 @@ private static int GuessSpeakerColumn(List<List<string>> rows, int dataRow, int 
     return bestScore >= 2 ? bestColumn : -1;
 }
 private static bool IsEmptyValue(string value) => Regex.IsMatch(CleanText(value), StringTable.Gp());
-private static int FindSpeakerColumn(List<List<string>> rows, ColumnLayout layout, string columnName)
+private static int FindActorColumn(List<List<string>> rows, ColumnLayout layout, string columnName)
 {
     if (!string.IsNullOrWhiteSpace(columnName))
     {
@@ -294,7 +294,7 @@ private static int FindSpeakerColumn(List<List<string>> rows, ColumnLayout layou
     foreach (List<string> row in rows.Take(80))
     {
         if (ParseTime(GetCell(row, layout.StartColumn), false) != null) break;
-        int column = global::Licensing.TableParser.FindHeaderRow(row);
+        int column = global::Licensing.TableParser.FindValueHeaderColumn(row);
         if (column >= 0 && column != layout.SpeakerColumn && column != layout.TextColumn) return column;
     }
     return -1;
