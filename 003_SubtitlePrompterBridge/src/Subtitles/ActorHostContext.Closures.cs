@@ -106,11 +106,11 @@ internal sealed partial class ActorHostContext : ApplicationContext
     private sealed class SharedTextChecker
     {
         public List<string> shared;
-        internal bool HasCellText(XmlNode y) => y.ChildNodes.Cast<XmlNode>().Where(DelegateCache.CacheHolder.IsTimingNode).Any(cell =>
+        internal bool HasCellText(XmlNode y) => y.ChildNodes.Cast<XmlNode>().Where(DelegateCache.CacheHolder.IsSheetCellNode).Any(cell =>
         {
             string type = ((XmlElement)cell).GetAttribute(StringTable.GetString428());
             if (type == StringTable.GetString429()) return GetNodeText(cell).Length > 0;
-            string text = cell.ChildNodes.Cast<XmlNode>().FirstOrDefault(DelegateCache.CacheHolder.IsHnNode)?.InnerText ?? StringTable.GetString46();
+            string text = cell.ChildNodes.Cast<XmlNode>().FirstOrDefault(DelegateCache.CacheHolder.IsCellValueNode)?.InnerText ?? StringTable.GetString46();
             if (type == StringTable.GetString697() && int.TryParse(text, out int index) && index >= 0 && index < shared.Count) text = shared[index];
             return !string.IsNullOrWhiteSpace(text);
         });

@@ -462,7 +462,7 @@ namespace Subtitles
 			if (tables == null || tables.Count == 0) throw new InvalidOperationException(StringTable.GetString603());
 			if (!string.IsNullOrWhiteSpace(nameFilter.tableName))
 				{ var namedTable = tables.FirstOrDefault(nameFilter.IsNamedTable); if (namedTable != null) return namedTable; }
-			return tables.Where(DelegateCache.CacheHolder.HasRows).OrderByDescending(DelegateCache.CacheHolder.CountFirstRows).First();
+			return tables.Where(DelegateCache.CacheHolder.HasRows).OrderByDescending(DelegateCache.CacheHolder.CountRows).First();
 		}
 		private static bool IsSupportedExtension(string path)
 		{

@@ -54,7 +54,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
     private static string BuildSheetsJson(List<NamedTable> tables)
     {
         var parts = new List<string>();
-        foreach (var table in tables.Where(DelegateCache.DocumentCueFilter ?? (DelegateCache.DocumentCueFilter = DelegateCache.CacheHolder.HasRowItems))) { var rowTexts = table.Rows.Select(DelegateCache.RowJoinSelector ?? (DelegateCache.RowJoinSelector = DelegateCache.CacheHolder.JoinWithMarker)); var rowColors = table.Rows.Select(DelegateCache.RowTextSelector ?? (DelegateCache.RowTextSelector = DelegateCache.CacheHolder.JoinColors)); parts.Add(StringTable.GetString688() + QuoteString(table.Name) + StringTable.GetString689() + string.Join(StringTable.GetString400(), rowTexts) + StringTable.GetString690() + string.Join(StringTable.GetString400(), rowColors) + StringTable.GetString504()); }
+        foreach (var table in tables.Where(DelegateCache.NonEmptyTableFilter ?? (DelegateCache.NonEmptyTableFilter = DelegateCache.CacheHolder.HasRowItems))) { var rowTexts = table.Rows.Select(DelegateCache.RowJoinSelector ?? (DelegateCache.RowJoinSelector = DelegateCache.CacheHolder.ToJsonArray)); var rowColors = table.Rows.Select(DelegateCache.RowColorsSelector ?? (DelegateCache.RowColorsSelector = DelegateCache.CacheHolder.JoinColors)); parts.Add(StringTable.GetString688() + QuoteString(table.Name) + StringTable.GetString689() + string.Join(StringTable.GetString400(), rowTexts) + StringTable.GetString690() + string.Join(StringTable.GetString400(), rowColors) + StringTable.GetString504()); }
         return StringTable.GetString691() + string.Join(StringTable.GetString400(), parts) + StringTable.GetString504();
     }
 
@@ -76,7 +76,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             else if (ch == '\n') { row.Add(cell.ToString()); rows.Add(row); row = []; cell.Clear(); }
             else if (ch != '\r') cell.Append(ch);
         }
-        row.Add(cell.ToString()); if (row.Any(DelegateCache.NameFilter ?? (DelegateCache.NameFilter = DelegateCache.CacheHolder.IsNotBlankLine))) rows.Add(row);
+        row.Add(cell.ToString()); if (row.Any(DelegateCache.NonBlankFilter ?? (DelegateCache.NonBlankFilter = DelegateCache.CacheHolder.IsNotBlankLine))) rows.Add(row);
         return rows;
     }
 
@@ -111,17 +111,17 @@ internal sealed partial class ActorHostContext : ApplicationContext
         foreach (XmlNode tableNode in document.GetElementsByTagName(StringTable.GetString422()))
         {
             var rows = new List<List<string>>();
-            foreach (XmlNode rowNode in tableNode.ChildNodes.Cast<XmlNode>().Where(DelegateCache.XmlNamedFilter ?? (DelegateCache.XmlNamedFilter = DelegateCache.CacheHolder.IsRowTagNode)))
+            foreach (XmlNode rowNode in tableNode.ChildNodes.Cast<XmlNode>().Where(DelegateCache.TableRowFilter ?? (DelegateCache.TableRowFilter = DelegateCache.CacheHolder.IsRowTagNode)))
             {
                 var row = new ColorPalette();
-                foreach (XmlNode cellNode in rowNode.ChildNodes.Cast<XmlNode>().Where(DelegateCache.XmlAttributeFilter ?? (DelegateCache.XmlAttributeFilter = DelegateCache.CacheHolder.IsTextTagNode)))
+                foreach (XmlNode cellNode in rowNode.ChildNodes.Cast<XmlNode>().Where(DelegateCache.TableCellFilter ?? (DelegateCache.TableCellFilter = DelegateCache.CacheHolder.IsTextTagNode)))
                 {
                     row.Add(GetNodeText(cellNode));
                     string color = OfficeThemeReader.ResolveSchemeColor(cellNode, colors);
                     if (color.Length == 0) color = OfficeThemeReader.ResolveHighlightColor(cellNode, colors);
                     row.Colors.Add(color.Length > 0 ? color : OfficeThemeReader.ResolveFirstTextColor(cellNode, colors));
                 }
-                if (row.Any(DelegateCache.PathFilter ?? (DelegateCache.PathFilter = DelegateCache.CacheHolder.IsNotBlankTrim))) rows.Add(row);
+                if (row.Any(DelegateCache.NonBlankTrimmedFilter ?? (DelegateCache.NonBlankTrimmedFilter = DelegateCache.CacheHolder.IsNotBlankTrim))) rows.Add(row);
             }
             if (rows.Count > 0) tables.Add(new(StringTable.GetString423() + tableNumber++, rows));
         }
@@ -140,7 +140,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
         var sharedStrings = ReadSharedStrings(archive);
         var timeFormats = ReadTimeFormatFlags(archive);
         var fillColors = OfficeThemeReader.ReadFillColors(archive); var fontColors = OfficeThemeReader.ReadFontColors(archive);
-        var sheets = ReadSheetRelations(archive); if (sheets.Count == 0) sheets = [.. archive.Entries.Where(DelegateCache.ZipEntryMatch ?? (DelegateCache.ZipEntryMatch = DelegateCache.CacheHolder.IsCueEntryIgnoreCase)).Select(DelegateCache.ZipEntryPairSelector ?? (DelegateCache.ZipEntryPairSelector = DelegateCache.CacheHolder.MakeEntryNameIgnoreCase))];
+        var sheets = ReadSheetRelations(archive); if (sheets.Count == 0) sheets = [.. archive.Entries.Where(DelegateCache.ZipEntryMatch ?? (DelegateCache.ZipEntryMatch = DelegateCache.CacheHolder.IsWorksheetEntryIgnoreCase)).Select(DelegateCache.ZipEntryPairSelector ?? (DelegateCache.ZipEntryPairSelector = DelegateCache.CacheHolder.MakeEntryNameIgnoreCase))];
         var tables = new List<NamedTable>();
         foreach (var sheet in sheets)
         {
@@ -149,7 +149,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
             foreach (XmlNode rowNode in document.SelectNodes(StringTable.GetString696()))
             {
                 var values = new SortedDictionary<int, string>(); var rowColors = new Dictionary<int, string>();
-                foreach (XmlNode cellNode in rowNode.ChildNodes.Cast<XmlNode>().Where(DelegateCache.XmlSkipFilter ?? (DelegateCache.XmlSkipFilter = DelegateCache.CacheHolder.IsTimingNode)))
+                foreach (XmlNode cellNode in rowNode.ChildNodes.Cast<XmlNode>().Where(DelegateCache.SheetCellFilter ?? (DelegateCache.SheetCellFilter = DelegateCache.CacheHolder.IsSheetCellNode)))
                 {
                     int column = ColumnLettersToIndex(((XmlElement)cellNode).GetAttribute(StringTable.GetString426())); string type = ((XmlElement)cellNode).GetAttribute(StringTable.GetString428());
                     int styleIndex; int.TryParse(((XmlElement)cellNode).GetAttribute(StringTable.GetString697()), out styleIndex);
@@ -158,14 +158,14 @@ internal sealed partial class ActorHostContext : ApplicationContext
                     if (type == StringTable.GetString429()) text = GetNodeText(cellNode);
                     else
                     {
-                        XmlNode valueNode = cellNode.ChildNodes.Cast<XmlNode>().FirstOrDefault(DelegateCache.XmlKeepFilter ?? (DelegateCache.XmlKeepFilter = DelegateCache.CacheHolder.IsHnNode));
+                        XmlNode valueNode = cellNode.ChildNodes.Cast<XmlNode>().FirstOrDefault(DelegateCache.CellValueFilter ?? (DelegateCache.CellValueFilter = DelegateCache.CacheHolder.IsCellValueNode));
                         text = valueNode is null ? StringTable.GetString46() : valueNode.InnerText;
                         if (type == StringTable.GetString697() && int.TryParse(text, out int sharedIndex) && sharedIndex >= 0 && sharedIndex < sharedStrings.Count) text = sharedStrings[sharedIndex];
                         else if (type == StringTable.GetString46() || type == StringTable.GetString698()) { if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out double number)) { int formatIndex; int.TryParse(((XmlElement)cellNode).GetAttribute(StringTable.GetString697()), out formatIndex); if (formatIndex >= 0 && formatIndex < timeFormats.Count && timeFormats[formatIndex] >= 0) text = FormatSecondsRounded(number * 86400.0, timeFormats[formatIndex]); } }
                     }
                     if (!string.IsNullOrWhiteSpace(text)) values[column] = text;
                 }
-                if (values.Count > 0) { int lastColumn = Math.Max(values.Keys.Max(), rowColors.Count > 0 ? rowColors.Keys.Max() : 0); var row = new ColorPalette(); for (int col = 1; col <= lastColumn; col++) { row.Add(values.TryGetValue(col, out string? value) ? value : StringTable.GetString46()); row.Colors.Add(rowColors.TryGetValue(col, out string? color) ? color : StringTable.GetString46()); } if (row.Any(DelegateCache.FieldNameFilter ?? (DelegateCache.FieldNameFilter = DelegateCache.CacheHolder.IsNotBlankField))) rows.Add(row); }
+                if (values.Count > 0) { int lastColumn = Math.Max(values.Keys.Max(), rowColors.Count > 0 ? rowColors.Keys.Max() : 0); var row = new ColorPalette(); for (int col = 1; col <= lastColumn; col++) { row.Add(values.TryGetValue(col, out string? value) ? value : StringTable.GetString46()); row.Colors.Add(rowColors.TryGetValue(col, out string? color) ? color : StringTable.GetString46()); } if (row.Any(DelegateCache.NonBlankFieldFilter ?? (DelegateCache.NonBlankFieldFilter = DelegateCache.CacheHolder.IsNotBlankField))) rows.Add(row); }
             }
             ConvertTimeColumns(rows);
             tables.Add(new(sheet.Item1, rows));
@@ -207,7 +207,7 @@ internal sealed partial class ActorHostContext : ApplicationContext
     private static string ComputeSha256Hex(byte[] data) => Convert.ToHexString(SHA256.HashData(data));
     private static byte[] ReadFileBytes(string path) => ReadFileToMemory(path).ToArray();
     private static string FormatTimecode(double seconds, char separator = '.') { var millis = (long)Math.Round(seconds * 1000, MidpointRounding.AwayFromZero); return (millis / 3600000).ToString(StringTable.GetString399()) + StringTable.GetString398() + (millis / 60000 % 60).ToString(StringTable.GetString399()) + StringTable.GetString398() + (millis / 1000 % 60).ToString(StringTable.GetString399()) + separator + (millis % 1000).ToString(StringTable.GetString716()); }
-    private static string FormatTimeOrNumber(double seconds, string format) => !format.Contains(':') ? seconds.ToString(StringTable.GetString663(), CultureInfo.InvariantCulture) : FormatTimecode(seconds, format.Contains(',') ? ',' : '.')[(format.Count(DelegateCache.WhitespaceCharFilter ?? (DelegateCache.WhitespaceCharFilter = DelegateCache.CacheHolder.IsColon)) == 1 && seconds < 3600 ? 3 : 0)..];
+    private static string FormatTimeOrNumber(double seconds, string format) => !format.Contains(':') ? seconds.ToString(StringTable.GetString663(), CultureInfo.InvariantCulture) : FormatTimecode(seconds, format.Contains(',') ? ',' : '.')[(format.Count(DelegateCache.ColonFilter ?? (DelegateCache.ColonFilter = DelegateCache.CacheHolder.IsColon)) == 1 && seconds < 3600 ? 3 : 0)..];
 
     private static SubtitleCue CloneSubtitleCue(SubtitleCue cue) => new()
     {
